@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class AxleFx : MonoBehaviour {
+
+    [SerializeField]
+    Transform OppositeWheel;
+
+    void Update()
+    {
+        transform.LookAt(OppositeWheel);
+    }
+}

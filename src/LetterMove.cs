@@ -1,0 +1,39 @@
+using DG.Tweening;
+using UnityEngine;
+
+public class LetterMove : MonoBehaviour
+{
+	public int sequence;
+
+	private Vector3 localPos;
+
+	private Tween rotateTween;
+
+	public float rotSpeed = 45f;
+
+	public float rotOffset = 0.5f;
+
+	public float bounceSpeed = 2f;
+
+	public float bounceHeight = 0.3f;
+
+	private void Start()
+	{
+		rotateTween = base.transform.DOLocalRotate(base.transform.rotation * (Vector3.up * 360f), rotSpeed, RotateMode.FastBeyond360).SetLoops(-1).SetEase(Ease.Linear)
+			.SetDelay((float)sequence * rotOffset)
+			.SetSpeedBased();
+		localPos = base.transform.localPosition;
+	}
+
+	private void Update()
+	{
+		Vector3 vector = localPos;
+		vector.y += Mathf.Sin(Mathf.PI * 2f * Time.realtimeSinceStartup / bounceSpeed) * bounceHeight;
+		base.transform.localPosition = vector;
+	}
+
+	private void OnDestroy()
+	{
+		rotateTween?.Kill();
+	}
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class NintendoInput : MonoBehaviour 
+{	
+	void Start () 
+	{
+	
+	}
+	
+	void Update () 
+	{
+	
+	}
+}

@@ -1,0 +1,8 @@
+/*
+ * Declares a singleton type with no members of its own.
+ */
+using UnityEngine;
+
+public class SwitchLeaderboardManager : Singleton<SwitchLeaderboardManager>
+{
+}
