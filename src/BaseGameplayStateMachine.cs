@@ -35,7 +35,7 @@ public class BaseGameplayStateMachine : StateMachine
 
 		vehicleSpawner.RemoveVehicles();
 		cameraManager.MenuCamera.SetCameraEnabled(true);
-		cameraManager.MenuCamera.MoveMenuCameraToPosition(Positions.CameraMenuCar);
+		cameraManager.MenuCamera.MoveMenuCameraToPosition(Positions.CameraMenuCar, false);
 	}
 
 	protected override void OnActiveUpdate()

@@ -184,7 +184,7 @@ public class Car : Singleton<Car>
             totalCarCount = carModels.TotalCarCount;
         }
 
-        PlayerData.SetInt(playerString, Mathf.Clamp(carIndex, 0, totalCarCount));
+        PlayerData.SetInt(playerString, Mathf.Clamp(carIndex, 0, totalCarCount - 1));
     }
 
     public string GetCarCustomizationId(int player, string carId, CustomizationCategory category)

@@ -30,7 +30,7 @@ public class ChristmasGiftSpawner : MonoBehaviour
 	{
 		get
 		{
-			if (PlayerData.SelectedMode == CarManager.Mode.Race && SpecialEvent.Christmas)
+			if (PlayerData.SelectedMode == ModeName.Timed && SpecialEvent.Christmas)
 			{
 				return !Singleton<Car>.Instance.IsCarAvailable("sled");
 			}

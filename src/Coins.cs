@@ -1,5 +1,4 @@
 using System;
-using Overload;
 using UnityEngine;
 
 public class Coins

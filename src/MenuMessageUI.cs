@@ -1,6 +1,6 @@
 using System;
 using DG.Tweening;
-using UI;
+using static UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

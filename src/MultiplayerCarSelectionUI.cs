@@ -121,7 +121,7 @@ public class MultiplayerCarSelectionUI : GuiState
     protected override void OnActivate()
     {
         continueLabel.text = Localization.Instance.LocalizationModel.GetText("multiplayer-waiting-for-players");
-        SelectElementForControllerInput();
+        SelectElementForControllerInput(true);
     }
 
     protected override void OnCancelInput()

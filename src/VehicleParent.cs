@@ -245,10 +245,10 @@ public class VehicleParent : MonoBehaviour {
 	/// Both flags feed the Crashing property; a player-on-player crash also records its start time
 	/// for the one-second minimum in FixedUpdate.
 	/// </summary>
-	public void SetCrashing(bool crashing, bool playerOnPlayer)
+	public void SetCrashing(bool crashing, bool crashedByPlayer = false)
 	{
 		this.crashing = crashing;
-		this.playerOnPlayerCrash = playerOnPlayer;
+		this.playerOnPlayerCrash = crashedByPlayer;
 		if (this.playerOnPlayerCrash)
 		{
 			this.playerOnPlayerCrashStartTime = Time.time;

@@ -23,7 +23,7 @@ public class Visual : Singleton<Visual>
 	#region Public variables
 	public bool PostProcessingEnabled
 	{
-		get { return allProfiles[CurrentProfileIndex].Profile != disabledProfile; }
+		get { return availableProfiles[CurrentProfileIndex].Profile != disabledProfile; }
 	}
 
 	public bool DynamicShadows

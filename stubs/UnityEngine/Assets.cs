@@ -62,6 +62,9 @@ namespace UnityEngine
 
 		internal static void Reset() => loaded.Clear();
 
+		/// <summary>Keeps an asset made in place of a missing one, so every reference to that path gets the same object.</summary>
+		internal static void Keep(string path, Object asset) => loaded[path] = asset;
+
 		private static Object LoadAsset(string path, Type type)
 		{
 			if (prefabBuilders.TryGetValue(path, out Func<GameObject> builder))
@@ -198,6 +201,7 @@ namespace UnityEngine
 			}
 			var placeholder = (Object)Activator.CreateInstance(type, true);
 			placeholder.name = path;
+			Resources.Keep(path, placeholder);
 			return placeholder;
 		}
 	}

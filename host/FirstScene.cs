@@ -1,0 +1,115 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using HedgehogTeam.EasyTouch;
+using Rewired;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Host
+{
+	/// <summary>
+	/// The first scene: the root state machine with its states, the game's managers, the cameras, the screens,
+	/// the input set-up and the event system.
+	/// </summary>
+	public static class FirstScene
+	{
+		public const string Name = "Main";
+
+		/// <summary>The input manager's actions: the menus' ids as the game reads them, then the car's.</summary>
+		public static readonly (int id, string name)[] Actions =
+		{
+			(0, "UIHorizontal"), (1, "UIVertical"), (9, "UISubmit"), (10, "UICancel"), (30, "UIOption"),
+			(37, "UIAlternateOption"), (38, "UISelect"), (40, "Accelerate"), (41, "Brake"), (42, "Steer"),
+			(43, "Handbrake"), (44, "Boost"), (45, "Flip"), (46, "Spin"), (47, "Roll"), (48, "Stabilize"),
+			(49, "Reset"), (50, "Start"), (51, "NextCar"), (52, "PreviousCar")
+		};
+
+		private static readonly Type[] screens =
+		{
+			typeof(MenuUI), typeof(IntroductionUI), typeof(ConfirmWidgetUI), typeof(SavingWidgetUI),
+			typeof(CarSelectionUI), typeof(MenuSettingsUI), typeof(CreditsUI), typeof(CheatUI), typeof(ControlSchemeUI),
+			typeof(MultiplayerCarSelectionUI), typeof(MultiplayerSetupUI), typeof(MultiplayerSettingsUI),
+			typeof(SwitchControlGuideUI), typeof(LoadingUI), typeof(TimedBriefingUI), typeof(FreeroamBriefingUI),
+			typeof(CountdownUI), typeof(HudUI), typeof(GameSettingsUI), typeof(GameoverUI), typeof(ScoreUI),
+			typeof(MultiplayerDriveUI), typeof(MultiplayerGameOverUI), typeof(ControlUI)
+		};
+
+		public static void Build()
+		{
+			var input = new GameObject("Rewired Input Manager").AddComponent<InputManager>();
+			input.playerCount = 4;
+			foreach (var (id, name) in Actions)
+			{
+				input.AddAction(id, name);
+			}
+			var eventSystem = new GameObject("EventSystem", typeof(EventSystem), typeof(UIInputModule));
+			var easyTouch = new GameObject("EasyTouch", typeof(EasyTouch));
+
+			var managers = new GameObject("Managers", typeof(Car), typeof(Score), typeof(Audio), typeof(Replay),
+				typeof(StuntManager), typeof(VibrationManager), typeof(DetectInput), typeof(Visual), typeof(Localization),
+				typeof(Positions), typeof(LevelManager), typeof(CameraManager), typeof(Rewired.Platforms.Switch.NintendoSwitchInputManager));
+			var menuCamera = new GameObject("MenuCamera", typeof(Camera), typeof(MenuCameraController));
+			menuCamera.tag = "MainCamera";
+
+			var canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas), typeof(CanvasScaler), typeof(CanvasGroup), typeof(UI));
+			foreach (Type screen in screens)
+			{
+				SceneWiring.Child(canvas, screen.Name, screen);
+			}
+
+			var machine = new GameObject("GameStateMachine", typeof(GameStateMachine));
+			var entry = States(machine, typeof(EntryState), typeof(LoadLevelState), typeof(IntroductionState), typeof(MenuState),
+				typeof(SettingsState), typeof(CreditsState), typeof(CheatState), typeof(ControlSchemeState), typeof(CarSelectionState),
+				typeof(MultiplayerCarSelectionState), typeof(MultiplayerSetupState)).GetComponent<EntryState>();
+			GameObject timed = States(machine, typeof(TimedGameplayStateMachine));
+			States(timed, typeof(BaseResetLevelState), typeof(TimedBriefingState), typeof(BaseCountdownState),
+				typeof(TimedDriveState), typeof(PauseState), typeof(GameOverState), typeof(DebriefState));
+			GameObject freeroam = States(machine, typeof(FreeroamGameplayStateMachine));
+			States(freeroam, typeof(BaseResetLevelState), typeof(FreeroamBriefingState), typeof(BaseCountdownState),
+				typeof(FreeroamDriveState), typeof(PauseState));
+			GameObject multiplayer = States(machine, typeof(MultiplayerGameplayStateMachine));
+			States(multiplayer, typeof(MultiplayerResetLevelState), typeof(MultiplayerDriveState), typeof(PauseState),
+				typeof(MultiplayerGameOverState));
+
+			SceneWiring.Set(entry, "vehicleSelection", PlayerLoop.BuildAsset(() => new GameObject("VehicleSelection").AddComponent<VehicleSelection>()));
+			SceneWiring.Set(managers.GetComponent<CameraManager>(), "menuCamera", menuCamera.GetComponent<MenuCameraController>());
+			foreach (BaseBriefingState briefing in machine.GetComponentsInChildren<BaseBriefingState>(true))
+			{
+				SceneWiring.Set(briefing, "briefingUI", briefing is TimedBriefingState
+					? (BaseBriefingUI)canvas.GetComponentInChildren<TimedBriefingUI>(true)
+					: canvas.GetComponentInChildren<FreeroamBriefingUI>(true));
+			}
+
+			var roots = new[] { input.gameObject, eventSystem, easyTouch, managers, menuCamera, canvas, machine };
+			SceneWiring.ApplyData(roots);
+			SceneWiring.FillAll(roots);
+			WireMenu(canvas.GetComponentInChildren<MenuUI>(true));
+			foreach (GuiState screen in roots.SelectMany(root => root.GetComponentsInChildren<GuiState>(true)))
+			{
+				screen.gameObject.SetActive(false);
+			}
+		}
+
+		/// <summary>
+		/// The menu's layout for a pad or keyboard: the car selector above the start button, each changing its
+		/// choice with left and right; the start button is selected first.
+		/// </summary>
+		private static void WireMenu(MenuUI menu)
+		{
+			var start = SceneWiring.Get<Button>(menu, "startButton");
+			var carSelector = SceneWiring.Get<Button>(menu, "categorySelectionButton");
+			SceneWiring.Set(menu, "selectOnControllerInput", start.gameObject);
+			start.navigation = new Navigation { mode = Navigation.Mode.Explicit, selectOnUp = carSelector };
+			carSelector.navigation = new Navigation { mode = Navigation.Mode.Explicit, selectOnDown = start };
+		}
+
+		/// <summary>Adds one child object per state to a machine; returns the first.</summary>
+		private static GameObject States(GameObject machine, params Type[] states)
+		{
+			return states.Select(state => SceneWiring.Child(machine, state.Name, state)).ToArray()[0];
+		}
+	}
+}

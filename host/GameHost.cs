@@ -1,0 +1,157 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using Rewired;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Host
+{
+	/// <summary>
+	/// Does the engine's part: loads the first scene, runs frames, and turns commands into device input.
+	/// </summary>
+	public class GameHost
+	{
+		public bool Quit { get; private set; }
+
+		public GameHost(RuntimePlatform platform)
+		{
+			Application.platform = platform;
+			PlayerLoop.Reset();
+			Application.quitting += () => Quit = true;
+			Scenes.Register();
+			SceneManager.LoadScene(FirstScene.Name);
+		}
+
+		/// <summary>Runs one command line; returns what it prints, if anything.</summary>
+		public string Execute(string line)
+		{
+			string[] words = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0)
+			{
+				return null;
+			}
+			switch (words[0])
+			{
+				case "wait":
+					PlayerLoop.Run(Number(words[1]));
+					return null;
+				case "press":
+					Hold(words[1], 1f, 0f, Player(words, 2));
+					return null;
+				case "hold":
+					Hold(words[1], Number(words[2]), Number(words[3]), Player(words, 4));
+					return null;
+				case "move":
+					Move(words[1]);
+					return null;
+				case "click":
+					if (!EventSystem.current.Click(string.Join(" ", words.Skip(1))))
+					{
+						return "Nothing to click: " + string.Join(" ", words.Skip(1));
+					}
+					PlayerLoop.Frame();
+					return null;
+				case "key":
+					var key = (KeyCode)Enum.Parse(typeof(KeyCode), words[1], true);
+					Input.SetKey(key, true);
+					PlayerLoop.Frame();
+					Input.SetKey(key, false);
+					PlayerLoop.Frame();
+					return null;
+				case "screen":
+					return Screen();
+				case "quit":
+					Application.Quit();
+					return null;
+				default:
+					return "Unknown command: " + words[0];
+			}
+		}
+
+		/// <summary>Each active screen and the texts it shows.</summary>
+		public string Screen()
+		{
+			var output = new StringBuilder();
+			foreach (GuiState screen in UnityEngine.Object.FindObjectsOfType<GuiState>())
+			{
+				output.AppendLine("[" + screen.GetType().Name + "]");
+				foreach (Text text in screen.GetComponentsInChildren<Text>())
+				{
+					if (!string.IsNullOrEmpty(text.text))
+					{
+						output.AppendLine("  " + text.name + ": " + text.text);
+					}
+				}
+			}
+			return output.ToString();
+		}
+
+		/// <summary>Sets an action on the player's device for the given time (a press lasts one frame), then releases it.</summary>
+		public void Hold(string action, float value, float seconds, int player)
+		{
+			Controller controller = DeviceOf(player);
+			int id = ReInput.mapping.GetAction(action).id;
+			controller.SetActionValue(id, value);
+			PlayerLoop.Frame();
+			if (seconds > 0f)
+			{
+				PlayerLoop.Run(seconds);
+			}
+			controller.SetActionValue(id, 0f);
+			PlayerLoop.Frame();
+		}
+
+		private void Move(string direction)
+		{
+			switch (direction)
+			{
+				case "up":
+					Hold("UIVertical", 1f, 0f, 0);
+					break;
+				case "down":
+					Hold("UIVertical", -1f, 0f, 0);
+					break;
+				case "left":
+					Hold("UIHorizontal", -1f, 0f, 0);
+					break;
+				case "right":
+					Hold("UIHorizontal", 1f, 0f, 0);
+					break;
+			}
+		}
+
+		/// <summary>The keyboard for player 0 where the platform has one, else the player's pad (plugged in when missing).</summary>
+		private static Controller DeviceOf(int player)
+		{
+			Player rewiredPlayer = ReInput.players.GetPlayer(player);
+			if (player == 0 && rewiredPlayer.controllers.ContainsController(ReInput.controllers.Keyboard))
+			{
+				return ReInput.controllers.Keyboard;
+			}
+			Joystick joystick = rewiredPlayer.controllers.Joysticks.FirstOrDefault();
+			if (joystick == null)
+			{
+				joystick = ReInput.controllers.ConnectJoystick("Pad " + (player + 1));
+				if (!rewiredPlayer.controllers.ContainsController(joystick))
+				{
+					rewiredPlayer.controllers.AddController(joystick, true);
+				}
+			}
+			return joystick;
+		}
+
+		private static int Player(string[] words, int index)
+		{
+			return words.Length > index ? int.Parse(words[index]) : 0;
+		}
+
+		private static float Number(string word)
+		{
+			return float.Parse(word, CultureInfo.InvariantCulture);
+		}
+	}
+}

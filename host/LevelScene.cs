@@ -1,0 +1,49 @@
+using Rekt.Challenges;
+using UnityEngine;
+
+namespace Host
+{
+	/// <summary>
+	/// A level's scene: the level with its challenges, the named points the game finds (Positions), the
+	/// multiplayer spawn points, the introduction's falling camera, and the ground that holds the cars up.
+	/// </summary>
+	public static class LevelScene
+	{
+		public static void Build(LevelName name)
+		{
+			var level = new GameObject(name.ToString(), typeof(Level), typeof(ChallengeManager), typeof(ArenaEffectsManager), typeof(Ground), typeof(MenuCameraMovement));
+			SceneWiring.Set(level.GetComponent<Level>(), "challengeManager", level.GetComponent<ChallengeManager>());
+
+			Point(level, "CarMenuFallingSpawn", new Vector3(0f, 6f, 0f), 200f);
+			Point(level, "CarMenuStandingSpawn", new Vector3(0f, 0.5f, 0f), 200f);
+			Point(level, "CarGameSpawn", new Vector3(0f, 0.5f, -20f), 0f);
+			Point(level, "UnlockBoxSpawn", new Vector3(3f, 0.5f, 0f), 0f);
+			Point(level, "CameraMenuCar", new Vector3(0f, 2f, 8f), 180f);
+			Point(level, "CameraMenuWheels", new Vector3(2f, 1f, 4f), 210f);
+
+			var center = SceneWiring.Child<MultiplayerSpawnCenter>(level, "MultiplayerSpawnCenter");
+			center.MultiplayerSpawn = new Transform[4];
+			for (int i = 0; i < 4; i++)
+			{
+				center.MultiplayerSpawn[i] = Point(center.gameObject, "MultiplayerSpawn" + i, new Vector3(i * 4f - 6f, 0.5f, 10f), 0f);
+			}
+
+			GameObject introduction = SceneWiring.Child(level, "Introduction", typeof(Introduction));
+			Transform carSpawn = Point(introduction, "CarSpawn", new Vector3(0f, 30f, 30f), 0f);
+			GameObject fallingCam = SceneWiring.Child(introduction, "FallingCam", typeof(Camera), typeof(FallingCam));
+			fallingCam.transform.localPosition = new Vector3(0f, 30f, 24f);
+			SceneWiring.Set(introduction.GetComponent<Introduction>(), "carSpawnTransform", carSpawn);
+
+			SceneWiring.ApplyData(new[] { level });
+			SceneWiring.FillAll(new[] { level });
+		}
+
+		private static Transform Point(GameObject parent, string name, Vector3 position, float yaw)
+		{
+			Transform point = SceneWiring.Child(parent, name).transform;
+			point.localPosition = position;
+			point.localRotation = Quaternion.Euler(0f, yaw, 0f);
+			return point;
+		}
+	}
+}

@@ -1,0 +1,15 @@
+/// <summary>
+/// The achievements the game unlocks through GameServices.
+/// </summary>
+public enum Achievement
+{
+	None,
+	Impatient,
+	EFDAT,
+	TenMillion,
+	ToInifity,
+	ChallengeComplete_StuntArena,
+	ChallengeComplete_Bowl,
+	ChallengeComplete_City,
+	ChallengeComplete_Techtropolis,
+}

@@ -1,0 +1,7 @@
+public enum CarUpgradeType
+{
+	Speed,
+	Flip,
+	Boost,
+	Grip
+}

@@ -1,0 +1,5 @@
+public enum ControlSchemeName
+{
+	Buttons,
+	Tilt
+}

@@ -1,0 +1,10 @@
+public enum LevelName
+{
+	None,
+	SkatePark,
+	City,
+	Techtropolis,
+	StuntArena,
+	TestZone,
+	Random
+}

@@ -1,0 +1,7 @@
+public enum ModeName
+{
+	Timed,
+	Freeroam,
+	Multiplayer,
+	Tutorial
+}

@@ -1,0 +1,9 @@
+public enum MultiplayerModeName
+{
+	ScoreAttack,
+	Baja,
+	CaptureTheCrown,
+	Virus,
+	Freeroam,
+	Party
+}

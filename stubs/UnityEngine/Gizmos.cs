@@ -1,0 +1,14 @@
+// Stand-in for the engine's Gizmos: editor drawing, which does nothing here.
+namespace UnityEngine
+{
+	public static partial class Gizmos
+	{
+		public static Color color { get; set; } = Color.white;
+
+		public static void DrawLine(Vector3 from, Vector3 to) { }
+		public static void DrawSphere(Vector3 center, float radius) { }
+		public static void DrawWireSphere(Vector3 center, float radius) { }
+		public static void DrawCube(Vector3 center, Vector3 size) { }
+		public static void DrawWireCube(Vector3 center, Vector3 size) { }
+	}
+}

@@ -1,0 +1,27 @@
+using System.IO;
+using Host;
+using UnityEngine;
+
+namespace Game.Tests
+{
+	/// <summary>Starts the game through the host's scenes on a save made of the given PlayerPrefs JSON.</summary>
+	public static class GameStart
+	{
+		public static readonly string SaveFile = Path.Combine(Path.GetTempPath(), "game-tests-playerprefs.json");
+
+		public static GameHost WithSave(string json)
+		{
+			File.WriteAllText(SaveFile, json);
+			return Restart();
+		}
+
+		/// <summary>Starts again on the save as the last run left it.</summary>
+		public static GameHost Restart()
+		{
+			PlayerPrefs.FilePath = SaveFile;
+			var host = new GameHost(RuntimePlatform.WindowsPlayer);
+			host.Execute("wait 3");
+			return host;
+		}
+	}
+}
