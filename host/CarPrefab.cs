@@ -101,8 +101,8 @@ namespace Host
 			SceneWiring.Set(vp, "blobShadowProjectorPrefab", PlayerLoop.BuildAsset(() => new GameObject("BlobShadow", typeof(Projector))));
 			SceneWiring.Set(vp, "unlockBoxPrefab", PlayerLoop.BuildAsset(() => new GameObject("UnlockBox")));
 
-			SceneWiring.ApplyData(new[] { car });
 			SceneWiring.FillAll(new[] { car });
+			SceneWiring.ApplyData(new[] { car });
 			return car;
 		}
 	}

@@ -34,7 +34,7 @@ namespace Host
 			typeof(MultiplayerCarSelectionUI), typeof(MultiplayerSetupUI), typeof(MultiplayerSettingsUI),
 			typeof(SwitchControlGuideUI), typeof(LoadingUI), typeof(TimedBriefingUI), typeof(FreeroamBriefingUI),
 			typeof(CountdownUI), typeof(HudUI), typeof(GameSettingsUI), typeof(GameoverUI), typeof(ScoreUI),
-			typeof(MultiplayerDriveUI), typeof(MultiplayerGameOverUI), typeof(ControlUI)
+			typeof(MultiplayerDriveUI), typeof(MultiplayerGameOverUI), typeof(ControlUI), typeof(StoreUI)
 		};
 
 		public static void Build()
@@ -50,7 +50,7 @@ namespace Host
 
 			var managers = new GameObject("Managers", typeof(Car), typeof(Score), typeof(Audio), typeof(Replay),
 				typeof(StuntManager), typeof(VibrationManager), typeof(DetectInput), typeof(Visual), typeof(Localization),
-				typeof(Positions), typeof(LevelManager), typeof(CameraManager), typeof(Rewired.Platforms.Switch.NintendoSwitchInputManager));
+				typeof(Positions), typeof(LevelManager), typeof(CameraManager), typeof(Advertisement), typeof(Rewired.Platforms.Switch.NintendoSwitchInputManager));
 			var menuCamera = new GameObject("MenuCamera", typeof(Camera), typeof(MenuCameraController));
 			menuCamera.tag = "MainCamera";
 
@@ -63,10 +63,10 @@ namespace Host
 			var machine = new GameObject("GameStateMachine", typeof(GameStateMachine));
 			var entry = States(machine, typeof(EntryState), typeof(LoadLevelState), typeof(IntroductionState), typeof(MenuState),
 				typeof(SettingsState), typeof(CreditsState), typeof(CheatState), typeof(ControlSchemeState), typeof(CarSelectionState),
-				typeof(MultiplayerCarSelectionState), typeof(MultiplayerSetupState)).GetComponent<EntryState>();
+				typeof(MultiplayerCarSelectionState), typeof(MultiplayerSetupState), typeof(StoreState)).GetComponent<EntryState>();
 			GameObject timed = States(machine, typeof(TimedGameplayStateMachine));
 			States(timed, typeof(BaseResetLevelState), typeof(TimedBriefingState), typeof(BaseCountdownState),
-				typeof(TimedDriveState), typeof(PauseState), typeof(GameOverState), typeof(DebriefState));
+				typeof(TimedDriveState), typeof(PauseState), typeof(GameOverState), typeof(DebriefState), typeof(ScoreState));
 			GameObject freeroam = States(machine, typeof(FreeroamGameplayStateMachine));
 			States(freeroam, typeof(BaseResetLevelState), typeof(FreeroamBriefingState), typeof(BaseCountdownState),
 				typeof(FreeroamDriveState), typeof(PauseState));
@@ -84,8 +84,8 @@ namespace Host
 			}
 
 			var roots = new[] { input.gameObject, eventSystem, easyTouch, managers, menuCamera, canvas, machine };
-			SceneWiring.ApplyData(roots);
 			SceneWiring.FillAll(roots);
+			SceneWiring.ApplyData(roots);
 			WireMenu(canvas.GetComponentInChildren<MenuUI>(true));
 			foreach (GuiState screen in roots.SelectMany(root => root.GetComponentsInChildren<GuiState>(true)))
 			{

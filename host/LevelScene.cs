@@ -34,8 +34,8 @@ namespace Host
 			fallingCam.transform.localPosition = new Vector3(0f, 30f, 24f);
 			SceneWiring.Set(introduction.GetComponent<Introduction>(), "carSpawnTransform", carSpawn);
 
-			SceneWiring.ApplyData(new[] { level });
 			SceneWiring.FillAll(new[] { level });
+			SceneWiring.ApplyData(new[] { level });
 		}
 
 		private static Transform Point(GameObject parent, string name, Vector3 position, float yaw)

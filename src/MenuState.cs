@@ -45,6 +45,7 @@ public class MenuState : StateWithData<MenuState.Data>
 		menuUI.OnSelectNextModeClicked += OnSelectNextModeClicked;
 		menuUI.OnSelectPreviousModeClicked += OnSelectPreviousModeClicked;
 		menuUI.OnSettingsClicked += OnSettingsClicked;
+		menuUI.OnStoreClicked += OnStoreClicked;
 		menuUI.OnCarSelectionClicked += OnCarSelectionClicked;
 		menuUI.OnMenuCarTapped += OnCarSelectionClicked;
 		menuUI.OnQuitGameTapped += OnQuitGameTapped;
@@ -63,6 +64,7 @@ public class MenuState : StateWithData<MenuState.Data>
 		menuUI.OnSelectNextModeClicked -= OnSelectNextModeClicked;
 		menuUI.OnSelectPreviousModeClicked -= OnSelectPreviousModeClicked;
 		menuUI.OnSettingsClicked -= OnSettingsClicked;
+		menuUI.OnStoreClicked -= OnStoreClicked;
 		menuUI.OnCarSelectionClicked -= OnCarSelectionClicked;
 		menuUI.OnMenuCarTapped -= OnCarSelectionClicked;
 		menuUI.OnQuitGameTapped -= OnQuitGameTapped;
@@ -135,6 +137,12 @@ public class MenuState : StateWithData<MenuState.Data>
 	private void OnSettingsClicked()
 	{
 		stateMachine.GotoState<SettingsState>();
+	}
+
+	private void OnStoreClicked()
+	{
+		LeaveMenu();
+		stateMachine.GotoState<StoreState>();
 	}
 
 	private void OnCarSelectionClicked()

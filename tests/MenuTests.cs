@@ -55,7 +55,7 @@ namespace Game.Tests
 		{
 			GameHost host = GameStart.WithSave("{" + IntroductionDone + ",\"carStatus_pickup\":2}");
 
-			host.Execute("move right");
+			host.Execute("move down");
 			host.Execute("move left");
 			host.Execute("wait 1");
 			Assert.Contains("startButtonText: Start party", host.Screen());
@@ -79,6 +79,16 @@ namespace Game.Tests
 			host.Execute("click modeRightButton");
 
 			Assert.Contains("startButtonText: Start free roam", GameStart.Restart().Screen());
+		}
+
+		[Fact]
+		public void CancelOnTheMenuQuitsTheGame()
+		{
+			GameHost host = GameStart.WithSave("{" + IntroductionDone + "}");
+
+			host.Execute("press UICancel");
+
+			Assert.True(host.Quit);
 		}
 	}
 }
