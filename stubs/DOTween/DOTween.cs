@@ -125,7 +125,6 @@ namespace DG.Tweening
 				try
 				{
 					var go = new GameObject("[DOTween]");
-					go.hideFlags = HideFlags.HideAndDontSave;
 					runner = go.AddComponent<DOTweenComponent>();
 				}
 				finally

@@ -94,16 +94,6 @@ namespace UnityEngine
 	{
 		private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-		public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
-
-		public static object FromJson(string json, Type type)
-		{
-			using (JsonDocument document = JsonDocument.Parse(json))
-			{
-				return Read(document.RootElement, type);
-			}
-		}
-
 		public static void FromJsonOverwrite(string json, object target)
 		{
 			using (JsonDocument document = JsonDocument.Parse(json))
@@ -220,15 +210,7 @@ namespace UnityEngine
 			private static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
 			private static readonly List<string> loadedScenes = new List<string>();
 
-			public static event Action<Scene, LoadSceneMode> sceneLoaded;
-
 			public static void RegisterScene(string sceneName, Action builder) => builders[sceneName] = builder;
-
-			public static int sceneCount => loadedScenes.Count;
-
-			public static Scene GetSceneAt(int index) => new Scene(loadedScenes[index]);
-
-			public static Scene GetSceneByName(string sceneName) => new Scene(loadedScenes.Contains(sceneName) ? sceneName : null);
 
 			public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
 
@@ -257,7 +239,6 @@ namespace UnityEngine
 					PlayerLoop.LoadingScene = previous;
 				}
 				loadedScenes.Add(sceneName);
-				sceneLoaded?.Invoke(new Scene(sceneName), mode);
 			}
 
 			public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)

@@ -1,4 +1,4 @@
-// Stand-in for the engine's maths types (Vector2, Vector3, Vector4, Quaternion, Mathf, Color, Rect, Ray, Random).
+// Stand-in for the engine's maths types (Vector2, Vector3, Quaternion, Mathf, Color, Rect, Ray, Random).
 using System;
 
 namespace UnityEngine
@@ -22,14 +22,8 @@ namespace UnityEngine
 		public float sqrMagnitude => x * x + y * y;
 		public Vector2 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
 
-		public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
 		public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
 		public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
-		public static float Angle(Vector2 from, Vector2 to)
-		{
-			float d = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-			return d < 1e-15f ? 0f : (float)Math.Acos(Mathf.Clamp(Dot(from, to) / d, -1f, 1f)) * Mathf.Rad2Deg;
-		}
 
 		public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
 		public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
@@ -92,16 +86,10 @@ namespace UnityEngine
 		public static Vector3 Min(Vector3 a, Vector3 b) => new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z));
 		public static Vector3 Max(Vector3 a, Vector3 b) => new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z));
 		public static Vector3 ClampMagnitude(Vector3 v, float max) => v.sqrMagnitude > max * max ? v.normalized * max : v;
-		public static Vector3 Reflect(Vector3 dir, Vector3 normal) => dir - 2f * Dot(normal, dir) * normal;
 		public static float Angle(Vector3 from, Vector3 to)
 		{
 			float d = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
 			return d < 1e-15f ? 0f : (float)Math.Acos(Mathf.Clamp(Dot(from, to) / d, -1f, 1f)) * Mathf.Rad2Deg;
-		}
-		public static float SignedAngle(Vector3 from, Vector3 to, Vector3 axis)
-		{
-			float angle = Angle(from, to);
-			return Dot(axis, Cross(from, to)) < 0 ? -angle : angle;
 		}
 		public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDelta)
 		{
@@ -110,14 +98,6 @@ namespace UnityEngine
 			return m <= maxDelta || m < 1e-6f ? target : current + d / m * maxDelta;
 		}
 		public static Vector3 Slerp(Vector3 a, Vector3 b, float t) => Lerp(a, b, t);
-		public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 velocity, float smoothTime)
-		{
-			Vector3 result = new Vector3(
-				Mathf.SmoothDamp(current.x, target.x, ref velocity.x, smoothTime),
-				Mathf.SmoothDamp(current.y, target.y, ref velocity.y, smoothTime),
-				Mathf.SmoothDamp(current.z, target.z, ref velocity.z, smoothTime));
-			return result;
-		}
 
 		public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
 		public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
@@ -132,17 +112,6 @@ namespace UnityEngine
 		public override bool Equals(object obj) => obj is Vector3 v && Equals(v);
 		public override int GetHashCode() => HashCode.Combine(x, y, z);
 		public override string ToString() => $"({x:F1}, {y:F1}, {z:F1})";
-	}
-
-	[Serializable]
-	public partial struct Vector4
-	{
-		public float x, y, z, w;
-
-		public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-
-		public static Vector4 zero => new Vector4(0, 0, 0, 0);
-		public static Vector4 one => new Vector4(1, 1, 1, 1);
 	}
 
 	[Serializable]
@@ -255,12 +224,6 @@ namespace UnityEngine
 
 		public static Quaternion Slerp(Quaternion a, Quaternion b, float t) => Lerp(a, b, t);
 
-		public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegrees)
-		{
-			float angle = Angle(from, to);
-			return angle < 1e-4f ? to : LerpUnclamped(from, to, Math.Min(1f, maxDegrees / angle));
-		}
-
 		private static Quaternion FromBasis(Vector3 r, Vector3 u, Vector3 f)
 		{
 			float trace = r.x + u.y + f.z;
@@ -333,24 +296,9 @@ namespace UnityEngine
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 		public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
 		public static float InverseLerp(float a, float b, float v) => a != b ? Clamp01((v - a) / (b - a)) : 0f;
-		public static float LerpAngle(float a, float b, float t) { float d = Repeat(b - a, 360f); if (d > 180f) d -= 360f; return a + d * Clamp01(t); }
-		public static float DeltaAngle(float current, float target) { float d = Repeat(target - current, 360f); return d > 180f ? d - 360f : d; }
 		public static float MoveTowards(float current, float target, float maxDelta) => Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
 		public static float Repeat(float t, float length) => Clamp(t - (float)Math.Floor(t / length) * length, 0f, length);
 		public static float PingPong(float t, float length) { t = Repeat(t, length * 2f); return length - Abs(t - length); }
-		public static float SmoothStep(float from, float to, float t) { t = Clamp01(t); t = -2f * t * t * t + 3f * t * t; return to * t + from * (1f - t); }
-		public static float SmoothDamp(float current, float target, ref float velocity, float smoothTime)
-		{
-			// Critically damped spring over one frame.
-			smoothTime = Max(0.0001f, smoothTime);
-			float omega = 2f / smoothTime, dt = Time.deltaTime;
-			float ex = omega * dt;
-			float exp = 1f / (1f + ex + 0.48f * ex * ex + 0.235f * ex * ex * ex);
-			float change = current - target;
-			float temp = (velocity + omega * change) * dt;
-			velocity = (velocity - omega * temp) * exp;
-			return target + (change + temp) * exp;
-		}
 		public static bool Approximately(float a, float b) => Abs(b - a) < Max(1e-6f * Max(Abs(a), Abs(b)), 1.1e-44f);
 		public static float Sqrt(float f) => (float)Math.Sqrt(f);
 		public static float Pow(float f, float p) => (float)Math.Pow(f, p);
@@ -360,9 +308,7 @@ namespace UnityEngine
 		public static float Cos(float f) => (float)Math.Cos(f);
 		public static float Tan(float f) => (float)Math.Tan(f);
 		public static float Asin(float f) => (float)Math.Asin(f);
-		public static float Acos(float f) => (float)Math.Acos(f);
 		public static float Atan(float f) => (float)Math.Atan(f);
-		public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
 		public static float Floor(float f) => (float)Math.Floor(f);
 		public static float Ceil(float f) => (float)Math.Ceiling(f);
 		public static float Round(float f) => (float)Math.Round(f, MidpointRounding.ToEven);
@@ -408,8 +354,6 @@ namespace UnityEngine
 		public static Color blue => new Color(0, 0, 1, 1);
 		public static Color yellow => new Color(1, 0.92f, 0.016f, 1);
 		public static Color grey => new Color(0.5f, 0.5f, 0.5f, 1);
-		public static Color gray => grey;
-		public static Color cyan => new Color(0, 1, 1, 1);
 		public static Color magenta => new Color(1, 0, 1, 1);
 
 		public static Color Lerp(Color a, Color b, float t)
@@ -418,29 +362,12 @@ namespace UnityEngine
 			return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
 		}
 
-		public static Color HSVToRGB(float h, float s, float v)
-		{
-			h = Mathf.Repeat(h, 1f) * 6f;
-			int i = (int)h % 6;
-			float f = h - (float)Math.Floor(h), p = v * (1 - s), q = v * (1 - s * f), t = v * (1 - s * (1 - f));
-			switch (i)
-			{
-				case 0: return new Color(v, t, p);
-				case 1: return new Color(q, v, p);
-				case 2: return new Color(p, v, t);
-				case 3: return new Color(p, q, v);
-				case 4: return new Color(t, p, v);
-				default: return new Color(v, p, q);
-			}
-		}
-
 		public static Color operator *(Color c, float d) => new Color(c.r * d, c.g * d, c.b * d, c.a * d);
 		public static Color operator *(Color a, Color b) => new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a);
 		public static Color operator +(Color a, Color b) => new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a);
 		public static Color operator -(Color a, Color b) => new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a);
 		public static bool operator ==(Color a, Color b) => a.Equals(b);
 		public static bool operator !=(Color a, Color b) => !a.Equals(b);
-		public static implicit operator Vector4(Color c) => new Vector4(c.r, c.g, c.b, c.a);
 
 		public bool Equals(Color o) => r == o.r && g == o.g && b == o.b && a == o.a;
 		public override bool Equals(object obj) => obj is Color c && Equals(c);
@@ -493,7 +420,6 @@ namespace UnityEngine
 	{
 		private static System.Random random = new System.Random(1);
 
-		public static void InitState(int seed) { random = new System.Random(seed); }
 		public static float value => (float)random.NextDouble();
 		public static float Range(float min, float max) => min + (float)random.NextDouble() * (max - min);
 		public static int Range(int min, int max) => max <= min ? min : random.Next(min, max);
@@ -505,7 +431,6 @@ namespace UnityEngine
 				return new Vector2(Mathf.Cos(angle) * radius, Mathf.Sin(angle) * radius);
 			}
 		}
-		public static Vector3 insideUnitSphere => new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)).normalized * value;
 		public static Quaternion rotation => Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f));
 	}
 }

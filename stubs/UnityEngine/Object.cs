@@ -19,8 +19,6 @@ namespace UnityEngine
 			set => objectName = value;
 		}
 
-		public HideFlags hideFlags { get; set; }
-
 		public int GetInstanceID() => instanceId;
 
 		public override string ToString() => $"{name} ({GetType().Name})";
@@ -44,7 +42,6 @@ namespace UnityEngine
 		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Cloner.Clone(original, parent, null, null, worldPositionStays);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Cloner.Clone(original, null, position, rotation, true);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, position, rotation, true);
-		public static Object Instantiate(Object original) => Cloner.Clone(original, null, null, null, false);
 
 		public static void Destroy(Object obj) => PlayerLoop.ScheduleDestroy(obj, 0f);
 		public static void Destroy(Object obj, float delay) => PlayerLoop.ScheduleDestroy(obj, delay);
@@ -78,20 +75,6 @@ namespace UnityEngine
 			}
 			return found.ToArray();
 		}
-	}
-
-	[Flags]
-	public enum HideFlags
-	{
-		None = 0,
-		HideInHierarchy = 1,
-		HideInInspector = 2,
-		DontSaveInEditor = 4,
-		NotEditable = 8,
-		DontSaveInBuild = 16,
-		DontUnloadUnusedAsset = 32,
-		DontSave = 52,
-		HideAndDontSave = 61
 	}
 
 	public sealed partial class GameObject : Object
@@ -129,7 +112,6 @@ namespace UnityEngine
 		public bool activeInHierarchy => activeSelfValue && (transformComponent.parent == null || transformComponent.parent.gameObject.activeInHierarchy);
 		public string tag { get; set; } = "Untagged";
 		public int layer { get; set; }
-		public Scene scene => new Scene(sceneName);
 
 		internal bool InScene => !isAsset && !destroyed;
 
@@ -177,7 +159,6 @@ namespace UnityEngine
 
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
 		public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && !IsNull(c));
-		public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
 		public T[] GetComponents<T>() => components.Where(c => c is T && !IsNull(c)).Cast<T>().ToArray();
 		public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
 		public T GetComponentInChildren<T>(bool includeInactive) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
@@ -222,39 +203,8 @@ namespace UnityEngine
 			return default;
 		}
 
-		public T[] GetComponentsInParent<T>()
-		{
-			var found = new List<T>();
-			for (Transform t = transform; t != null; t = t.parent)
-			{
-				found.AddRange(t.gameObject.GetComponents<T>());
-			}
-			return found.ToArray();
-		}
-
 		public static GameObject Find(string name) => PlayerLoop.SceneObjects.FirstOrDefault(g => g.activeInHierarchy && g.name == name);
 		public static GameObject FindGameObjectWithTag(string tag) => PlayerLoop.SceneObjects.FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
-		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-		public static GameObject[] FindGameObjectsWithTag(string tag) => PlayerLoop.SceneObjects.Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
-
-		public void SendMessage(string methodName) => SendMessage(methodName, null);
-
-		public void SendMessage(string methodName, object value)
-		{
-			foreach (Component c in components.ToArray())
-			{
-				if (c is MonoBehaviour mb)
-				{
-					PlayerLoop.Call(mb, methodName, value);
-				}
-			}
-		}
-	}
-
-	public partial struct Scene
-	{
-		public Scene(string name) { this.name = name; }
-		public string name { get; }
 	}
 
 	public partial class Component : Object
@@ -279,7 +229,6 @@ namespace UnityEngine
 		public bool CompareTag(string tag) => gameObjectRef.CompareTag(tag);
 		public T GetComponent<T>() => gameObjectRef.GetComponent<T>();
 		public Component GetComponent(Type type) => gameObjectRef.GetComponent(type);
-		public bool TryGetComponent<T>(out T component) => gameObjectRef.TryGetComponent(out component);
 		public T[] GetComponents<T>() => gameObjectRef.GetComponents<T>();
 		public T GetComponentInChildren<T>() => gameObjectRef.GetComponentInChildren<T>();
 		public T GetComponentInChildren<T>(bool includeInactive) => gameObjectRef.GetComponentInChildren<T>(includeInactive);
@@ -287,9 +236,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => gameObjectRef.GetComponentsInChildren<T>(includeInactive);
 		public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) => gameObjectRef.GetComponentsInChildren(includeInactive, result);
 		public T GetComponentInParent<T>() => gameObjectRef.GetComponentInParent<T>();
-		public T[] GetComponentsInParent<T>() => gameObjectRef.GetComponentsInParent<T>();
-		public void SendMessage(string methodName) => gameObjectRef.SendMessage(methodName);
-		public void SendMessage(string methodName, object value) => gameObjectRef.SendMessage(methodName, value);
 	}
 
 	public partial class Behaviour : Component
@@ -363,28 +309,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void Invoke(string methodName, float time) => StartCoroutine(InvokeRoutine(methodName, time, -1f));
-		public void InvokeRepeating(string methodName, float time, float repeatRate) => StartCoroutine(InvokeRoutine(methodName, time, repeatRate));
-
-		public void CancelInvoke() => StopCoroutine("InvokeRoutine");
-
-		public bool IsInvoking() => coroutines.Any(c => c.Root != null && c.Root.GetType().Name.Contains("<InvokeRoutine>"));
-
-		private IEnumerator InvokeRoutine(string methodName, float time, float repeatRate)
-		{
-			yield return new WaitForSeconds(time);
-			do
-			{
-				PlayerLoop.Call(this, methodName, null);
-				if (repeatRate >= 0f)
-				{
-					yield return new WaitForSeconds(repeatRate);
-				}
-			}
-			while (repeatRate >= 0f);
-		}
-
-		public static void print(object message) => Debug.Log(message);
 	}
 
 	public partial class ScriptableObject : Object

@@ -60,7 +60,8 @@ namespace UnityEngine
 		public bool isKinematic { get; set; }
 		public RigidbodyConstraints constraints { get; set; }
 		public Vector3 centerOfMass { get; set; }
-		public float maxAngularVelocity { get; set; } = 7f;
+
+		private const float MaxAngularVelocity = 7f;
 
 		public Vector3 position
 		{
@@ -107,8 +108,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void AddRelativeForce(Vector3 f, ForceMode mode = ForceMode.Force) => AddForce(transform.TransformDirection(f), mode);
-
 		public void AddForceAtPosition(Vector3 f, Vector3 point, ForceMode mode = ForceMode.Force)
 		{
 			AddForce(f, mode);
@@ -145,8 +144,6 @@ namespace UnityEngine
 		public void MovePosition(Vector3 target) => transform.position = target;
 		public void MoveRotation(Quaternion target) => transform.rotation = target;
 		public Vector3 GetPointVelocity(Vector3 point) => velocity + Vector3.Cross(angularVelocity, point - worldCenterOfMass);
-		public void Sleep() { velocity = Vector3.zero; angularVelocity = Vector3.zero; }
-		public void WakeUp() { }
 
 		internal void Integrate(float dt)
 		{
@@ -157,7 +154,7 @@ namespace UnityEngine
 			}
 			Vector3 acceleration = force / mass + (useGravity ? Physics.gravity : Vector3.zero);
 			velocity = (velocity + acceleration * dt) * Mathf.Clamp01(1f - drag * dt);
-			angularVelocity = Vector3.ClampMagnitude((angularVelocity + torque * dt) * Mathf.Clamp01(1f - angularDrag * dt), maxAngularVelocity);
+			angularVelocity = Vector3.ClampMagnitude((angularVelocity + torque * dt) * Mathf.Clamp01(1f - angularDrag * dt), MaxAngularVelocity);
 			force = torque = Vector3.zero;
 
 			Vector3 v = velocity;

@@ -89,7 +89,6 @@ namespace UnityEngine
 			ForEachActive(b => Call(b, "Update", null));
 			ResumeCoroutines(Phase.Update);
 			ForEachActive(b => Call(b, "LateUpdate", null));
-			ResumeCoroutines(Phase.EndOfFrame);
 			ProcessDestroys();
 		}
 
@@ -324,8 +323,7 @@ namespace UnityEngine
 		internal enum Phase
 		{
 			Fixed,
-			Update,
-			EndOfFrame
+			Update
 		}
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
@@ -532,24 +530,6 @@ namespace UnityEngine
 	{
 	}
 
-	public sealed class WaitForEndOfFrame : YieldInstruction
-	{
-	}
-
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		private readonly Func<bool> predicate;
-		public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-		public override bool keepWaiting => !predicate();
-	}
-
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		private readonly Func<bool> predicate;
-		public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-		public override bool keepWaiting => predicate();
-	}
-
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal readonly MonoBehaviour Owner;
@@ -596,8 +576,6 @@ namespace UnityEngine
 			{
 				case WaitForFixedUpdate _:
 					return phase == PlayerLoop.Phase.Fixed;
-				case WaitForEndOfFrame _:
-					return phase == PlayerLoop.Phase.EndOfFrame;
 				case WaitForSeconds _:
 					return phase == PlayerLoop.Phase.Update && Time.time >= resumeAt - 1e-5f;
 				case WaitForSecondsRealtime _:

@@ -17,9 +17,6 @@ namespace UnityEngine
 		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; private set; }
 		public static float realtimeSinceStartup => unscaledTime;
-		public static float timeSinceLevelLoad => time;
-		public static float smoothDeltaTime => deltaTime;
-		public static float maximumDeltaTime { get; set; } = 0.3333333f;
 
 		private static float frameTime;
 		private static float frameDeltaTime;
@@ -59,11 +56,8 @@ namespace UnityEngine
 
 	public static partial class Debug
 	{
-		public static bool isDebugBuild => true;
-
 		public static void Log(object message) => Console.Out.WriteLine(message);
 		public static void Log(object message, Object context) => Log(message);
-		public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
 		public static void LogWarning(object message) => Console.Out.WriteLine("Warning: " + message);
 		public static void LogWarning(object message, Object context) => LogWarning(message);
 		public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
@@ -98,11 +92,8 @@ namespace UnityEngine
 		/// <summary>The runtime platform; the host sets it from its --platform option.</summary>
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.WindowsPlayer;
 		public static bool isEditor => platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.LinuxEditor;
-		public static bool isMobilePlatform => platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
 		public static bool isPlaying => true;
 		public static int targetFrameRate { get; set; } = -1;
-		public static string version => "1.9";
-		public static string persistentDataPath => Path.GetDirectoryName(PlayerPrefs.FilePath);
 		public static event Action quitting;
 
 		public static void OpenURL(string url) => Debug.Log("Open URL: " + url);
@@ -126,14 +117,12 @@ namespace UnityEngine
 		public static int width { get; private set; } = 1920;
 		public static int height { get; private set; } = 1080;
 		public static float dpi => 96f;
-		public static bool fullScreen { get; set; } = true;
 		public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
 
 		public static void SetResolution(int newWidth, int newHeight, bool full)
 		{
 			width = newWidth;
 			height = newHeight;
-			fullScreen = full;
 		}
 	}
 
@@ -211,8 +200,6 @@ namespace UnityEngine
 		public TooltipAttribute(string tooltip) { this.tooltip = tooltip; }
 	}
 
-	public class TextAreaAttribute : PropertyAttribute { }
-
 	[AttributeUsage(AttributeTargets.Class)]
 	public class CreateAssetMenuAttribute : Attribute
 	{
@@ -244,6 +231,4 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class)]
 	public class DisallowMultipleComponent : Attribute { }
 
-	[AttributeUsage(AttributeTargets.Class)]
-	public class ExecuteInEditMode : Attribute { }
 }

@@ -25,7 +25,6 @@ namespace UnityEngine
 			set => SetParent(value, true);
 		}
 
-		public Transform root => parentTransform == null ? this : parentTransform.root;
 		public int childCount => children.Count;
 
 		public Vector3 position
@@ -112,28 +111,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void SetAsFirstSibling() => SetSiblingIndex(0);
-		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-		public void DetachChildren()
-		{
-			foreach (Transform child in children.ToArray())
-			{
-				child.SetParent(null, true);
-			}
-		}
-
-		public bool IsChildOf(Transform other)
-		{
-			for (Transform t = this; t != null; t = t.parentTransform)
-			{
-				if (t == other)
-				{
-					return true;
-				}
-			}
-			return false;
-		}
 
 		public Transform Find(string path)
 		{
@@ -160,11 +137,6 @@ namespace UnityEngine
 
 		public Vector3 TransformDirection(Vector3 d) => rotation * d;
 		public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-		public Vector3 TransformVector(Vector3 v) => rotation * Vector3.Scale(lossyScale, v);
-		public Vector3 InverseTransformVector(Vector3 v) => InverseTransformPoint(position + v);
-
-		public void Translate(Vector3 translation) => Translate(translation, Space.Self);
-		public void Translate(Vector3 translation, Space relativeTo) => position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
 
 		public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
 
