@@ -54,7 +54,7 @@ namespace Host
 			var menuCamera = new GameObject("MenuCamera", typeof(Camera), typeof(MenuCameraController));
 			menuCamera.tag = "MainCamera";
 
-			var canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas), typeof(CanvasScaler), typeof(CanvasGroup), typeof(UI));
+			var canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas), typeof(CanvasGroup), typeof(UI));
 			foreach (Type screen in screens)
 			{
 				SceneWiring.Child(canvas, screen.Name, screen);

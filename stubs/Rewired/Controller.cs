@@ -63,9 +63,6 @@ namespace Rewired
 			}
 		}
 
-		/// <summary>The value the host last set for an action.</summary>
-		public float GetActionValue(int actionId) => Read(live, actionId);
-
 		/// <summary>The action's value in the current frame, or in the frame before.</summary>
 		internal float GetValue(int actionId, bool previousFrame)
 		{

@@ -102,29 +102,6 @@ namespace Rewired
 				return joystick;
 			}
 
-			/// <summary>Simulates unplugging a gamepad: it leaves its player, and disconnection is reported before and after.</summary>
-			public void DisconnectJoystick(Joystick joystick)
-			{
-				if (joystick == null || !joysticks.Contains(joystick))
-				{
-					return;
-				}
-				RaisePreDisconnect(joystick);
-				joystick.StopVibration();
-				joystick.ReleaseAll();
-				foreach (Player player in players.AllPlayers)
-				{
-					player.controllers.RemoveController(joystick);
-				}
-				joysticks.Remove(joystick);
-				joystick.isConnected = false;
-				if (lastActive == joystick)
-				{
-					lastActive = null;
-				}
-				RaiseDisconnected(joystick);
-			}
-
 			internal void SetLastActive(Controller controller)
 			{
 				if (lastActive == controller)

@@ -16,8 +16,6 @@ public class GameServices
 	private readonly Dictionary<string, float> highscores = new Dictionary<string, float>();
 	private readonly HashSet<Achievement> unlocked = new HashSet<Achievement>();
 
-	public IReadOnlyCollection<Achievement> UnlockedAchievements => unlocked;
-
 	/// <summary>Asks the platform to sign the player in; the stand-in platform is not there, so the player stays signed out.</summary>
 	public void Authenticate()
 	{

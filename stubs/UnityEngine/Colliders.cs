@@ -184,7 +184,6 @@ namespace UnityEngine
 	public partial class MeshCollider : Collider
 	{
 		public Mesh sharedMesh { get; set; }
-		public bool convex { get; set; }
 
 		internal override bool TryGetLocalBox(out Vector3 boxCenter, out Vector3 boxSize)
 		{

@@ -34,11 +34,8 @@ namespace UnityEngine
 		public ContactPoint[] contacts { get; }
 		public Vector3 relativeVelocity { get; }
 		public Vector3 impulse { get; }
-		public int contactCount => contacts.Length;
 		public GameObject gameObject => collider != null ? collider.gameObject : null;
 		public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
 		public Transform transform => collider != null ? collider.transform : null;
-
-		public ContactPoint GetContact(int index) => contacts[index];
 	}
 }

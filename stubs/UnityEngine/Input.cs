@@ -44,8 +44,6 @@ namespace UnityEngine
 
 		public static void SetMouseButton(int button, bool pressed) => SetKey(KeyCode.Mouse0 + button, pressed);
 
-		public static void SetMousePosition(Vector3 position) => mousePosition = position;
-
 		/// <summary>Releases everything (tests).</summary>
 		public static void Reset()
 		{
@@ -57,9 +55,7 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key) => keys.TryGetValue(key, out KeyState s) && s.downFrame == Time.frameCount;
 		public static bool GetKeyUp(KeyCode key) => keys.TryGetValue(key, out KeyState s) && s.upFrame == Time.frameCount;
 
-		public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
 		public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
-		public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
 
 		public static bool anyKey
 		{

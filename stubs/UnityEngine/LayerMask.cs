@@ -44,8 +44,6 @@ namespace UnityEngine
 			return -1;
 		}
 
-		public static string LayerToName(int layer) => layerNames.TryGetValue(layer, out string layerName) ? layerName : "";
-
 		public static int GetMask(params string[] layerNames)
 		{
 			int mask = 0;
@@ -59,8 +57,5 @@ namespace UnityEngine
 			}
 			return mask;
 		}
-
-		/// <summary>Names a layer, as the project's tag and layer settings do (for hosts).</summary>
-		public static void SetLayerName(int layer, string layerName) => layerNames[layer] = layerName;
 	}
 }

@@ -310,7 +310,6 @@ namespace UnityEngine
 		public static float Asin(float f) => (float)Math.Asin(f);
 		public static float Atan(float f) => (float)Math.Atan(f);
 		public static float Floor(float f) => (float)Math.Floor(f);
-		public static float Ceil(float f) => (float)Math.Ceiling(f);
 		public static float Round(float f) => (float)Math.Round(f, MidpointRounding.ToEven);
 		public static int FloorToInt(float f) => (int)Math.Floor(f);
 		public static int CeilToInt(float f) => (int)Math.Ceiling(f);
@@ -351,9 +350,7 @@ namespace UnityEngine
 		public static Color clear => new Color(0, 0, 0, 0);
 		public static Color red => new Color(1, 0, 0, 1);
 		public static Color green => new Color(0, 1, 0, 1);
-		public static Color blue => new Color(0, 0, 1, 1);
 		public static Color yellow => new Color(1, 0.92f, 0.016f, 1);
-		public static Color grey => new Color(0.5f, 0.5f, 0.5f, 1);
 		public static Color magenta => new Color(1, 0, 1, 1);
 
 		public static Color Lerp(Color a, Color b, float t)

@@ -19,8 +19,6 @@ namespace UnityEngine
 			set => objectName = value;
 		}
 
-		public int GetInstanceID() => instanceId;
-
 		public override string ToString() => $"{name} ({GetType().Name})";
 		public override bool Equals(object other) => other is Object o ? this == o : other == null && IsNull(this);
 		public override int GetHashCode() => instanceId;
@@ -45,7 +43,6 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj) => PlayerLoop.ScheduleDestroy(obj, 0f);
 		public static void Destroy(Object obj, float delay) => PlayerLoop.ScheduleDestroy(obj, delay);
-		public static void DestroyImmediate(Object obj) => PlayerLoop.DestroyNow(obj);
 		public static void DontDestroyOnLoad(Object obj) { }
 
 		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
@@ -308,7 +305,6 @@ namespace UnityEngine
 				c.Stop();
 			}
 		}
-
 	}
 
 	public partial class ScriptableObject : Object

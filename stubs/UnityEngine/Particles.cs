@@ -47,10 +47,6 @@ namespace UnityEngine
 
 		public bool isPlaying => playing && (loop || Time.time - playStart < duration + startLifetime.constant);
 		public bool isStopped => !isPlaying;
-		public bool isEmitting => isPlaying;
-
-		/// <summary>Particles emitted since the last Clear (they are not simulated further).</summary>
-		public int particleCount => emitted;
 
 		private void Awake()
 		{
@@ -172,10 +168,8 @@ namespace UnityEngine
 
 			public bool enabled { get => system.emissionEnabled; set => system.emissionEnabled = value; }
 			public MinMaxCurve rateOverTime { get => system.rateOverTime; set => system.rateOverTime = value; }
-			public int burstCount => system.bursts.Length;
 
 			public void SetBursts(Burst[] bursts) => system.bursts = (Burst[])bursts.Clone();
-			public Burst GetBurst(int index) => system.bursts[index];
 		}
 
 		public partial struct ShapeModule

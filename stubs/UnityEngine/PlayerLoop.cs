@@ -596,6 +596,5 @@ namespace UnityEngine
 	{
 		public bool isDone { get; internal set; } = true;
 		public float progress => isDone ? 1f : 0f;
-		public bool allowSceneActivation { get; set; } = true;
 	}
 }

@@ -38,7 +38,6 @@ namespace UnityEngine
 		public static int graphicsShaderLevel { get; set; } = 50;
 		public static bool supportsComputeShaders { get; set; } = true;
 		public static int systemMemorySize { get; set; } = 8192;
-		public static string deviceModel { get; set; } = "Simulated PC";
 	}
 
 	namespace Rendering

@@ -106,7 +106,6 @@ namespace UnityEngine
 	{
 		/// <summary>How long the trail's points live, in seconds.</summary>
 		public float time { get; set; } = 5f;
-		public bool emitting { get; set; } = true;
 
 		public void Clear() { }
 	}

@@ -165,7 +165,6 @@ namespace UnityEngine
 		public static void SetFloat(string key, float value) => Values[key] = JsonSerializer.SerializeToElement(value);
 		public static void SetString(string key, string value) => Values[key] = JsonSerializer.SerializeToElement(value);
 		public static void DeleteKey(string key) => Values.Remove(key);
-		public static void DeleteAll() => Values.Clear();
 
 		public static void Save()
 		{
@@ -230,5 +229,4 @@ namespace UnityEngine
 
 	[AttributeUsage(AttributeTargets.Class)]
 	public class DisallowMultipleComponent : Attribute { }
-
 }

@@ -7,8 +7,6 @@ public class VehicleDamage : MonoBehaviour
 {
 	private readonly List<Transform> displaceParts = new List<Transform>();
 
-	public IReadOnlyList<Transform> DisplaceParts => displaceParts;
-
 	/// <summary>Meshes are not deformed, so there is nothing to prepare.</summary>
 	public void InitializeDeformParts()
 	{

@@ -77,6 +77,5 @@ namespace UnityEngine.EventSystems
 		public GameObject pointerEnter { get; set; }
 		public GameObject pointerPress { get; set; }
 		public GameObject rawPointerPress { get; set; }
-		public GameObject pointerDrag { get; set; }
 	}
 }

@@ -64,9 +64,6 @@ namespace UnityEngine.EventSystems
 		public BaseInputModule currentInputModule => activeModule;
 		public bool alreadySelecting { get; private set; }
 
-		/// <summary>No pointer device is simulated, so the pointer is never over a UI object.</summary>
-		public bool IsPointerOverGameObject() => false;
-
 		public void SetSelectedGameObject(GameObject selected) => SetSelectedGameObject(selected, new BaseEventData(this));
 
 		public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)

@@ -24,7 +24,5 @@ namespace UnityEngine.EventSystems
 		}
 
 		public virtual bool IsActive() => isActiveAndEnabled;
-
-		public bool IsDestroyed() => this == null;
 	}
 }

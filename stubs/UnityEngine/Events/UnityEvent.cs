@@ -28,8 +28,6 @@ namespace UnityEngine.Events
 
 		/// <summary>The listeners as they are when Invoke starts: adding or removing during a call affects the next Invoke.</summary>
 		protected Delegate[] Calls => calls.ToArray();
-
-		public void RemoveAllListeners() => calls.Clear();
 	}
 
 	[Serializable]

@@ -39,21 +39,6 @@ namespace UnityEngine
 				anchoredPosition = min + new Vector2(sizeDelta.x * pivot.x, sizeDelta.y * pivot.y);
 			}
 		}
-
-		public void SetSizeWithCurrentAnchors(Axis axis, float size)
-		{
-			sizeDelta = axis == Axis.Horizontal ? new Vector2(size, sizeDelta.y) : new Vector2(sizeDelta.x, size);
-		}
-
-		/// <summary>Fills four corners in world space: bottom-left, top-left, top-right, bottom-right.</summary>
-		public void GetWorldCorners(Vector3[] fourCornersArray)
-		{
-			Rect r = rect;
-			fourCornersArray[0] = TransformPoint(new Vector3(r.xMin, r.yMin, 0f));
-			fourCornersArray[1] = TransformPoint(new Vector3(r.xMin, r.yMax, 0f));
-			fourCornersArray[2] = TransformPoint(new Vector3(r.xMax, r.yMax, 0f));
-			fourCornersArray[3] = TransformPoint(new Vector3(r.xMax, r.yMin, 0f));
-		}
 	}
 
 	/// <summary>Screen points of UI elements: with no camera (a screen-space overlay canvas) world and screen coincide.</summary>

@@ -63,8 +63,6 @@ namespace UnityEngine.UI
 			}
 		}
 
-		public virtual void StopMovement() => velocity = Vector2.zero;
-
 		private float GetNormalized(int axis)
 		{
 			if (m_Content == null)

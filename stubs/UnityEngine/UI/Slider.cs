@@ -91,8 +91,6 @@ namespace UnityEngine.UI
 			set => this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value);
 		}
 
-		public virtual void SetValueWithoutNotify(float input) => Set(input, false);
-
 		public override void OnMove(AxisEventData eventData)
 		{
 			if (!IsActive() || !IsInteractable())

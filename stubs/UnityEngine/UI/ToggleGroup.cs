@@ -51,26 +51,6 @@ namespace UnityEngine.UI
 
 		public bool AnyTogglesOn() => toggles.Any(t => t != null && t.isOn);
 
-		public IEnumerable<Toggle> ActiveToggles() => toggles.Where(t => t != null && t.isOn);
-
-		public void SetAllTogglesOff(bool sendCallback = true)
-		{
-			bool allowed = m_AllowSwitchOff;
-			m_AllowSwitchOff = true;
-			foreach (Toggle toggle in toggles.ToArray())
-			{
-				if (sendCallback)
-				{
-					toggle.isOn = false;
-				}
-				else
-				{
-					toggle.SetIsOnWithoutNotify(false);
-				}
-			}
-			m_AllowSwitchOff = allowed;
-		}
-
 		internal bool IsOnlyToggleOn(Toggle toggle) => toggle.isOn && toggles.All(t => t == toggle || t == null || !t.isOn);
 
 		protected override void Start()

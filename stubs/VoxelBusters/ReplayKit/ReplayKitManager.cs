@@ -15,8 +15,6 @@ namespace VoxelBusters.ReplayKit
 		public static event InitialiseCompleteCallback DidInitialise;
 		public static event RecordingStateChangeCallback DidRecordingStateChange;
 
-		public static bool IsRecordingAPIAvailable() => false;
-
 		public static void Initialise()
 		{
 			Debug.Log("ReplayKit: " + NotAvailable);
