@@ -76,6 +76,7 @@ namespace Host
 
 			SceneWiring.Set(entry, "vehicleSelection", PlayerLoop.BuildAsset(() => new GameObject("VehicleSelection").AddComponent<VehicleSelection>()));
 			SceneWiring.Set(managers.GetComponent<CameraManager>(), "menuCamera", menuCamera.GetComponent<MenuCameraController>());
+			SceneWiring.Set(managers.GetComponent<CameraManager>(), "gameCameraPrefab", PlayerLoop.BuildAsset(GameCamera));
 			foreach (BaseBriefingState briefing in machine.GetComponentsInChildren<BaseBriefingState>(true))
 			{
 				SceneWiring.Set(briefing, "briefingUI", briefing is TimedBriefingState
@@ -91,6 +92,18 @@ namespace Host
 			{
 				screen.gameObject.SetActive(false);
 			}
+		}
+
+		/// <summary>The game camera prefab: the camera that follows a car, with its listener, shake and effects.</summary>
+		private static CameraController GameCamera()
+		{
+			var camera = new GameObject("GameCamera", typeof(Camera), typeof(CameraController), typeof(RektFMODListener), typeof(CameraShake));
+			var controller = camera.GetComponent<CameraController>();
+			SceneWiring.Set(controller, "cam", camera.GetComponent<Camera>());
+			SceneWiring.Set(controller, "boostLines", SceneWiring.Child<MeshRenderer>(camera, "BoostLines"));
+			SceneWiring.Set(controller, "speedWaves", SceneWiring.Child<MeshRenderer>(camera, "SpeedWaves"));
+			SceneWiring.FillAll(new[] { camera });
+			return controller;
 		}
 
 		/// <summary>

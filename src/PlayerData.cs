@@ -311,7 +311,7 @@ public static class PlayerData
 	// Modes and levels
 
 	public static ModeName SelectedMode { get { return (ModeName)GetInt("selectedMode", 0); } set { SetInt("selectedMode", (int)value); } }
-	public static LevelName SelectedLevel { get { return (LevelName)GetInt("selectedLevel", (int)LevelName.SkatePark); } set { SetInt("selectedLevel", (int)value); } }
+	public static LevelName SelectedLevel { get { return (LevelName)GetInt("selectedLevel", (int)LevelName.StuntArena); } set { SetInt("selectedLevel", (int)value); } }
 	public static int PlayerCount { get { return GetInt("playerCount", 2); } set { SetInt("playerCount", value); } }
 	public static MultiplayerModeName MultiplayerSelectedMode { get { return (MultiplayerModeName)GetInt("multiplayerSelectedMode", 0); } set { SetInt("multiplayerSelectedMode", (int)value); } }
 	public static int MultiplayerTimeLimit { get { return GetInt("multiplayerTimeLimit", 3); } set { SetInt("multiplayerTimeLimit", value); } }
