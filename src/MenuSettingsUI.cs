@@ -167,7 +167,7 @@ public class MenuSettingsUI : BaseAudioSettingsUI
 			{
 				CloudSyncService.Instance.Initialise(delegate(bool success)
 				{
-					PlayerData.CloudServicesAuthFailed = success;
+					PlayerData.CloudServicesAuthFailed = !success;
 				});
 			}
 		}
