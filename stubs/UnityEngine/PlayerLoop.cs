@@ -506,14 +506,6 @@ namespace UnityEngine
 	{
 	}
 
-	public abstract class CustomYieldInstruction : IEnumerator
-	{
-		public abstract bool keepWaiting { get; }
-		public object Current => null;
-		public bool MoveNext() => keepWaiting;
-		public void Reset() { }
-	}
-
 	public sealed class WaitForSeconds : YieldInstruction
 	{
 		internal readonly float seconds;
@@ -584,8 +576,6 @@ namespace UnityEngine
 					return phase == PlayerLoop.Phase.Update && other.Done;
 				case AsyncOperation operation:
 					return phase == PlayerLoop.Phase.Update && operation.isDone;
-				case CustomYieldInstruction custom:
-					return phase == PlayerLoop.Phase.Update && !custom.keepWaiting;
 				default:
 					return phase == PlayerLoop.Phase.Update && Time.frameCount >= resumeFrame;
 			}
