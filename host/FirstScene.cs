@@ -88,6 +88,10 @@ namespace Host
 			SceneWiring.FillAll(roots);
 			SceneWiring.ApplyData(roots);
 			WireMenu(canvas.GetComponentInChildren<MenuUI>(true));
+			ControlUI controls = canvas.GetComponentInChildren<ControlUI>(true);
+			HudUI hud = canvas.GetComponentInChildren<HudUI>(true);
+			SceneWiring.Set(hud, "challengeTexts", Enumerable.Range(0, 3).Select(i => SceneWiring.Child<Text>(hud.gameObject, "challengeText" + i)).ToArray());
+			SceneWiring.Set(controls, "buttons", new[] { "left", "right", "brake" }.Select(name => SceneWiring.Child(controls.gameObject, name)).ToArray());
 			foreach (GuiState screen in roots.SelectMany(root => root.GetComponentsInChildren<GuiState>(true)))
 			{
 				screen.gameObject.SetActive(false);

@@ -87,6 +87,12 @@ namespace Host
 					}
 				}
 			}
+			foreach (VehicleParent car in UnityEngine.Object.FindObjectsOfType<VehicleParent>())
+			{
+				Vector3 position = car.transform.position;
+				output.AppendLine(string.Format(CultureInfo.InvariantCulture, "[Car {0}] position: {1:0.0} {2:0.0} {3:0.0}  speed: {4:0.0}",
+					car.PlayerID, position.x, position.y, position.z, car.GetSpeed()));
+			}
 			return output.ToString();
 		}
 
