@@ -15,10 +15,14 @@ namespace Host
 			Resources.RegisterPrefab("CarArt/Brakes", () => MeshObject("Brakes"));
 			Resources.RegisterPrefab("CarArt/Collision", () =>
 			{
+				// The car's shape in four boxes: the wheels (radius 0.5 around the car's origin) carry the bottom 0.2 m clear.
 				var collision = new GameObject("Collision");
-				foreach (string part in new[] { "rear", "under", "front", "mid" })
+				var parts = new[] { ("rear", 0.1f, -1.6f, 0.6f, 0.8f), ("under", -0.25f, 0f, 0.1f, 3.6f), ("front", 0.1f, 1.6f, 0.6f, 0.8f), ("mid", 0.25f, 0f, 0.9f, 2.4f) };
+				foreach (var (part, y, z, height, length) in parts)
 				{
-					MeshObject(part).transform.SetParent(collision.transform, false);
+					GameObject mesh = MeshObject(part);
+					mesh.GetComponent<MeshFilter>().sharedMesh.bounds = new Bounds(new Vector3(0f, y, z), new Vector3(1.8f, height, length));
+					mesh.transform.SetParent(collision.transform, false);
 				}
 				return collision;
 			});
@@ -56,8 +60,12 @@ namespace Host
 			{
 				GameObject suspension = SceneWiring.Child(car, "suspension" + names[i], typeof(Suspension));
 				suspension.transform.localPosition = positions[i];
-				GameObject wheel = SceneWiring.Child(suspension, "Wheel", typeof(Wheel), typeof(TireMarkCreate));
+				GameObject wheel = SceneWiring.Child(suspension, "Wheel", typeof(Wheel), typeof(TireMarkCreate), typeof(SphereCollider));
+				wheel.layer = LayerMask.NameToLayer("Wheels");
+				wheel.GetComponent<SphereCollider>().isTrigger = true;
 				vp.Wheels[i] = wheel.GetComponent<Wheel>();
+				vp.Wheels[i].suspensionParent = suspension.GetComponent<Suspension>();
+				vp.Wheels[i].suspensionParent.wheel = vp.Wheels[i];
 				GameObject mesh = MeshObject("WheelMesh");
 				mesh.transform.SetParent(wheel.transform, false);
 				wheelRenderers[i] = mesh.GetComponent<MeshRenderer>();
@@ -88,7 +96,10 @@ namespace Host
 			SceneWiring.Set(changer, "wheelRenderer", wheelRenderers);
 			foreach (string collider in new[] { "colRear", "colUnder", "colFront", "colMid" })
 			{
-				SceneWiring.Set(changer, collider, SceneWiring.Child<MeshCollider>(car, collider));
+				MeshCollider part = SceneWiring.Child<MeshCollider>(car, collider);
+				part.gameObject.tag = "Car";
+				part.gameObject.layer = LayerMask.NameToLayer("Vehicles");
+				SceneWiring.Set(changer, collider, part);
 			}
 			GameObject lightTrail = SceneWiring.Child(car, "LightTrailTemplate");
 			SceneWiring.Child(lightTrail, "Trail", typeof(TrailRenderer));

@@ -101,9 +101,10 @@ namespace Host
 		/// <summary>The game camera prefab: the camera that follows a car, with its listener, shake and effects.</summary>
 		private static CameraController GameCamera()
 		{
-			var camera = new GameObject("GameCamera", typeof(Camera), typeof(CameraController), typeof(RektFMODListener), typeof(CameraShake));
+			// The controller moves the root; the shake offsets the view inside it.
+			var camera = new GameObject("GameCamera", typeof(CameraController), typeof(RektFMODListener));
 			var controller = camera.GetComponent<CameraController>();
-			SceneWiring.Set(controller, "cam", camera.GetComponent<Camera>());
+			SceneWiring.Set(controller, "cam", SceneWiring.Child(camera, "View", typeof(Camera), typeof(CameraShake)).GetComponent<Camera>());
 			SceneWiring.Set(controller, "boostLines", SceneWiring.Child<MeshRenderer>(camera, "BoostLines"));
 			SceneWiring.Set(controller, "speedWaves", SceneWiring.Child<MeshRenderer>(camera, "SpeedWaves"));
 			SceneWiring.FillAll(new[] { camera });

@@ -43,7 +43,7 @@ namespace Host
 					Hold(words[1], 1f, 0f, Player(words, 2));
 					return null;
 				case "hold":
-					Hold(words[1], Number(words[2]), Number(words[3]), Player(words, 4));
+					Hold(words[1], words[2], Number(words[3]), Player(words, 4));
 					return null;
 				case "move":
 					Move(words[1]);
@@ -93,21 +93,45 @@ namespace Host
 				output.AppendLine(string.Format(CultureInfo.InvariantCulture, "[Car {0}] position: {1:0.0} {2:0.0} {3:0.0}  speed: {4:0.0}",
 					car.PlayerID, position.x, position.y, position.z, car.GetSpeed()));
 			}
+			foreach (CameraController camera in UnityEngine.Object.FindObjectsOfType<CameraController>())
+			{
+				string shown = string.Join(" ", camera.GetComponentsInChildren<Transform>().Where(t => t.name.EndsWith("Text")).Select(t => t.name));
+				if (shown.Length > 0)
+				{
+					output.AppendLine("[" + camera.name + "] shows: " + shown);
+				}
+			}
+			foreach (Joystick pad in ReInput.controllers.Joysticks.Where(pad => pad.vibrationLeftMotor > 0f || pad.vibrationRightMotor > 0f))
+			{
+				output.AppendLine(string.Format(CultureInfo.InvariantCulture, "[{0}] vibration: {1:0.00} {2:0.00}", pad.name, pad.vibrationLeftMotor, pad.vibrationRightMotor));
+			}
 			return output.ToString();
 		}
 
 		/// <summary>Sets an action on the player's device for the given time (a press lasts one frame), then releases it.</summary>
-		public void Hold(string action, float value, float seconds, int player)
+		public void Hold(string action, float value, float seconds, int player) =>
+			Hold(action, value.ToString(CultureInfo.InvariantCulture), seconds, player);
+
+		/// <summary>Holds several actions at once: "Accelerate,Steer" with "1,-1" (the last value serves the rest).</summary>
+		private void Hold(string actions, string values, float seconds, int player)
 		{
 			Controller controller = DeviceOf(player);
-			int id = ReInput.mapping.GetAction(action).id;
-			controller.SetActionValue(id, value);
+			string[] names = actions.Split(',');
+			string[] numbers = values.Split(',');
+			int[] ids = names.Select(name => ReInput.mapping.GetAction(name).id).ToArray();
+			for (int i = 0; i < ids.Length; i++)
+			{
+				controller.SetActionValue(ids[i], Number(numbers[Math.Min(i, numbers.Length - 1)]));
+			}
 			PlayerLoop.Frame();
 			if (seconds > 0f)
 			{
 				PlayerLoop.Run(seconds);
 			}
-			controller.SetActionValue(id, 0f);
+			foreach (int id in ids)
+			{
+				controller.SetActionValue(id, 0f);
+			}
 			PlayerLoop.Frame();
 		}
 

@@ -4,11 +4,19 @@ namespace Host
 {
 	/// <summary>
 	/// The level's flat ground at height 0, standing in for the engine's collisions: it holds the cars on it and
-	/// gives their wheels contact while they touch it upright.
+	/// gives their wheels contact while they touch it upright. A car lying on its roof or side stops sliding and
+	/// turning. Its collider (the ground's top at 0) gives the contacts that the engine reports.
 	/// </summary>
 	public class Ground : MonoBehaviour
 	{
 		private const float CarHalfHeight = 0.5f;
+
+		private void Awake()
+		{
+			var box = gameObject.AddComponent<BoxCollider>();
+			box.center = new Vector3(0f, -0.5f, 0f);
+			box.size = new Vector3(10000f, 1f, 10000f);
+		}
 
 		private void FixedUpdate()
 		{
@@ -24,6 +32,11 @@ namespace Host
 					body.velocity = new Vector3(velocity.x, Mathf.Max(0f, velocity.y), velocity.z);
 				}
 				bool upright = Vector3.Dot(car.transform.up, Vector3.up) > 0.5f;
+				if (touching && !upright && !body.isKinematic)
+				{
+					body.velocity = Vector3.MoveTowards(body.velocity, Vector3.zero, 10f * Time.fixedDeltaTime);
+					body.angularVelocity = Vector3.zero;
+				}
 				foreach (Wheel wheel in car.Wheels)
 				{
 					if (touching && upright)

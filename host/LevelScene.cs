@@ -21,6 +21,18 @@ namespace Host
 			Point(level, "CameraMenuCar", new Vector3(0f, 2f, 8f), 180f);
 			Point(level, "CameraMenuWheels", new Vector3(2f, 1f, 4f), 210f);
 
+			// A jump pad ahead of the game spawn, and a rail 2 m up, straight ahead beyond where the pad's jumps come down
+			GameObject pad = SceneWiring.Child(level, "JumpPad", typeof(BoxCollider), typeof(JumpPad));
+			pad.transform.localPosition = new Vector3(0f, 0f, -6f);
+			pad.transform.localScale = new Vector3(4f, 1f, 4f);
+			pad.GetComponent<BoxCollider>().isTrigger = true;
+			GameObject rail = SceneWiring.Child(level, "Rail", typeof(BoxCollider), typeof(Rail));
+			rail.layer = LayerMask.NameToLayer("Rail");
+			rail.transform.localPosition = new Vector3(0f, 2f, 55f);
+			rail.GetComponent<BoxCollider>().size = new Vector3(0.2f, 0.2f, 40f);
+			SceneWiring.Set(rail.GetComponent<Rail>(), "myCollider", rail.GetComponent<BoxCollider>());
+			SceneWiring.Set(rail.GetComponent<Rail>(), "transforms", new[] { Point(rail, "RailStart", new Vector3(0f, 0f, -20f), 0f), Point(rail, "RailEnd", new Vector3(0f, 0f, 20f), 0f) });
+
 			var center = SceneWiring.Child<MultiplayerSpawnCenter>(level, "MultiplayerSpawnCenter");
 			center.MultiplayerSpawn = new Transform[4];
 			for (int i = 0; i < 4; i++)

@@ -1,4 +1,4 @@
-// Stand-in for the engine's physics: Rigidbody integration with gravity and forces; no collision solving.
+// Stand-in for the engine's physics: Rigidbody integration with gravity and forces, contact reports; no collision solving.
 using System;
 using System.Collections.Generic;
 
@@ -42,6 +42,7 @@ namespace UnityEngine
 					body.Integrate(dt);
 				}
 			}
+			ReportContacts();
 		}
 	}
 
@@ -141,7 +142,16 @@ namespace UnityEngine
 
 		public void AddRelativeTorque(Vector3 t, ForceMode mode = ForceMode.Force) => AddTorque(transform.TransformDirection(t), mode);
 
-		public void MovePosition(Vector3 target) => transform.position = target;
+		/// <summary>Moves the body; a kinematic body reports the move of the step as its velocity.</summary>
+		public void MovePosition(Vector3 target)
+		{
+			if (isKinematic)
+			{
+				velocity = (target - transform.position) / Time.fixedDeltaTime;
+			}
+			transform.position = target;
+		}
+
 		public void MoveRotation(Quaternion target) => transform.rotation = target;
 		public Vector3 GetPointVelocity(Vector3 point) => velocity + Vector3.Cross(angularVelocity, point - worldCenterOfMass);
 

@@ -4,12 +4,11 @@ using UnityEngine;
 
 /// <summary>
 /// Sits on the car. While no wheel is grounded it turns the car about its own axes: x from the pitch input,
-/// y from the yaw input, z from the roll input, each at the matching flipPower component × 0.2 rad/s².
+/// y from the yaw input, z from the roll input, each at the matching flipPower component in rad/s².
 /// On an axis without input, stopFlip brakes the spin, and rotationCorrection (per axis) turns the car upright.
 /// </summary>
 public class FlipControl : MonoBehaviour
 {
-	private const float TorqueScale = 0.2f;
 	private const float StopRate = 5f;
 	/// <summary>Turn rate (rad/s per radian off upright) that rotationCorrection steers toward.</summary>
 	private const float UprightRate = 3f;
@@ -37,7 +36,7 @@ public class FlipControl : MonoBehaviour
 		Vector3 input = new Vector3(vp.pitchInput, vp.yawInput, vp.rollInput);
 		Vector3 spin = car.InverseTransformDirection(rb.angularVelocity);
 		Vector3 upright = car.InverseTransformDirection(Vector3.Cross(car.up, GlobalControl.worldUpDir)) * UprightRate;
-		Vector3 acceleration = Vector3.Scale(input, flipPower) * TorqueScale;
+		Vector3 acceleration = Vector3.Scale(input, flipPower);
 		for (int axis = 0; axis < 3; axis++)
 		{
 			if (input[axis] != 0f)

@@ -4,7 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// The steer follows the car's steer input at steerRate × 10 per second. On the ground the car turns about its
-/// up axis at up to maxTurnRate (rad/s) times the steer, scaled by speed up to 5 m/s (reversing turns the other way).
+/// up axis at up to maxTurnRate (rad/s) times the steer, scaled by speed up to 5 m/s (reversing turns the other way);
+/// the handbrake lets the tail swing out, turning the car up to twice as fast.
 /// </summary>
 public class SteeringControl : MonoBehaviour
 {
@@ -34,7 +35,7 @@ public class SteeringControl : MonoBehaviour
 
 		Transform car = vp.transform;
 		float speed = Vector3.Dot(rb.velocity, car.forward);
-		float targetTurn = steer * maxTurnRate * Mathf.Clamp(speed / 5f, -1f, 1f);
+		float targetTurn = steer * maxTurnRate * Mathf.Clamp(speed / 5f, -1f, 1f) * (1f + vp.ebrakeInput);
 		float turn = Vector3.Dot(rb.angularVelocity, car.up);
 		rb.AddTorque(car.up * (targetTurn - turn) * 0.5f, ForceMode.VelocityChange);
 	}

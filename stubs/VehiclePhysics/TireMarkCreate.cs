@@ -5,5 +5,5 @@ public class TireMarkCreate : MonoBehaviour
 {
 	public bool CreateTireMarks = true;
 	/// <summary>Wheel slip (m/s) from which marks are left.</summary>
-	public float slipThreshold = 1f;
+	public float slipThreshold = 0.2f;
 }
