@@ -51,9 +51,9 @@ namespace Host
 			SceneWiring.Set(vp, "tireVibration", SceneWiring.Child<TireVibration>(car, "TireVibration"));
 			vp.CarViewpoint = SceneWiring.Child(car, "CarViewpoint").transform;
 
-			// Wheels: even indices are the front ones, odd the rear ones
-			var names = new[] { "FL", "RL", "FR", "RR" };
-			var positions = new[] { new Vector3(-0.8f, 0f, 1.3f), new Vector3(-0.8f, 0f, -1.3f), new Vector3(0.8f, 0f, 1.3f), new Vector3(0.8f, 0f, -1.3f) };
+			// Wheels: even indices are the front ones, odd the rear ones; 0 and 3 are on the left, 1 and 2 on the right
+			var names = new[] { "FL", "RR", "FR", "RL" };
+			var positions = new[] { new Vector3(-0.8f, 0f, 1.3f), new Vector3(0.8f, 0f, -1.3f), new Vector3(0.8f, 0f, 1.3f), new Vector3(-0.8f, 0f, -1.3f) };
 			vp.Wheels = new Wheel[4];
 			var wheelRenderers = new Renderer[4];
 			for (int i = 0; i < 4; i++)
@@ -70,9 +70,9 @@ namespace Host
 				mesh.transform.SetParent(wheel.transform, false);
 				wheelRenderers[i] = mesh.GetComponent<MeshRenderer>();
 			}
-			for (int i = 0; i < 4; i += 2)
+			for (int i = 0; i < 2; i++)
 			{
-				SceneWiring.Set(SceneWiring.Child<AxleFx>(car, "Axle" + i), "OppositeWheel", vp.Wheels[i + 1].transform);
+				SceneWiring.Set(SceneWiring.Child<AxleFx>(car, "Axle" + i), "OppositeWheel", vp.Wheels[i + 2].transform);
 			}
 
 			var changer = car.GetComponent<VehicleChanger>();

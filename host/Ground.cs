@@ -4,12 +4,14 @@ namespace Host
 {
 	/// <summary>
 	/// The level's flat ground at height 0, standing in for the engine's collisions: it holds the cars on it and
-	/// gives their wheels contact while they touch it upright. A car lying on its roof or side stops sliding and
+	/// gives contact to the wheels that touch it while the car is upright. A car lying on its roof or side stops sliding and
 	/// turning. Its collider (the ground's top at 0) gives the contacts that the engine reports.
 	/// </summary>
 	public class Ground : MonoBehaviour
 	{
 		private const float CarHalfHeight = 0.5f;
+		private const float WheelRadius = 0.5f;
+		private const float Margin = 0.05f;
 
 		private void Awake()
 		{
@@ -24,7 +26,7 @@ namespace Host
 			{
 				Rigidbody body = car.GetComponent<Rigidbody>();
 				Vector3 position = body.position;
-				bool touching = position.y <= CarHalfHeight + 0.05f;
+				bool touching = position.y <= CarHalfHeight + Margin;
 				if (position.y < CarHalfHeight)
 				{
 					body.position = new Vector3(position.x, CarHalfHeight, position.z);
@@ -39,9 +41,9 @@ namespace Host
 				}
 				foreach (Wheel wheel in car.Wheels)
 				{
-					if (touching && upright)
+					Vector3 point = wheel.transform.position;
+					if (upright && point.y <= WheelRadius + Margin)
 					{
-						Vector3 point = wheel.transform.position;
 						wheel.SetContact(new Vector3(point.x, 0f, point.z), Vector3.up);
 					}
 					else

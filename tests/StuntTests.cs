@@ -1,0 +1,136 @@
+using System.Globalization;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Host;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>Driving and stunts in a timed run's drive: the level's jump pad and rail, the HUD and the run's score.</summary>
+	public class StuntTests
+	{
+		private static GameHost Drive(params string[] commands)
+		{
+			GameHost host = GameStart.WithSave("{\"hasCompletedIntroduction\":1}");
+			Run(host, "click startButton", "wait 4", "click playButton", "wait 5");
+			Run(host, commands);
+			return host;
+		}
+
+		private static void Run(GameHost host, params string[] commands)
+		{
+			foreach (string command in commands)
+			{
+				host.Execute(command);
+			}
+		}
+
+		/// <summary>The car's x, y, z and speed as the screen shows them.</summary>
+		private static float[] Car(GameHost host)
+		{
+			Match car = Regex.Match(host.Screen(), @"\[Car 0\] position: (\S+) (\S+) (\S+)  speed: (\S+)");
+			return Enumerable.Range(1, 4).Select(i => float.Parse(car.Groups[i].Value, CultureInfo.InvariantCulture)).ToArray();
+		}
+
+		private static int Number(string screen, string text)
+		{
+			return int.Parse(Regex.Match(screen, text + @": ([\d,]+)").Groups[1].Value.Replace(",", ""));
+		}
+
+		[Fact]
+		public void TheCarSpeedsUpTurnsWithTheSteeringAndSlowsWithTheBrake()
+		{
+			GameHost host = Drive("hold Accelerate,Steer 1,-1 1.5");
+			float[] turned = Car(host);
+			Assert.True(turned[0] < -3f && turned[2] < -15f, "turned left off the spawn's line");
+
+			Run(host, "hold Accelerate 1 1");
+			float fast = Car(host)[3];
+			Assert.True(fast > turned[3] + 5f);
+
+			Run(host, "hold Brake 1 0.5");
+			Assert.True(Car(host)[3] < fast / 2f);
+		}
+
+		[Fact]
+		public void ThePadLaunchesTheCarAndTheLandedJumpIsBankedAfterTheCooldown()
+		{
+			GameHost host = Drive("hold Accelerate 1 2", "wait 0.5");
+			Assert.True(Car(host)[1] > 3f);
+			Assert.Contains(" Jump", host.Screen());
+
+			Run(host, "wait 2");
+			string landed = host.Screen();
+			int streak = Number(landed, "streakText");
+			Assert.True(streak > 1000);
+			Assert.Equal(0, Number(landed, "scoreText"));
+
+			Run(host, "wait 4");
+			Assert.InRange(Number(host.Screen(), "scoreText"), streak, streak + 1);
+			Assert.Contains("shows: bankedText", host.Screen());
+		}
+
+		[Fact]
+		public void FlipsSpinsAndRollsInTheAirAreNamedOnTheHud()
+		{
+			GameHost host = Drive("hold Accelerate 1 2", "hold Flip 1 1");
+			Assert.Contains("Frontflip", host.Screen());
+
+			foreach (var (action, name) in new[] { ("Spin", "Right spin"), ("Roll", "Right roll") })
+			{
+				Run(host, "hold Stabilize 1 1", "wait 4", "hold Reset 1 2.2", "hold Accelerate 1 2", "hold " + action + " 1 1");
+				Assert.Contains(name, host.Screen());
+			}
+		}
+
+		[Fact]
+		public void AFlipAndAGrindInOneComboDoubleTheScoreThatIsBanked()
+		{
+			GameHost host = Drive("hold Accelerate,Boost 1 2", "hold Flip 1 1", "hold Stabilize 1 0.4", "wait 3");
+			Match streak = Regex.Match(host.Screen(), @"streakText: ([\d,]+) \*2");
+			Assert.True(streak.Success);
+
+			Run(host, "wait 5");
+			int banked = int.Parse(streak.Groups[1].Value.Replace(",", "")) * 2;
+			Assert.InRange(Number(host.Screen(), "scoreText"), banked, banked + 2);
+		}
+
+		[Fact]
+		public void LandingOnTheRoofLosesTheComboAndResetPutsTheCarBackOnItsWheels()
+		{
+			GameHost host = Drive("hold Accelerate 1 2", "hold Flip 1 0.45", "wait 2.5");
+			string crashed = host.Screen();
+			Assert.Contains("shows: rektText", crashed);
+			Assert.DoesNotContain("streakText", crashed);
+
+			Run(host, "wait 5");
+			Assert.Equal(0, Number(host.Screen(), "scoreText"));
+
+			Run(host, "hold Reset 1 2.2", "hold Accelerate 1 1");
+			float[] car = Car(host);
+			Assert.True(car[1] < 0.6f && car[2] > -18f && car[2] < -10f, "driving on from the spawn");
+		}
+
+		[Fact]
+		public void LandingOnTheRailAtAnAngleGrindsAlongItAndScores()
+		{
+			GameHost host = Drive("hold Accelerate,Boost 1 2", "hold Spin 1 0.1", "hold Stabilize 1 0.5", "wait 1.2");
+			string grinding = host.Screen();
+			Assert.Contains("grind", grinding);
+			Assert.True(Car(host)[1] > 2f);
+
+			Run(host, "wait 0.5");
+			Assert.True(Number(host.Screen(), "stuntText") > Number(grinding, "stuntText") + 5000);
+		}
+
+		[Fact]
+		public void AHandbrakeTurnDriftsAndTheDriftIsBanked()
+		{
+			GameHost host = Drive("hold Accelerate,Steer 1,-1 1.5", "hold Accelerate 1 2", "hold Accelerate,Steer,Handbrake 1 0.5");
+			Assert.Contains(" Drift", host.Screen());
+
+			Run(host, "wait 5");
+			Assert.True(Number(host.Screen(), "scoreText") > 0);
+		}
+	}
+}
