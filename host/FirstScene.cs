@@ -108,6 +108,7 @@ namespace Host
 			SceneWiring.Set(controller, "boostLines", SceneWiring.Child<MeshRenderer>(camera, "BoostLines"));
 			SceneWiring.Set(controller, "speedWaves", SceneWiring.Child<MeshRenderer>(camera, "SpeedWaves"));
 			SceneWiring.FillAll(new[] { camera });
+			SceneWiring.ApplyData(new[] { camera });
 			return controller;
 		}
 

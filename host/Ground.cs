@@ -4,8 +4,8 @@ namespace Host
 {
 	/// <summary>
 	/// The level's flat ground at height 0, standing in for the engine's collisions: it holds the cars on it and
-	/// gives contact to the wheels that touch it while the car is upright. A car lying on its roof or side stops sliding and
-	/// turning. Its collider (the ground's top at 0) gives the contacts that the engine reports.
+	/// gives contact to the wheels that touch it while the car is upright. A car lying on its roof or side stops
+	/// sliding and turning. Its collider (the ground's top at 0) gives the contacts that the engine reports.
 	/// </summary>
 	public class Ground : MonoBehaviour
 	{
