@@ -89,6 +89,11 @@ namespace Host
 			SceneWiring.ApplyData(roots);
 			WireMenu(canvas.GetComponentInChildren<MenuUI>(true));
 			ControlUI controls = canvas.GetComponentInChildren<ControlUI>(true);
+			WireChallengePanel(SceneWiring.Get<ChallengePanelItem>(canvas.GetComponentInChildren<TimedBriefingUI>(true), "templatePanelItem"));
+			foreach (BaseToggleUI settings in canvas.GetComponentsInChildren<BaseToggleUI>(true))
+			{
+				SceneWiring.Set(settings, "selectOnControllerInput", SceneWiring.Get<Button>(settings, "exitButton").gameObject);
+			}
 			HudUI hud = canvas.GetComponentInChildren<HudUI>(true);
 			SceneWiring.Set(hud, "challengeTexts", Enumerable.Range(0, 3).Select(i => SceneWiring.Child<Text>(hud.gameObject, "challengeText" + i)).ToArray());
 			SceneWiring.Set(controls, "buttons", new[] { "left", "right", "brake" }.Select(name => SceneWiring.Child(controls.gameObject, name)).ToArray());
@@ -121,6 +126,14 @@ namespace Host
 			SceneWiring.Set(menu, "selectOnControllerInput", start.gameObject);
 			start.navigation = new Navigation { mode = Navigation.Mode.Explicit, selectOnUp = carSelector };
 			carSelector.navigation = new Navigation { mode = Navigation.Mode.Explicit, selectOnDown = start };
+		}
+
+		/// <summary>The challenge panel: the skip price on the skip button, and the coins that fly from it when its reward is collected.</summary>
+		private static void WireChallengePanel(ChallengePanelItem panel)
+		{
+			SceneWiring.Get<Text>(panel, "txtSkipPrice").transform.SetParent(SceneWiring.Get<Button>(panel, "btnSkipCoin").transform, false);
+			SceneWiring.Child<UICoinsExplosion>(panel.gameObject, "coinExplosion");
+			SceneWiring.FillAll(new[] { panel.gameObject });
 		}
 
 		/// <summary>Adds one child object per state to a machine; returns the first.</summary>

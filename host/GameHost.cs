@@ -87,6 +87,12 @@ namespace Host
 					}
 				}
 			}
+			GameObject selected = EventSystem.current.currentSelectedGameObject;
+			if (selected != null)
+			{
+				Text label = selected.GetComponentInChildren<Text>();
+				output.AppendLine("[Selected] " + selected.name + (label != null ? ": " + label.text : ""));
+			}
 			foreach (VehicleParent car in UnityEngine.Object.FindObjectsOfType<VehicleParent>())
 			{
 				Vector3 position = car.transform.position;

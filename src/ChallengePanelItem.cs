@@ -253,6 +253,11 @@ public class ChallengePanelItem : MonoBehaviour
 
     private void HandleSkipForCoin()
     {
+        if (btnSkipPressed)
+        {
+            return;
+        }
+        btnSkipPressed = true;
         Audio.PlayButtonSound();
         Coins.Remove(Coins.CHALLENGE_SKIP_PRICE);
         Hide(true);

@@ -64,7 +64,7 @@ public class DebriefState : State
 	{
 		PlayerData.SetBool(PlayerData.Keys.CLICKED_COIN_DOUBLER, true);
 		briefingUI.SetCoinDoubleButtonActive(false);
-		Singleton<Advertisement>.Instance.ShowAd(OnAdvertisementCompleted, null, 128);
+		Singleton<Advertisement>.Instance.ShowAd(OnAdvertisementCompleted, reason => OnConfirmAdError(), 128);
 	}
 
 	protected override void OnDeactivate()
