@@ -91,6 +91,8 @@ namespace Host
 			ControlUI controls = canvas.GetComponentInChildren<ControlUI>(true);
 			HudUI hud = canvas.GetComponentInChildren<HudUI>(true);
 			SceneWiring.Set(hud, "challengeTexts", Enumerable.Range(0, 3).Select(i => SceneWiring.Child<Text>(hud.gameObject, "challengeText" + i)).ToArray());
+			CarUpgradeItemUI upgradeRow = canvas.GetComponentInChildren<CarUpgradeItemUI>(true);
+			SceneWiring.Set(upgradeRow, "bars", Enumerable.Range(0, 5).Select(i => SceneWiring.Child<Image>(upgradeRow.gameObject, "bar" + i)).ToArray());
 			SceneWiring.Set(controls, "buttons", new[] { "left", "right", "brake" }.Select(name => SceneWiring.Child(controls.gameObject, name)).ToArray());
 			foreach (GuiState screen in roots.SelectMany(root => root.GetComponentsInChildren<GuiState>(true)))
 			{

@@ -86,12 +86,26 @@ namespace Host
 						output.AppendLine("  " + text.name + ": " + text.text);
 					}
 				}
+				foreach (CarStatItemUI stat in screen.GetComponentsInChildren<CarStatItemUI>())
+				{
+					output.AppendLine(string.Format(CultureInfo.InvariantCulture, "  stat {0}: {1:0}%", stat.Upgrade, SceneWiring.Get<RectTransform>(stat, "bar").localScale.x * 100f));
+				}
+				foreach (CarUpgradeItemUI upgrade in screen.GetComponentsInChildren<CarUpgradeItemUI>())
+				{
+					output.AppendLine("  upgrade " + upgrade.Data.Type + ": level " + upgrade.Data.Current + " of " + upgrade.Data.Unlocked + " bought");
+				}
+				foreach (Transform mark in screen.GetComponentsInChildren<Transform>().Where(t => t.name.StartsWith("new") && t.name.EndsWith("Icon")))
+				{
+					output.AppendLine("  shown: " + mark.name);
+				}
 			}
 			foreach (VehicleParent car in UnityEngine.Object.FindObjectsOfType<VehicleParent>())
 			{
 				Vector3 position = car.transform.position;
 				output.AppendLine(string.Format(CultureInfo.InvariantCulture, "[Car {0}] position: {1:0.0} {2:0.0} {3:0.0}  speed: {4:0.0}",
 					car.PlayerID, position.x, position.y, position.z, car.GetSpeed()));
+				output.AppendLine("  looks: " + string.Join(", ", new[] { "stickerMesh", "spoilerMesh" }.Select(field => SceneWiring.Get<MeshFilter>(car.VehicleChanger, field))
+					.Append(SceneWiring.Get<Renderer[]>(car.VehicleChanger, "wheelRenderer")[0].GetComponent<MeshFilter>()).Select(filter => filter.sharedMesh.name)));
 			}
 			return output.ToString();
 		}

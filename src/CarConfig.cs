@@ -49,6 +49,7 @@ public class CarConfig : ScriptableObject
         config.EnginePower = EnginePower;
         config.EngineInertia = EngineInertia;
         config.BoostBurnRate = BoostBurnRate;
+        config.SuspensionChamberAngle = SuspensionChamberAngle;
         config.Dampening = Dampening;
         config.Force = Force;
         config.Distance = Distance;

@@ -317,6 +317,12 @@ public class CarSelectionState : State
 
 	private void SelectionDone()
 	{
+		// A won car is opened when it is taken
+		if (carManager.IsCarUnlockable(carManager.SingleplayerSelectedCarIndex))
+		{
+			carManager.UnlockCar(carManager.SingleplayerSelectedCarIndex);
+		}
+
 		vehicleSelection.CallForDeactivate(GotoMenuState);
 	}
 

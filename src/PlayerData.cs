@@ -206,7 +206,7 @@ public static class PlayerData
 
 	// Progress
 
-	public static int CoinAmount { get { return GetInt("coinAmount", 0); } set { SetInt("coinAmount", value); } }
+	public static int CoinAmount { get { return GetInt("coinAmount", Coins.COIN_START_AMOUNT); } set { SetInt("coinAmount", value); } }
 	public static int LeftOverPoints { get { return GetInt("leftOverPoints", 0); } set { SetInt("leftOverPoints", value); } }
 	public static float CollectAllClocksTime { get { return GetFloat("collectAllClocksTime", float.MaxValue); } set { SetFloat("collectAllClocksTime", value); } }
 	public static long LastFreeCoinInShopTime { get { return long.Parse(GetString("lastFreeCoinInShopTime", "0")); } set { SetString("lastFreeCoinInShopTime", value.ToString()); } }

@@ -138,12 +138,22 @@ public class VehicleSelection : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Steps the player's car to the next (direction &gt; 0) or previous unlocked item of the current category.
+	/// Steps the player's car to the next (direction &gt; 0) or previous unlocked item of the current category;
+	/// while the cars are browsed (the screen's arrows) it steps to the next or previous car.
 	/// </summary>
 	public void ChangeCustomization(int player, int direction)
 	{
-		if (CustomizationCategory == CustomizationCategory.Car || direction == 0)
+		if (direction == 0)
 		{
+			return;
+		}
+
+		if (CustomizationCategory == CustomizationCategory.Car)
+		{
+			if (active && !deactivating && !upgrading && GetVehicle(player) != null)
+			{
+				ChangeCar(player, direction > 0 ? 1 : -1);
+			}
 			return;
 		}
 
