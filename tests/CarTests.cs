@@ -1,0 +1,148 @@
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The car-selection screen: browsing, opening won cars, customization, upgrades; cars won by score; the coins.</summary>
+	public class CarTests
+	{
+		private const string IntroductionDone = "\"hasCompletedIntroduction\":1";
+
+		[Fact]
+		public void SelectionShowsEachCarsStatusAndStatsBackRestoresAndConfirmKeepsTheCar()
+		{
+			GameHost host = GameStart.WithSave("{" + IntroductionDone + ",\"carStatus_pickup\":2}");
+			host.Execute("click vehicleSelectButton");
+			host.Execute("wait 1");
+			string screen = host.Screen();
+			Assert.Contains("carLabel: Car : Compact", screen);
+			Assert.Contains("statusLabel: <color=white>Select</color>", screen);
+			Assert.Contains("stat Speed: 33%", screen);
+
+			host.Execute("move right");
+			host.Execute("click customizationRightArrow");
+			host.Execute("wait 1");
+			screen = host.Screen();
+			Assert.Contains("carLabel: Car : Muscle", screen);
+			Assert.Contains("statusLabel: Score <color=red>50,000</color> to unlock", screen);
+			Assert.Contains("stat Speed: 58%", screen);
+
+			host.Execute("press UICancel");
+			host.Execute("wait 1");
+			Assert.Contains("mainMenuMsg: Car : Compact", host.Screen());
+
+			host.Execute("click vehicleSelectButton");
+			host.Execute("wait 1");
+			host.Execute("move right");
+			host.Execute("press UISubmit");
+			host.Execute("wait 2");
+			Assert.Contains("mainMenuMsg: Car : Pickup", host.Screen());
+			Assert.Contains("mainMenuMsg: Car : Pickup", GameStart.Restart().Screen());
+		}
+
+		[Fact]
+		public void AWonCarIsPreselectedOpensOnConfirmAndDrivesWithItsUpgradedConfig()
+		{
+			GameHost host = GameStart.WithSave("{" + IntroductionDone + ",\"carStatus_pickup\":1,\"carUpgrades_pickup\":\"0.1.1\"}");
+			Assert.Contains("shown: newCarIcon", host.Screen());
+
+			host.Execute("click vehicleSelectButton");
+			host.Execute("wait 1");
+			string screen = host.Screen();
+			Assert.Contains("carLabel: Car : Pickup", screen);
+			Assert.Contains("statusLabel: <color=white>Unlock</color>", screen);
+
+			host.Execute("press UISubmit");
+			host.Execute("wait 2");
+			Assert.True(Car.Instance.IsCarUnlocked(1));
+			Assert.DoesNotContain("newCarIcon", host.Screen());
+
+			host.Execute("click startButton");
+			host.Execute("wait 2");
+			CarConfig config = Car.Instance.GetVehicleParent(0).VehicleChanger.CurrentConfig;
+			Assert.Equal(57f, config.MaxSpeed);
+			Assert.Equal(14f, config.SuspensionChamberAngle);
+		}
+
+		[Theory]
+		[InlineData(4000f, 6000, true)]
+		[InlineData(9000f, 0, false)]
+		public void TheResultsOfATimedRunWinTheNextCarWhenTheScoreWithTheCarriedPointsIsEnough(float runScore, int leftOver, bool won)
+		{
+			GameHost host = GameStart.WithSave("{" + IntroductionDone + ",\"leftOverPoints\":" + leftOver + "}");
+			host.Execute("click startButton");
+			host.Execute("wait 2");
+
+			Score.Instance.GetLevelLeaderboardData(PlayerData.SelectedLevel).SetSessionScore(runScore);
+			Object.FindObjectOfType<TimedGameplayStateMachine>().GotoState<ScoreState, ScoreState.Data>(new ScoreState.Data());
+			host.Execute("wait 5");
+
+			Assert.Equal(won, Car.Instance.IsCarUnlockable(1));
+			Assert.Equal(won, host.Screen().Contains("shown: newCarIcon"));
+		}
+
+		[Fact]
+		public void CustomizationSkipsLockedItemsShowsOnTheCarAndIsKeptPerCar()
+		{
+			GameHost host = GameStart.WithSave("{" + IntroductionDone + ",\"carStatus_pickup\":2}");
+			host.Execute("click vehicleSelectButton");
+			host.Execute("wait 1");
+			host.Execute("press UIOption");
+			host.Execute("click customizationRightArrow");
+			host.Execute("wait 1");
+			string screen = host.Screen();
+			Assert.Contains("customizationLabel: Sport wheels", screen);
+			Assert.Contains("CarArt/WheelSportFront", screen);
+
+			host.Execute("click backButton");
+			host.Execute("move right");
+			host.Execute("wait 1");
+			Assert.Contains("looks: CarArt/Empty, CarArt/Empty, CarArt/WheelFront", host.Screen());
+
+			host.Execute("move left");
+			host.Execute("press UISubmit");
+			host.Execute("wait 2");
+			Assert.Contains("looks: CarArt/Empty, CarArt/Empty, CarArt/WheelSportFront", GameStart.Restart().Screen());
+		}
+
+		[Fact]
+		public void UpgradesAreBoughtWithCoinsRefusedWithoutThemAndToggledForFree()
+		{
+			GameHost host = GameStart.WithSave("{" + IntroductionDone + ",\"coinAmount\":300}");
+			host.Execute("click vehicleSelectButton");
+			host.Execute("wait 1");
+			host.Execute("press UIAlternateOption");
+			host.Execute("move right");
+			host.Execute("move right");
+			host.Execute("move right");
+			host.Execute("wait 1");
+			string screen = host.Screen();
+			Assert.Contains("upgrade Speed: level 2 of 2 bought", screen);
+			Assert.Contains("coinAmountLabel: 50", screen);
+			Assert.Contains("stat Speed: 40%", screen);
+
+			host.Execute("move left");
+			host.Execute("move right");
+			host.Execute("move down");
+			host.Execute("move right");
+			host.Execute("wait 1");
+			screen = host.Screen();
+			Assert.Contains("upgrade Speed: level 2 of 2 bought", screen);
+			Assert.Contains("upgrade Flip: level 1 of 1 bought", screen);
+			Assert.Contains("coinAmountLabel: 0", screen);
+			Assert.Contains("stat Flip: 77%", screen);
+		}
+
+		[Fact]
+		public void ANewSaveStartsWithTheStartingCoinsAndTheMenuFollowsTheWallet()
+		{
+			GameHost host = GameStart.WithSave("{" + IntroductionDone + "}");
+			Assert.Contains("coinsText: 500", host.Screen());
+
+			Coins.Add(250);
+			host.Execute("wait 1");
+			Assert.Contains("coinsText: 750", host.Screen());
+		}
+	}
+}
