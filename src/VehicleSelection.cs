@@ -150,7 +150,7 @@ public class VehicleSelection : MonoBehaviour
 
 		if (CustomizationCategory == CustomizationCategory.Car)
 		{
-			if (active && !deactivating && !upgrading && GetVehicle(player) != null)
+			if (active && !deactivating && !upgrading)
 			{
 				ChangeCar(player, direction > 0 ? 1 : -1);
 			}
