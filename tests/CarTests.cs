@@ -72,10 +72,14 @@ namespace Game.Tests
 		{
 			GameHost host = GameStart.WithSave("{" + IntroductionDone + ",\"leftOverPoints\":" + leftOver + "}");
 			host.Execute("click startButton");
-			host.Execute("wait 2");
+			host.Execute("wait 4");
+			host.Execute("click playButton");
+			host.Execute("wait 5");
 
-			Score.Instance.GetLevelLeaderboardData(PlayerData.SelectedLevel).SetSessionScore(runScore);
-			Object.FindObjectOfType<TimedGameplayStateMachine>().GotoState<ScoreState, ScoreState.Data>(new ScoreState.Data());
+			// The score a run's stunts give, as the debug build's key adds it
+			Car.Instance.GetVehicleParent().StuntDetect.TotalScore = runScore;
+			host.Execute("wait 95");
+			host.Execute("click nextButton");
 			host.Execute("wait 5");
 
 			Assert.Equal(won, Car.Instance.IsCarUnlockable(1));
