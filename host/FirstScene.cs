@@ -88,6 +88,7 @@ namespace Host
 			SceneWiring.FillAll(roots);
 			SceneWiring.ApplyData(roots);
 			WireMenu(canvas.GetComponentInChildren<MenuUI>(true));
+			SettingsScreens.Wire(canvas);
 			ControlUI controls = canvas.GetComponentInChildren<ControlUI>(true);
 			HudUI hud = canvas.GetComponentInChildren<HudUI>(true);
 			SceneWiring.Set(hud, "challengeTexts", Enumerable.Range(0, 3).Select(i => SceneWiring.Child<Text>(hud.gameObject, "challengeText" + i)).ToArray());

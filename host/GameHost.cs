@@ -49,7 +49,7 @@ namespace Host
 					Move(words[1]);
 					return null;
 				case "click":
-					if (!EventSystem.current.Click(string.Join(" ", words.Skip(1))))
+					if (!EventSystem.current.Click(string.Join(" ", words.Skip(1))) && !ClickRow(string.Join(" ", words.Skip(1))))
 					{
 						return "Nothing to click: " + string.Join(" ", words.Skip(1));
 					}
@@ -72,7 +72,7 @@ namespace Host
 			}
 		}
 
-		/// <summary>Each active screen and the texts it shows.</summary>
+		/// <summary>Each active screen, the texts it shows, its new-item badges and lit outlines.</summary>
 		public string Screen()
 		{
 			var output = new StringBuilder();
@@ -86,6 +86,13 @@ namespace Host
 						output.AppendLine("  " + text.name + ": " + text.text);
 					}
 				}
+				foreach (Transform shown in screen.GetComponentsInChildren<Transform>())
+				{
+					if (shown.name.EndsWith("Icon") && shown.name.ToLower().Contains("new") || shown.GetComponent<Outline>()?.enabled == true)
+					{
+						output.AppendLine("  shown: " + shown.name);
+					}
+				}
 			}
 			foreach (VehicleParent car in UnityEngine.Object.FindObjectsOfType<VehicleParent>())
 			{
@@ -94,6 +101,21 @@ namespace Host
 					car.PlayerID, position.x, position.y, position.z, car.GetSpeed()));
 			}
 			return output.ToString();
+		}
+
+		/// <summary>Clicks the element of the settings row (or other group) whose label shows the text.</summary>
+		private static bool ClickRow(string label)
+		{
+			Text text = UnityEngine.Object.FindObjectsOfType<Text>().FirstOrDefault(t => t.text == label);
+			for (Transform row = text?.transform.parent; row != null; row = row.parent)
+			{
+				Selectable element = row.GetComponentInChildren<Selectable>();
+				if (element != null)
+				{
+					return EventSystem.current.Click(element.gameObject);
+				}
+			}
+			return false;
 		}
 
 		/// <summary>Sets an action on the player's device for the given time (a press lasts one frame), then releases it.</summary>

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The credits screen: the credits scroll up by themselves and start again from the top; back leaves.
+/// The credits screen: the credits (the text "credits") scroll up by themselves and start again from the top; back leaves.
 /// </summary>
 public class CreditsUI : GuiState
 {
@@ -14,6 +14,9 @@ public class CreditsUI : GuiState
 
 	[SerializeField]
 	private RectTransform creditsContent;
+
+	[SerializeField]
+	private Text creditsText;
 
 	[SerializeField]
 	private float scrollSpeed = 50f;
@@ -28,6 +31,7 @@ public class CreditsUI : GuiState
 
 	protected override void OnActivate()
 	{
+		creditsText.text = Localization.Instance.LocalizationModel.GetText("credits");
 		SetScroll(startY);
 	}
 

@@ -1,10 +1,12 @@
 using System;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Rewired;
 using UnityEngine;
 
 /// <summary>
-/// The texts of the current language, and the input platform whose buttons the texts name.
+/// The texts of the current language, and the input platform whose buttons the texts name. A language
+/// lacking a text has the first language's; the language the player picks is kept.
 /// </summary>
 public class Localization : Singleton<Localization>
 {
@@ -37,7 +39,7 @@ public class Localization : Singleton<Localization>
 		currentPlatform = PlatformDependent.AllowOnScreenTouchControls ? Platform.Touch
 			: PlatformDependent.NintendoSwitch ? Platform.Gamepad
 			: Platform.Keyboard;
-		SetLanguage(0);
+		SetLanguage(Mathf.Max(0, Array.FindIndex(availableLanguages, language => language.name == PlayerData.Language)));
 	}
 
 	private void OnEnable()
@@ -54,10 +56,16 @@ public class Localization : Singleton<Localization>
 	{
 		currentLanguage = index;
 		LanguageData language = availableLanguages[index];
-		LocalizationModel = new LocalizationModel(language.localization);
-		CarsModel = new LocalizationModel(language.cars);
-		StuntsModel = new LocalizationModel(language.stunts);
-		ChallengesModel = new ChallengesLocalizationModel(language.challenges);
+		LanguageData first = availableLanguages[0];
+		LocalizationModel = new LocalizationModel(first.localization.Concat(language.localization));
+		CarsModel = new LocalizationModel(first.cars.Concat(language.cars));
+		StuntsModel = new LocalizationModel(first.stunts.Concat(language.stunts));
+		ChallengesModel = new ChallengesLocalizationModel(first.challenges.Concat(language.challenges));
+		// The texts shown are read again, as for a change of platform.
+		if (OnPlatformChanged != null)
+		{
+			OnPlatformChanged(currentPlatform);
+		}
 	}
 
 	/// <summary>Moves through the available languages by the given step, wrapping round.</summary>
@@ -65,6 +73,7 @@ public class Localization : Singleton<Localization>
 	{
 		int count = availableLanguages.Length;
 		SetLanguage(((currentLanguage + step) % count + count) % count);
+		PlayerData.Language = LanguageName;
 	}
 
 	/// <summary>Replaces each [action] in the text with the name of its button on the current platform.</summary>

@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Texts by key for one part of the game. A key without a text comes back as the key itself.
+/// Texts by key for one part of the game; a later entry of a key replaces an earlier one. A key without a text comes back as the key itself.
 /// </summary>
 public class LocalizationModel
 {
 	private readonly Dictionary<string, string> texts = new Dictionary<string, string>();
 
-	public LocalizationModel(List<LanguageData.Entry> entries)
+	public LocalizationModel(IEnumerable<LanguageData.Entry> entries)
 	{
 		foreach (LanguageData.Entry entry in entries)
 		{
@@ -52,7 +52,7 @@ public class LocalizationModel
 /// </summary>
 public class ChallengesLocalizationModel : LocalizationModel
 {
-	public ChallengesLocalizationModel(List<LanguageData.Entry> entries) : base(entries)
+	public ChallengesLocalizationModel(IEnumerable<LanguageData.Entry> entries) : base(entries)
 	{
 	}
 

@@ -325,7 +325,7 @@ public static class PlayerData
 	// Settings
 
 	public static int EffectsSetting { get { return GetInt("effectsSetting", -1); } set { SetInt("effectsSetting", value); } }
-	public static int QualitySetting { get { return GetInt("qualitySetting", 0); } set { SetInt("qualitySetting", value); } }
+	public static int QualitySetting { get { return GetInt("qualitySetting", -1); } set { SetInt("qualitySetting", value); } }
 	public static bool VibrationEnabled { get { return GetBool("vibrationEnabled", true); } set { SetBool("vibrationEnabled", value); } }
 	public static bool UseReplayRecording { get { return GetBool("useReplayRecording"); } set { SetBool("useReplayRecording", value); } }
 	public static bool MuteMusic { get { return GetBool("muteMusic"); } set { SetBool("muteMusic", value); } }
@@ -336,4 +336,5 @@ public static class PlayerData
 	public static bool ShowControls { get { return GetBool("showControls", true); } set { SetBool("showControls", value); } }
 	public static ControlSchemeName SelectedControlScheme { get { return (ControlSchemeName)GetInt("selectedControlScheme", 0); } set { SetInt("selectedControlScheme", (int)value); } }
 	public static int TiltSensitivity { get { return GetInt("tiltSensitivity", 1); } set { SetInt("tiltSensitivity", value); } }
+	public static string Language { get { return GetString("language", ""); } set { SetString("language", value); } }
 }

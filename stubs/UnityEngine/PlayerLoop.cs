@@ -123,6 +123,7 @@ namespace UnityEngine
 			LoadingScene = null;
 			Time.Reset();
 			Resources.Reset();
+			QualitySettings.Reset();
 		}
 
 		internal static void Register(GameObject go)

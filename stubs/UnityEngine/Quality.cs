@@ -22,6 +22,9 @@ namespace UnityEngine
 
 		public static int GetQualityLevel() => level;
 
+		/// <summary>Back to the project's default level, as at the start of the program.</summary>
+		internal static void Reset() => SetQualityLevel(levelNames.Length - 1);
+
 		public static void SetQualityLevel(int index) => SetQualityLevel(index, true);
 
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges)
