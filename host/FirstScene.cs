@@ -88,6 +88,7 @@ namespace Host
 			SceneWiring.FillAll(roots);
 			SceneWiring.ApplyData(roots);
 			WireMenu(canvas.GetComponentInChildren<MenuUI>(true));
+			SettingsScreens.Wire(canvas);
 			ControlUI controls = canvas.GetComponentInChildren<ControlUI>(true);
 			WireChallengePanel(SceneWiring.Get<ChallengePanelItem>(canvas.GetComponentInChildren<TimedBriefingUI>(true), "templatePanelItem"));
 			foreach (BaseToggleUI settings in canvas.GetComponentsInChildren<BaseToggleUI>(true))

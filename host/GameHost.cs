@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using Rewired;
 using UnityEngine;
@@ -21,9 +22,28 @@ namespace Host
 		{
 			Application.platform = platform;
 			PlayerLoop.Reset();
+			ForgetListeners();
 			Application.quitting += () => Quit = true;
 			Scenes.Register();
 			SceneManager.LoadScene(FirstScene.Name);
+		}
+
+		/// <summary>
+		/// As at a new start of the program: the static events keep no listener from the last run in this process
+		/// (the tests start the game again and again in one process).
+		/// </summary>
+		private static void ForgetListeners()
+		{
+			foreach (Type type in typeof(Car).Assembly.GetTypes().Where(type => !type.ContainsGenericParameters))
+			{
+				foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+				{
+					if (typeof(Delegate).IsAssignableFrom(field.FieldType) && !field.IsLiteral && !field.IsInitOnly)
+					{
+						field.SetValue(null, null);
+					}
+				}
+			}
 		}
 
 		/// <summary>Runs one command line; returns what it prints, if anything.</summary>
@@ -49,7 +69,7 @@ namespace Host
 					Move(words[1]);
 					return null;
 				case "click":
-					if (!EventSystem.current.Click(string.Join(" ", words.Skip(1))))
+					if (!EventSystem.current.Click(string.Join(" ", words.Skip(1))) && !ClickRow(string.Join(" ", words.Skip(1))))
 					{
 						return "Nothing to click: " + string.Join(" ", words.Skip(1));
 					}
@@ -72,7 +92,7 @@ namespace Host
 			}
 		}
 
-		/// <summary>Each active screen and the texts it shows.</summary>
+		/// <summary>Each active screen, the texts it shows, its new-item badges and lit outlines.</summary>
 		public string Screen()
 		{
 			var output = new StringBuilder();
@@ -94,9 +114,12 @@ namespace Host
 				{
 					output.AppendLine("  upgrade " + upgrade.Data.Type + ": level " + upgrade.Data.Current + " of " + upgrade.Data.Unlocked + " bought");
 				}
-				foreach (Transform mark in screen.GetComponentsInChildren<Transform>().Where(t => t.name.StartsWith("new") && t.name.EndsWith("Icon")))
+				foreach (Transform shown in screen.GetComponentsInChildren<Transform>())
 				{
-					output.AppendLine("  shown: " + mark.name);
+					if (shown.name.EndsWith("Icon") && shown.name.ToLower().Contains("new") || shown.GetComponent<Outline>()?.enabled == true)
+					{
+						output.AppendLine("  shown: " + shown.name);
+					}
 				}
 			}
 			GameObject selected = EventSystem.current.currentSelectedGameObject;
@@ -114,6 +137,21 @@ namespace Host
 					.Append(SceneWiring.Get<Renderer[]>(car.VehicleChanger, "wheelRenderer")[0].GetComponent<MeshFilter>()).Select(filter => filter.sharedMesh.name)));
 			}
 			return output.ToString();
+		}
+
+		/// <summary>Clicks the element of the settings row (or other group) whose label shows the text.</summary>
+		private static bool ClickRow(string label)
+		{
+			Text text = UnityEngine.Object.FindObjectsOfType<Text>().FirstOrDefault(t => t.text == label);
+			for (Transform row = text?.transform.parent; row != null; row = row.parent)
+			{
+				Selectable element = row.GetComponentInChildren<Selectable>();
+				if (element != null)
+				{
+					return EventSystem.current.Click(element.gameObject);
+				}
+			}
+			return false;
 		}
 
 		/// <summary>Sets an action on the player's device for the given time (a press lasts one frame), then releases it.</summary>
