@@ -34,7 +34,8 @@ namespace Host
 			typeof(MultiplayerCarSelectionUI), typeof(MultiplayerSetupUI), typeof(MultiplayerSettingsUI),
 			typeof(SwitchControlGuideUI), typeof(LoadingUI), typeof(TimedBriefingUI), typeof(FreeroamBriefingUI),
 			typeof(CountdownUI), typeof(HudUI), typeof(GameSettingsUI), typeof(GameoverUI), typeof(ScoreUI),
-			typeof(MultiplayerDriveUI), typeof(MultiplayerGameOverUI), typeof(ControlUI), typeof(StoreUI)
+			typeof(MultiplayerDriveUI), typeof(MultiplayerGameOverUI), typeof(ControlUI), typeof(StoreUI),
+			typeof(SpinnerUI), typeof(LevelSelectUI), typeof(StatsUI)
 		};
 
 		public static void Build()
@@ -63,10 +64,11 @@ namespace Host
 			var machine = new GameObject("GameStateMachine", typeof(GameStateMachine));
 			var entry = States(machine, typeof(EntryState), typeof(LoadLevelState), typeof(IntroductionState), typeof(MenuState),
 				typeof(SettingsState), typeof(CreditsState), typeof(CheatState), typeof(ControlSchemeState), typeof(CarSelectionState),
-				typeof(MultiplayerCarSelectionState), typeof(MultiplayerSetupState), typeof(StoreState)).GetComponent<EntryState>();
+				typeof(MultiplayerCarSelectionState), typeof(MultiplayerSetupState), typeof(StoreState), typeof(SpinnerState),
+				typeof(LevelSelectState), typeof(StatsState)).GetComponent<EntryState>();
 			GameObject timed = States(machine, typeof(TimedGameplayStateMachine));
 			States(timed, typeof(BaseResetLevelState), typeof(TimedBriefingState), typeof(BaseCountdownState),
-				typeof(TimedDriveState), typeof(PauseState), typeof(GameOverState), typeof(DebriefState), typeof(ScoreState));
+				typeof(TimedDriveState), typeof(PauseState), typeof(GameOverState), typeof(DebriefState), typeof(ScoreState), typeof(SpinnerState));
 			GameObject freeroam = States(machine, typeof(FreeroamGameplayStateMachine));
 			States(freeroam, typeof(BaseResetLevelState), typeof(FreeroamBriefingState), typeof(BaseCountdownState),
 				typeof(FreeroamDriveState), typeof(PauseState));
@@ -88,6 +90,7 @@ namespace Host
 			SceneWiring.FillAll(roots);
 			SceneWiring.ApplyData(roots);
 			WireMenu(canvas.GetComponentInChildren<MenuUI>(true));
+			SceneWiring.Child<Text>(SceneWiring.Get<Button>(canvas.GetComponentInChildren<LevelSelectUI>(true), "levelButtonTemplate").gameObject, "label");
 			ControlUI controls = canvas.GetComponentInChildren<ControlUI>(true);
 			WireChallengePanel(SceneWiring.Get<ChallengePanelItem>(canvas.GetComponentInChildren<TimedBriefingUI>(true), "templatePanelItem"));
 			foreach (BaseToggleUI settings in canvas.GetComponentsInChildren<BaseToggleUI>(true))
@@ -117,7 +120,8 @@ namespace Host
 
 		/// <summary>
 		/// The menu's layout for a pad or keyboard: the car selector above the start button, each changing its
-		/// choice with left and right; the start button is selected first.
+		/// choice with left and right; the start button is selected first. The spinner button is in the spinner
+		/// panel, hidden when everything in the spinner is owned.
 		/// </summary>
 		private static void WireMenu(MenuUI menu)
 		{
@@ -126,6 +130,7 @@ namespace Host
 			SceneWiring.Set(menu, "selectOnControllerInput", start.gameObject);
 			start.navigation = new Navigation { mode = Navigation.Mode.Explicit, selectOnUp = carSelector };
 			carSelector.navigation = new Navigation { mode = Navigation.Mode.Explicit, selectOnDown = start };
+			SceneWiring.Get<Button>(menu, "spinnerButton").transform.SetParent(SceneWiring.Get<GameObject>(menu, "coinOnlySpinner").transform, false);
 		}
 
 		/// <summary>The challenge panel: the skip price on the skip button, and the coins that fly from it when its reward is collected.</summary>

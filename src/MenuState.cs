@@ -46,6 +46,9 @@ public class MenuState : StateWithData<MenuState.Data>
 		menuUI.OnSelectPreviousModeClicked += OnSelectPreviousModeClicked;
 		menuUI.OnSettingsClicked += OnSettingsClicked;
 		menuUI.OnStoreClicked += OnStoreClicked;
+		menuUI.OnSpinClicked += OnSpinClicked;
+		menuUI.OnLevelSelectClicked += OnLevelSelectClicked;
+		menuUI.OnStatsClicked += OnStatsClicked;
 		menuUI.OnCarSelectionClicked += OnCarSelectionClicked;
 		menuUI.OnMenuCarTapped += OnCarSelectionClicked;
 		menuUI.OnQuitGameTapped += OnQuitGameTapped;
@@ -65,6 +68,9 @@ public class MenuState : StateWithData<MenuState.Data>
 		menuUI.OnSelectPreviousModeClicked -= OnSelectPreviousModeClicked;
 		menuUI.OnSettingsClicked -= OnSettingsClicked;
 		menuUI.OnStoreClicked -= OnStoreClicked;
+		menuUI.OnSpinClicked -= OnSpinClicked;
+		menuUI.OnLevelSelectClicked -= OnLevelSelectClicked;
+		menuUI.OnStatsClicked -= OnStatsClicked;
 		menuUI.OnCarSelectionClicked -= OnCarSelectionClicked;
 		menuUI.OnMenuCarTapped -= OnCarSelectionClicked;
 		menuUI.OnQuitGameTapped -= OnQuitGameTapped;
@@ -145,6 +151,27 @@ public class MenuState : StateWithData<MenuState.Data>
 		stateMachine.GotoState<StoreState>();
 	}
 
+	/// <summary>The spinner may put a won customization on the car, so the menu car is spawned again after it.</summary>
+	private void OnSpinClicked()
+	{
+		LeaveMenu();
+		stateMachine.GotoState<SpinnerState, SpinnerState.Data>(new SpinnerState.Data
+		{
+			Back = () => stateMachine.GotoState<MenuState, MenuState.Data>(new MenuState.Data { MenuCarSpawnPosition = MenuCar.SpawnPosition.Standing })
+		});
+	}
+
+	private void OnLevelSelectClicked()
+	{
+		LeaveMenu();
+		stateMachine.GotoState<LevelSelectState>();
+	}
+
+	private void OnStatsClicked()
+	{
+		stateMachine.GotoState<StatsState>();
+	}
+
 	private void OnCarSelectionClicked()
 	{
 		LeaveMenu();
@@ -156,7 +183,7 @@ public class MenuState : StateWithData<MenuState.Data>
 		Application.Quit();
 	}
 
-	/// <summary>The menu car stays while the settings are open; other states bring their own cars.</summary>
+	/// <summary>The menu car stays while the settings or the stats are open; other states bring their own cars.</summary>
 	private void LeaveMenu()
 	{
 		Destroy(menuCar.gameObject);

@@ -244,6 +244,11 @@ public static class PlayerData
 		return GetBool("levelSeen_" + level);
 	}
 
+	public static void SetLevelSeen(LevelName level)
+	{
+		SetBool("levelSeen_" + level, true);
+	}
+
 	public static int GetCareerStatScore(CareerStats stat)
 	{
 		return GetInt("careerStat_" + stat, 0);

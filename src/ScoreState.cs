@@ -26,20 +26,33 @@ public class ScoreState : StateWithData<ScoreState.Data>
 	[SerializeField]
 	private Car car;
 
+	/// <summary>Set while the spinner is open over the results, which stay as they are until it is closed.</summary>
+	private bool spinning;
+
 	protected override void OnActivate()
 	{
 		scoreUI.OnRetryClicked += OnRetryClicked;
 		scoreUI.OnExitClicked += OnExitClicked;
+		scoreUI.OnSpinClicked += OnSpinClicked;
 		// The screen's next-target bar reads the next car and the carried-over points as it is shown, so the cars
 		// are awarded only after that; its new-car icon shows them once the bar has filled.
 		scoreUI.SetActive(true);
-		AwardCarsWonByScore();
+		if (!spinning)
+		{
+			AwardCarsWonByScore();
+		}
+		spinning = false;
 	}
 
 	protected override void OnDeactivate()
 	{
 		scoreUI.OnRetryClicked -= OnRetryClicked;
 		scoreUI.OnExitClicked -= OnExitClicked;
+		scoreUI.OnSpinClicked -= OnSpinClicked;
+		if (spinning)
+		{
+			return;
+		}
 		scoreUI.SetActive(false);
 		// Hiding the screen stops its count-up, which would have saved the scores at its end. Saving first keeps
 		// the run's bests; clearing the session values then lets the next run start from zero.
@@ -66,6 +79,15 @@ public class ScoreState : StateWithData<ScoreState.Data>
 	private void OnRetryClicked()
 	{
 		stateMachine.GotoState<BaseResetLevelState>();
+	}
+
+	private void OnSpinClicked()
+	{
+		spinning = true;
+		stateMachine.GotoState<SpinnerState, SpinnerState.Data>(new SpinnerState.Data
+		{
+			Back = () => stateMachine.GotoState<ScoreState, ScoreState.Data>(stateData)
+		});
 	}
 
 	private void OnExitClicked()
