@@ -85,8 +85,10 @@ namespace Host
 			}
 
 			var roots = new[] { input.gameObject, eventSystem, easyTouch, managers, menuCamera, canvas, machine };
+			MultiplayerScene.AddWindows(canvas);
 			SceneWiring.FillAll(roots);
 			SceneWiring.ApplyData(roots);
+			MultiplayerScene.Wire(canvas);
 			WireMenu(canvas.GetComponentInChildren<MenuUI>(true));
 			ControlUI controls = canvas.GetComponentInChildren<ControlUI>(true);
 			HudUI hud = canvas.GetComponentInChildren<HudUI>(true);

@@ -14,6 +14,7 @@ namespace Host
 				SceneManager.RegisterScene(level.ToString(), () => LevelScene.Build(level));
 			}
 			CarPrefab.Register();
+			MultiplayerScene.Register();
 		}
 	}
 }

@@ -83,6 +83,7 @@ public class MenuState : StateWithData<MenuState.Data>
 				if (menuUI.SelectingMultiplayerAmount)
 				{
 					LeaveMenu();
+					detectInput.SetActivePlayerCount(PlayerData.PlayerCount);
 					stateMachine.GotoState<MultiplayerCarSelectionState>();
 				}
 				else
@@ -120,7 +121,7 @@ public class MenuState : StateWithData<MenuState.Data>
 			{
 				car.AddPlayer();
 			}
-			else
+			else if (PlayerData.PlayerCount > 2)
 			{
 				car.RemovePlayer();
 			}

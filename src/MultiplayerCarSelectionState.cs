@@ -32,6 +32,7 @@ public class MultiplayerCarSelectionState : State
 		selectionUI.CreatePlayerUI(PlayerData.PlayerCount);
 		selectionUI.SetActive(true);
 		selectionUI.ClickBackEvent += OnClickBack;
+		selectionUI.ClickContinueEvent += OnClickContinue;
 		playersReady = new bool[PlayerData.PlayerCount];
 		selectionUI.SetContinueButton(false);
 
@@ -59,6 +60,7 @@ public class MultiplayerCarSelectionState : State
 		}
 
 		selectionUI.ClickBackEvent -= OnClickBack;
+		selectionUI.ClickContinueEvent -= OnClickContinue;
 		selectionUI.SetActive(false);
 		selectionUI.DestroyPlayerUI();
 	}

@@ -42,7 +42,7 @@ public class MultiplayerCarSelectionUI : GuiState
         var    playerParent  = twoPlayerCase ? twoPlayer : fourPlayer;
         twoPlayer.SetActive(twoPlayerCase);
         fourPlayer.SetActive(!twoPlayerCase);
-        var playerContainers = new List<MultiplayerPlayerUIContainer>(playerParent.GetComponentsInChildren<MultiplayerPlayerUIContainer>());
+        var playerContainers = new List<MultiplayerPlayerUIContainer>(playerParent.GetComponentsInChildren<MultiplayerPlayerUIContainer>(true));
         // The template is active only while cloning, so every copy starts active while the
         // template itself stays hidden.
         playerUITemplate.gameObject.SetActive(true);
@@ -116,6 +116,17 @@ public class MultiplayerCarSelectionUI : GuiState
     public void SetPlayerCar(int i, string name)
     {
         playerInterfaces[i].SetCar(name);
+    }
+
+    protected override void OnInitialize()
+    {
+        continueButton.onClick.AddListener(() =>
+        {
+            if (ClickContinueEvent != null)
+            {
+                ClickContinueEvent();
+            }
+        });
     }
 
     protected override void OnActivate()

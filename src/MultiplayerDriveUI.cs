@@ -28,7 +28,7 @@ public class MultiplayerDriveUI : GuiState
         var    playerParent  = twoPlayerCase ? twoPlayer : fourPlayer;
         twoPlayer.SetActive(twoPlayerCase);
         fourPlayer.SetActive(!twoPlayerCase);
-        var playerContainers = new List<MultiplayerPlayerUIContainer>(playerParent.GetComponentsInChildren<MultiplayerPlayerUIContainer>());
+        var playerContainers = new List<MultiplayerPlayerUIContainer>(playerParent.GetComponentsInChildren<MultiplayerPlayerUIContainer>(true));
         playerUITemplate.gameObject.SetActive(true);
         for (int i = 0; i < playerInterfaces.Length; i++)
         {
