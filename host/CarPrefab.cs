@@ -88,7 +88,10 @@ namespace Host
 			SceneWiring.Set(changer, "wheelRenderer", wheelRenderers);
 			foreach (string collider in new[] { "colRear", "colUnder", "colFront", "colMid" })
 			{
-				SceneWiring.Set(changer, collider, SceneWiring.Child<MeshCollider>(car, collider));
+				var part = SceneWiring.Child<MeshCollider>(car, collider);
+				part.gameObject.tag = "Car";
+				part.gameObject.layer = LayerMask.NameToLayer("Vehicles");
+				SceneWiring.Set(changer, collider, part);
 			}
 			GameObject lightTrail = SceneWiring.Child(car, "LightTrailTemplate");
 			SceneWiring.Child(lightTrail, "Trail", typeof(TrailRenderer));

@@ -21,6 +21,9 @@ namespace Host
 		{
 			Application.platform = platform;
 			PlayerLoop.Reset();
+			// As in a new process, no screen of an earlier game is still listening
+			DetectInput.OnAxisEventSent = null;
+			DetectInput.OnInputDetected = null;
 			Application.quitting += () => Quit = true;
 			Scenes.Register();
 			SceneManager.LoadScene(FirstScene.Name);
@@ -92,6 +95,11 @@ namespace Host
 				Vector3 position = car.transform.position;
 				output.AppendLine(string.Format(CultureInfo.InvariantCulture, "[Car {0}] position: {1:0.0} {2:0.0} {3:0.0}  speed: {4:0.0}",
 					car.PlayerID, position.x, position.y, position.z, car.GetSpeed()));
+			}
+			foreach (Component pickup in UnityEngine.Object.FindObjectsOfType<CollectibleBaja>().Concat<Component>(UnityEngine.Object.FindObjectsOfType<CollectibleCrown>()))
+			{
+				Vector3 position = pickup.transform.position;
+				output.AppendLine(string.Format(CultureInfo.InvariantCulture, "[{0}] position: {1:0.0} {2:0.0} {3:0.0}", pickup.GetType().Name, position.x, position.y, position.z));
 			}
 			return output.ToString();
 		}

@@ -25,13 +25,15 @@ namespace Host
 			SceneWiring.Child(canvas.GetComponentInChildren<SwitchControlGuideUI>(true).gameObject, "ControllerWindow", typeof(MultiplayerSetupControllerWindow));
 		}
 
-		/// <summary>After the references are filled.</summary>
+		/// <summary>After the references are filled; also starts the cars' contact reports (Contacts).</summary>
 		public static void Wire(GameObject canvas)
 		{
+			new GameObject("Contacts", typeof(Contacts));
 			Slots(Column(canvas.GetComponentInChildren<MultiplayerCarSelectionUI>(true), "continueButton"));
 			Column(canvas.GetComponentInChildren<MultiplayerSetupUI>(true), "modeButton", "levelButton", "settingsButton", "controlsButton", "playButton");
 			Column(canvas.GetComponentInChildren<MultiplayerSettingsUI>(true), "exitButton");
 			Column(canvas.GetComponentInChildren<SwitchControlGuideUI>(true), "closeButton");
+			Column(canvas.GetComponentInChildren<GameSettingsUI>(true), "exitButton");
 			Column(canvas.GetComponentInChildren<MultiplayerGameOverUI>(true), "retryButton", "setupButton", "exitButton");
 			MultiplayerDriveUI drive = canvas.GetComponentInChildren<MultiplayerDriveUI>(true);
 			Slots(drive);
@@ -51,6 +53,15 @@ namespace Host
 			{
 				SceneWiring.Child<Text>(slides.gameObject, "Slide").text = "slide " + i;
 			}
+		}
+
+		/// <summary>The level's ground as the Baja mode finds it: a box tagged Ground whose top is the ground's height 0.</summary>
+		public static void AddArena(GameObject level)
+		{
+			var box = SceneWiring.Child<BoxCollider>(level, "ArenaGround");
+			box.gameObject.tag = "Ground";
+			box.center = new Vector3(0f, -0.5f, 0f);
+			box.size = new Vector3(240f, 1f, 240f);
 		}
 
 		/// <summary>A screen's buttons for a pad, one above the other; the first is selected first.</summary>

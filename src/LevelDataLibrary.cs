@@ -37,10 +37,11 @@ public class LevelDataLibrary : ScriptableObject
 		return data != null && !data.singlePlayer;
 	}
 
+	/// <summary>Marked for multiplayer and unlocked (Random never is: the setup offers it by itself).</summary>
 	public bool IsAvailableInMultiplayer(LevelName level)
 	{
 		LevelData data = Find(level);
-		return data != null && data.multiplayer;
+		return data != null && data.multiplayer && PlayerData.LevelUnlocked(level);
 	}
 
 	public Sprite GetImage(LevelName level)

@@ -75,7 +75,7 @@ public class MultiplayerSetupControllerWindow : MonoBehaviour
     private void OnPreviousClicked()
     {
         timer = 0;
-        ShowNextSlide(0);
+        ShowNextSlide(-1);
     }
 
     private void Update()
@@ -90,15 +90,15 @@ public class MultiplayerSetupControllerWindow : MonoBehaviour
 
     private void ShowNextSlide(int delta)
     {
-        // The index steps forward by one and wraps after the last slide; for example, with four
-        // slides index 3 goes to 0.
+        // The index steps by delta and wraps at both ends; for example, with four slides index 3
+        // goes forward to 0 and index 0 back to 3.
         slideItems[activeItemIndex].SetActive(false);
-        activeItemIndex++;
+        activeItemIndex += delta;
         if (activeItemIndex >= slideItems.Count)
         {
             activeItemIndex = 0;
         }
-        else if (activeItemIndex <= 0)
+        else if (activeItemIndex < 0)
         {
             activeItemIndex = slideItems.Count - 1;
         }
