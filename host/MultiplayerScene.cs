@@ -6,7 +6,7 @@ namespace Host
 {
 	/// <summary>
 	/// The multiplayer parts of the scenes: the numbered player slots of the screens' two- and four-player layouts,
-	/// the menu's player icons, the HUD's time and mode banners, the controls guide's slides, and the pickups the
+	/// the menu's player icons, the HUD's time and mode banners, the results rows' wins box, the controls guide's slides, and the pickups the
 	/// modes place (the Baja checkpoint and the crown, each a trigger sphere).
 	/// </summary>
 	public static class MultiplayerScene
@@ -41,6 +41,9 @@ namespace Host
 			{
 				SceneWiring.Get<Text>(drive, label).transform.SetParent(SceneWiring.Child(drive.gameObject, label + "Box").transform, false);
 			}
+
+			var row = SceneWiring.Get<MultiplayerScoreInfoUI>(canvas.GetComponentInChildren<MultiplayerGameOverUI>(true), "scoreItemTemplate");
+			SceneWiring.Get<Text>(row, "winsLabel").transform.SetParent(SceneWiring.Get<GameObject>(row, "winsContainer").transform, false);
 
 			var amount = SceneWiring.Get<MenuMultiplayerAmountButton>(canvas.GetComponentInChildren<MenuUI>(true), "multiplayerAmountButton");
 			var icon = SceneWiring.Get<GameObject>(amount, "playerTemplate");

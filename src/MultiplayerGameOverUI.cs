@@ -126,6 +126,7 @@ public class MultiplayerGameOverUI : GuiState
     protected override void OnDeactivate()
     {
         Score.Instance.SetMultiplayerHighscore(PlayerData.SelectedLevel, combinedScore);
+        nextTargetWidget.Stop();
         RemoveLeaderboard();
         
         // Ends any reveal still running so it cannot continue after the table has been cleared.
