@@ -87,8 +87,10 @@ namespace Host
 			}
 
 			var roots = new[] { input.gameObject, eventSystem, easyTouch, managers, menuCamera, canvas, machine };
+			MultiplayerScene.AddWindows(canvas);
 			SceneWiring.FillAll(roots);
 			SceneWiring.ApplyData(roots);
+			MultiplayerScene.Wire(canvas);
 			WireMenu(canvas.GetComponentInChildren<MenuUI>(true));
 			SettingsScreens.Wire(canvas);
 			SceneWiring.Child<Text>(SceneWiring.Get<Button>(canvas.GetComponentInChildren<LevelSelectUI>(true), "levelButtonTemplate").gameObject, "label");
