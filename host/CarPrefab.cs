@@ -96,7 +96,7 @@ namespace Host
 			SceneWiring.Set(changer, "wheelRenderer", wheelRenderers);
 			foreach (string collider in new[] { "colRear", "colUnder", "colFront", "colMid" })
 			{
-				MeshCollider part = SceneWiring.Child<MeshCollider>(car, collider);
+				var part = SceneWiring.Child<MeshCollider>(car, collider);
 				part.gameObject.tag = "Car";
 				part.gameObject.layer = LayerMask.NameToLayer("Vehicles");
 				SceneWiring.Set(changer, collider, part);

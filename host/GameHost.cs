@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using Rewired;
 using UnityEngine;
@@ -21,9 +22,28 @@ namespace Host
 		{
 			Application.platform = platform;
 			PlayerLoop.Reset();
+			ForgetListeners();
 			Application.quitting += () => Quit = true;
 			Scenes.Register();
 			SceneManager.LoadScene(FirstScene.Name);
+		}
+
+		/// <summary>
+		/// As at a new start of the program: the static events keep no listener from the last run in this process
+		/// (the tests start the game again and again in one process).
+		/// </summary>
+		private static void ForgetListeners()
+		{
+			foreach (Type type in typeof(Car).Assembly.GetTypes().Where(type => !type.ContainsGenericParameters))
+			{
+				foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+				{
+					if (typeof(Delegate).IsAssignableFrom(field.FieldType) && !field.IsLiteral && !field.IsInitOnly)
+					{
+						field.SetValue(null, null);
+					}
+				}
+			}
 		}
 
 		/// <summary>Runs one command line; returns what it prints, if anything.</summary>
@@ -49,7 +69,7 @@ namespace Host
 					Move(words[1]);
 					return null;
 				case "click":
-					if (!EventSystem.current.Click(string.Join(" ", words.Skip(1))))
+					if (!EventSystem.current.Click(string.Join(" ", words.Skip(1))) && !ClickRow(string.Join(" ", words.Skip(1))))
 					{
 						return "Nothing to click: " + string.Join(" ", words.Skip(1));
 					}
@@ -72,7 +92,7 @@ namespace Host
 			}
 		}
 
-		/// <summary>Each active screen and the texts it shows.</summary>
+		/// <summary>Each active screen, the texts it shows, its new-item badges and lit outlines.</summary>
 		public string Screen()
 		{
 			var output = new StringBuilder();
@@ -86,12 +106,40 @@ namespace Host
 						output.AppendLine("  " + text.name + ": " + text.text);
 					}
 				}
+				foreach (CarStatItemUI stat in screen.GetComponentsInChildren<CarStatItemUI>())
+				{
+					output.AppendLine(string.Format(CultureInfo.InvariantCulture, "  stat {0}: {1:0}%", stat.Upgrade, SceneWiring.Get<RectTransform>(stat, "bar").localScale.x * 100f));
+				}
+				foreach (CarUpgradeItemUI upgrade in screen.GetComponentsInChildren<CarUpgradeItemUI>())
+				{
+					output.AppendLine("  upgrade " + upgrade.Data.Type + ": level " + upgrade.Data.Current + " of " + upgrade.Data.Unlocked + " bought");
+				}
+				foreach (Transform shown in screen.GetComponentsInChildren<Transform>())
+				{
+					if (shown.name.EndsWith("Icon") && shown.name.ToLower().Contains("new") || shown.GetComponent<Outline>()?.enabled == true)
+					{
+						output.AppendLine("  shown: " + shown.name);
+					}
+				}
+			}
+			GameObject selected = EventSystem.current.currentSelectedGameObject;
+			if (selected != null)
+			{
+				Text label = selected.GetComponentInChildren<Text>();
+				output.AppendLine("[Selected] " + selected.name + (label != null ? ": " + label.text : ""));
 			}
 			foreach (VehicleParent car in UnityEngine.Object.FindObjectsOfType<VehicleParent>())
 			{
 				Vector3 position = car.transform.position;
 				output.AppendLine(string.Format(CultureInfo.InvariantCulture, "[Car {0}] position: {1:0.0} {2:0.0} {3:0.0}  speed: {4:0.0}",
 					car.PlayerID, position.x, position.y, position.z, car.GetSpeed()));
+				output.AppendLine("  looks: " + string.Join(", ", new[] { "stickerMesh", "spoilerMesh" }.Select(field => SceneWiring.Get<MeshFilter>(car.VehicleChanger, field))
+					.Append(SceneWiring.Get<Renderer[]>(car.VehicleChanger, "wheelRenderer")[0].GetComponent<MeshFilter>()).Select(filter => filter.sharedMesh.name)));
+			}
+			foreach (Component pickup in UnityEngine.Object.FindObjectsOfType<CollectibleBaja>().Concat<Component>(UnityEngine.Object.FindObjectsOfType<CollectibleCrown>()))
+			{
+				Vector3 position = pickup.transform.position;
+				output.AppendLine(string.Format(CultureInfo.InvariantCulture, "[{0}] position: {1:0.0} {2:0.0} {3:0.0}", pickup.GetType().Name, position.x, position.y, position.z));
 			}
 			foreach (CameraController camera in UnityEngine.Object.FindObjectsOfType<CameraController>())
 			{
@@ -106,6 +154,21 @@ namespace Host
 				output.AppendLine(string.Format(CultureInfo.InvariantCulture, "[{0}] vibration: {1:0.00} {2:0.00}", pad.name, pad.vibrationLeftMotor, pad.vibrationRightMotor));
 			}
 			return output.ToString();
+		}
+
+		/// <summary>Clicks the element of the settings row (or other group) whose label shows the text.</summary>
+		private static bool ClickRow(string label)
+		{
+			Text text = UnityEngine.Object.FindObjectsOfType<Text>().FirstOrDefault(t => t.text == label);
+			for (Transform row = text?.transform.parent; row != null; row = row.parent)
+			{
+				Selectable element = row.GetComponentInChildren<Selectable>();
+				if (element != null)
+				{
+					return EventSystem.current.Click(element.gameObject);
+				}
+			}
+			return false;
 		}
 
 		/// <summary>Sets an action on the player's device for the given time (a press lasts one frame), then releases it.</summary>

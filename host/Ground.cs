@@ -5,20 +5,13 @@ namespace Host
 	/// <summary>
 	/// The level's flat ground at height 0, standing in for the engine's collisions: it holds the cars on it and
 	/// gives contact to the wheels that touch it while the car is upright. A car lying on its roof or side stops
-	/// sliding and turning. Its collider (the ground's top at 0) gives the contacts that the engine reports.
+	/// sliding and turning.
 	/// </summary>
 	public class Ground : MonoBehaviour
 	{
 		private const float CarHalfHeight = 0.5f;
 		private const float WheelRadius = 0.5f;
 		private const float Margin = 0.05f;
-
-		private void Awake()
-		{
-			var box = gameObject.AddComponent<BoxCollider>();
-			box.center = new Vector3(0f, -0.5f, 0f);
-			box.size = new Vector3(10000f, 1f, 10000f);
-		}
 
 		private void FixedUpdate()
 		{

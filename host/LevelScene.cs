@@ -23,12 +23,12 @@ namespace Host
 
 			// A jump pad ahead of the game spawn, and a rail 2 m up, straight ahead beyond where the pad's jumps come down
 			GameObject pad = SceneWiring.Child(level, "JumpPad", typeof(BoxCollider), typeof(JumpPad));
-			pad.transform.localPosition = new Vector3(0f, 0f, -6f);
+			pad.transform.localPosition = new Vector3(0f, 0f, -7f);
 			pad.transform.localScale = new Vector3(4f, 1f, 4f);
 			pad.GetComponent<BoxCollider>().isTrigger = true;
 			GameObject rail = SceneWiring.Child(level, "Rail", typeof(BoxCollider), typeof(Rail));
 			rail.layer = LayerMask.NameToLayer("Rail");
-			rail.transform.localPosition = new Vector3(0f, 2f, 55f);
+			rail.transform.localPosition = new Vector3(0f, 2f, 53f);
 			rail.GetComponent<BoxCollider>().size = new Vector3(0.2f, 0.2f, 40f);
 			SceneWiring.Set(rail.GetComponent<Rail>(), "myCollider", rail.GetComponent<BoxCollider>());
 			SceneWiring.Set(rail.GetComponent<Rail>(), "transforms", new[] { Point(rail, "RailStart", new Vector3(0f, 0f, -20f), 0f), Point(rail, "RailEnd", new Vector3(0f, 0f, 20f), 0f) });
@@ -39,6 +39,7 @@ namespace Host
 			{
 				center.MultiplayerSpawn[i] = Point(center.gameObject, "MultiplayerSpawn" + i, new Vector3(i * 4f - 6f, 0.5f, 10f), 0f);
 			}
+			MultiplayerScene.AddArena(level);
 
 			GameObject introduction = SceneWiring.Child(level, "Introduction", typeof(Introduction));
 			Transform carSpawn = Point(introduction, "CarSpawn", new Vector3(0f, 30f, 30f), 0f);

@@ -206,7 +206,7 @@ public static class PlayerData
 
 	// Progress
 
-	public static int CoinAmount { get { return GetInt("coinAmount", 0); } set { SetInt("coinAmount", value); } }
+	public static int CoinAmount { get { return GetInt("coinAmount", Coins.COIN_START_AMOUNT); } set { SetInt("coinAmount", value); } }
 	public static int LeftOverPoints { get { return GetInt("leftOverPoints", 0); } set { SetInt("leftOverPoints", value); } }
 	public static float CollectAllClocksTime { get { return GetFloat("collectAllClocksTime", float.MaxValue); } set { SetFloat("collectAllClocksTime", value); } }
 	public static long LastFreeCoinInShopTime { get { return long.Parse(GetString("lastFreeCoinInShopTime", "0")); } set { SetString("lastFreeCoinInShopTime", value.ToString()); } }
@@ -242,6 +242,11 @@ public static class PlayerData
 	public static bool HasSeenLevel(LevelName level)
 	{
 		return GetBool("levelSeen_" + level);
+	}
+
+	public static void SetLevelSeen(LevelName level)
+	{
+		SetBool("levelSeen_" + level, true);
 	}
 
 	public static int GetCareerStatScore(CareerStats stat)
@@ -325,7 +330,7 @@ public static class PlayerData
 	// Settings
 
 	public static int EffectsSetting { get { return GetInt("effectsSetting", -1); } set { SetInt("effectsSetting", value); } }
-	public static int QualitySetting { get { return GetInt("qualitySetting", 0); } set { SetInt("qualitySetting", value); } }
+	public static int QualitySetting { get { return GetInt("qualitySetting", -1); } set { SetInt("qualitySetting", value); } }
 	public static bool VibrationEnabled { get { return GetBool("vibrationEnabled", true); } set { SetBool("vibrationEnabled", value); } }
 	public static bool UseReplayRecording { get { return GetBool("useReplayRecording"); } set { SetBool("useReplayRecording", value); } }
 	public static bool MuteMusic { get { return GetBool("muteMusic"); } set { SetBool("muteMusic", value); } }
@@ -336,4 +341,5 @@ public static class PlayerData
 	public static bool ShowControls { get { return GetBool("showControls", true); } set { SetBool("showControls", value); } }
 	public static ControlSchemeName SelectedControlScheme { get { return (ControlSchemeName)GetInt("selectedControlScheme", 0); } set { SetInt("selectedControlScheme", (int)value); } }
 	public static int TiltSensitivity { get { return GetInt("tiltSensitivity", 1); } set { SetInt("tiltSensitivity", value); } }
+	public static string Language { get { return GetString("language", ""); } set { SetString("language", value); } }
 }
