@@ -12,7 +12,7 @@ namespace UnityEngine
 
 		/// <summary>
 		/// After each step: every solid collider of a moving body that overlaps another collider (the nearest point of
-		/// the other's shape lies in its box) sends OnTriggerEnter to both sides for a trigger, else OnCollisionEnter
+		/// the other's shape lies in its own) sends OnTriggerEnter to both sides for a trigger, else OnCollisionEnter
 		/// (then OnCollisionStay) to the body. Kinematic bodies get no collisions; ignored pairs get nothing.
 		/// </summary>
 		internal static void ReportContacts()
@@ -25,11 +25,11 @@ namespace UnityEngine
 				{
 					continue;
 				}
-				Bounds box = own.bounds;
+				Vector3 center = own.bounds.center;
 				foreach (var (other, otherBody) in shapes)
 				{
-					Vector3 point = other.ClosestPoint(box.center);
-					if (otherBody == body || (!other.isTrigger && body.isKinematic) || ignoredPairs.Contains((own, other)) || !box.Contains(point))
+					Vector3 point = other.ClosestPoint(center);
+					if (otherBody == body || (!other.isTrigger && body.isKinematic) || ignoredPairs.Contains((own, other)) || (own.ClosestPoint(point) - point).sqrMagnitude > 1e-6f)
 					{
 						continue;
 					}
@@ -44,8 +44,8 @@ namespace UnityEngine
 						}
 						continue;
 					}
-					Vector3 normal = box.center - point;
-					normal = normal.sqrMagnitude > 1e-8f ? normal.normalized : (box.center - other.bounds.center).normalized;
+					Vector3 normal = center - point;
+					normal = normal.sqrMagnitude > 1e-8f ? normal.normalized : (center - other.bounds.center).normalized;
 					var contact = new ContactPoint(point, normal, own, other);
 					Vector3 relative = body.velocity - (otherBody != null ? otherBody.velocity : Vector3.zero);
 					Send(body.gameObject, entered ? "OnCollisionEnter" : "OnCollisionStay", new Collision(other, new[] { contact }, relative));
