@@ -25,10 +25,9 @@ namespace Host
 			SceneWiring.Child(canvas.GetComponentInChildren<SwitchControlGuideUI>(true).gameObject, "ControllerWindow", typeof(MultiplayerSetupControllerWindow));
 		}
 
-		/// <summary>After the references are filled; also starts the cars' contact reports (Contacts).</summary>
+		/// <summary>After the references are filled.</summary>
 		public static void Wire(GameObject canvas)
 		{
-			new GameObject("Contacts", typeof(Contacts));
 			Slots(Column(canvas.GetComponentInChildren<MultiplayerCarSelectionUI>(true), "continueButton"));
 			Column(canvas.GetComponentInChildren<MultiplayerSetupUI>(true), "modeButton", "levelButton", "settingsButton", "controlsButton", "playButton");
 			Column(canvas.GetComponentInChildren<MultiplayerSettingsUI>(true), "exitButton");
