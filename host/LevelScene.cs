@@ -33,6 +33,16 @@ namespace Host
 			SceneWiring.Set(rail.GetComponent<Rail>(), "myCollider", rail.GetComponent<BoxCollider>());
 			SceneWiring.Set(rail.GetComponent<Rail>(), "transforms", new[] { Point(rail, "RailStart", new Vector3(0f, 0f, -20f), 0f), Point(rail, "RailEnd", new Vector3(0f, 0f, 20f), 0f) });
 
+			// Free roam's clocks, on the curve a car bearing left from the game spawn drives
+			foreach (Vector3 position in new[] { new Vector3(-18f, 1f, -1f), new Vector3(-36f, 1f, -1.5f), new Vector3(-54f, 1f, -12f) })
+			{
+				GameObject clock = SceneWiring.Child(level, "Clock", typeof(SphereCollider), typeof(Collectible));
+				clock.layer = LayerMask.NameToLayer("Ignore Raycast");
+				clock.transform.localPosition = position;
+				clock.GetComponent<SphereCollider>().isTrigger = true;
+				clock.GetComponent<SphereCollider>().radius = 2f;
+			}
+
 			var center = SceneWiring.Child<MultiplayerSpawnCenter>(level, "MultiplayerSpawnCenter");
 			center.MultiplayerSpawn = new Transform[4];
 			for (int i = 0; i < 4; i++)
