@@ -61,6 +61,9 @@ namespace Host
 				SceneWiring.Child(canvas, screen.Name, screen);
 			}
 
+			// The tutorial's hints show over the touch controls
+			GameObject tutorial = SceneWiring.Child(canvas.GetComponentInChildren<ControlUI>(true).gameObject, "Tutorial", typeof(Tutorial));
+
 			var machine = new GameObject("GameStateMachine", typeof(GameStateMachine));
 			var entry = States(machine, typeof(EntryState), typeof(LoadLevelState), typeof(IntroductionState), typeof(MenuState),
 				typeof(SettingsState), typeof(CreditsState), typeof(CheatState), typeof(ControlSchemeState), typeof(CarSelectionState),
@@ -104,7 +107,8 @@ namespace Host
 			SceneWiring.Set(hud, "challengeTexts", Enumerable.Range(0, 3).Select(i => SceneWiring.Child<Text>(hud.gameObject, "challengeText" + i)).ToArray());
 			CarUpgradeItemUI upgradeRow = canvas.GetComponentInChildren<CarUpgradeItemUI>(true);
 			SceneWiring.Set(upgradeRow, "bars", Enumerable.Range(0, 5).Select(i => SceneWiring.Child<Image>(upgradeRow.gameObject, "bar" + i)).ToArray());
-			SceneWiring.Set(controls, "buttons", new[] { "left", "right", "brake" }.Select(name => SceneWiring.Child(controls.gameObject, name)).ToArray());
+			SceneWiring.Set(controls, "buttons", new[] { "left", "right", "brake" }.Select(name => Label(SceneWiring.Child<Text>(controls.gameObject, name), "(" + name + " button)")).ToArray());
+			SceneWiring.Child<Text>(SceneWiring.Get<GameObject>(tutorial.GetComponent<Tutorial>(), "hint"), "hintText");
 			foreach (GuiState screen in roots.SelectMany(root => root.GetComponentsInChildren<GuiState>(true)))
 			{
 				screen.gameObject.SetActive(false);
@@ -146,6 +150,12 @@ namespace Host
 			SceneWiring.Get<Text>(panel, "txtSkipPrice").transform.SetParent(SceneWiring.Get<Button>(panel, "btnSkipCoin").transform, false);
 			SceneWiring.Child<UICoinsExplosion>(panel.gameObject, "coinExplosion");
 			SceneWiring.FillAll(new[] { panel.gameObject });
+		}
+
+		private static GameObject Label(Text text, string shown)
+		{
+			text.text = shown;
+			return text.gameObject;
 		}
 
 		/// <summary>Adds one child object per state to a machine; returns the first.</summary>

@@ -29,7 +29,7 @@ namespace Host
 		}
 
 		/// <summary>
-		/// As at a new start of the program: the static events keep no listener from the last run in this process
+		/// As at a new start of the program: the static events keep no listener (and the game no input device) from the last run in this process
 		/// (the tests start the game again and again in one process).
 		/// </summary>
 		private static void ForgetListeners()
@@ -38,7 +38,7 @@ namespace Host
 			{
 				foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
 				{
-					if (typeof(Delegate).IsAssignableFrom(field.FieldType) && !field.IsLiteral && !field.IsInitOnly)
+					if ((typeof(Delegate).IsAssignableFrom(field.FieldType) || typeof(Controller).IsAssignableFrom(field.FieldType)) && !field.IsLiteral && !field.IsInitOnly)
 					{
 						field.SetValue(null, null);
 					}

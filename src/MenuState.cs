@@ -11,7 +11,7 @@ public class MenuState : StateWithData<MenuState.Data>
 		public bool ShowUnlockablePopup;
 	}
 
-	private static readonly ModeName[] menuModes = { ModeName.Timed, ModeName.Freeroam, ModeName.Multiplayer };
+	private static readonly ModeName[] menuModes = { ModeName.Timed, ModeName.Freeroam, ModeName.Multiplayer, ModeName.Tutorial };
 
 	[SerializeField]
 	private MenuUI menuUI;

@@ -312,7 +312,7 @@ public class Tutorial : MonoBehaviour
 
 		if (!string.IsNullOrEmpty(hintText))
 		{
-			hint.GetComponentInChildren<Text>().text = hintText;
+			hint.GetComponentInChildren<Text>(true).text = hintText;
 			hint.gameObject.SetActive(true);
 		}
 

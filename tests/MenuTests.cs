@@ -57,6 +57,7 @@ namespace Game.Tests
 
 			host.Execute("move down");
 			host.Execute("move left");
+			host.Execute("move left");
 			host.Execute("wait 1");
 			Assert.Contains("startButtonText: Start party", host.Screen());
 
@@ -72,9 +73,11 @@ namespace Game.Tests
 			GameHost host = GameStart.WithSave("{" + IntroductionDone + "}");
 
 			host.Execute("click modeLeftButton");
+			host.Execute("click modeLeftButton");
 			Assert.Contains("startButtonText: Start party", host.Screen());
 			Assert.Contains("modeInfoPopupText: Play local party modes", host.Screen());
 
+			host.Execute("click modeRightButton");
 			host.Execute("click modeRightButton");
 			host.Execute("click modeRightButton");
 

@@ -284,6 +284,8 @@ namespace UnityEngine
 			}
 		}
 
+		internal static void SendToActive(string message) => ForEachActive(b => Call(b, message, null));
+
 		/// <summary>Calls a message method (public or not, declared on the type or a base type), as the engine does.</summary>
 		public static object Call(object target, string method, object argument)
 		{

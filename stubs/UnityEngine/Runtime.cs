@@ -100,6 +100,7 @@ namespace UnityEngine
 
 		public static void Quit()
 		{
+			PlayerLoop.SendToActive("OnApplicationQuit");
 			PlayerPrefs.Save();
 			quitting?.Invoke();
 		}
