@@ -61,8 +61,9 @@ namespace Host
 				SceneWiring.Child(canvas, screen.Name, screen);
 			}
 
-			// The tutorial's hints show over the touch controls
-			GameObject tutorial = SceneWiring.Child(canvas.GetComponentInChildren<ControlUI>(true).gameObject, "Tutorial", typeof(Tutorial));
+			// The tutorial beside the screens (it keeps its counts at quit), its hint over the touch controls
+			Tutorial tutorial = SceneWiring.Child<Tutorial>(canvas, "Tutorial");
+			SceneWiring.Set(tutorial, "hint", SceneWiring.Child(canvas.GetComponentInChildren<ControlUI>(true).gameObject, "hint"));
 
 			var machine = new GameObject("GameStateMachine", typeof(GameStateMachine));
 			var entry = States(machine, typeof(EntryState), typeof(LoadLevelState), typeof(IntroductionState), typeof(MenuState),
@@ -108,7 +109,7 @@ namespace Host
 			CarUpgradeItemUI upgradeRow = canvas.GetComponentInChildren<CarUpgradeItemUI>(true);
 			SceneWiring.Set(upgradeRow, "bars", Enumerable.Range(0, 5).Select(i => SceneWiring.Child<Image>(upgradeRow.gameObject, "bar" + i)).ToArray());
 			SceneWiring.Set(controls, "buttons", new[] { "left", "right", "brake" }.Select(name => Label(SceneWiring.Child<Text>(controls.gameObject, name), "(" + name + " button)")).ToArray());
-			SceneWiring.Child<Text>(SceneWiring.Get<GameObject>(tutorial.GetComponent<Tutorial>(), "hint"), "hintText");
+			SceneWiring.Child<Text>(SceneWiring.Get<GameObject>(tutorial, "hint"), "hintText");
 			foreach (GuiState screen in roots.SelectMany(root => root.GetComponentsInChildren<GuiState>(true)))
 			{
 				screen.gameObject.SetActive(false);

@@ -16,7 +16,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void CollectingEveryClockRecordsTheTimeAndTheClocksComeBackNextRun()
+		public void CollectingEveryClockRecordsTheTimeWhenFasterAndTheClocksComeBackNextRun()
 		{
 			GameHost host = GameStart.WithSave("{\"hasCompletedIntroduction\":1,\"selectedMode\":1}");
 			host.Execute("click startButton");
@@ -37,6 +37,10 @@ namespace Game.Tests
 			host.Execute("wait 5");
 			Drive(host);
 			Assert.Contains("clocksText: 0/3", host.Screen());
+			// A slower round keeps the record
+			host.Execute("wait 1");
+			host.Execute("hold Accelerate,Steer 1,-0.25 5.5");
+			Assert.Contains("clocksText: 3/3", host.Screen());
 			Assert.Equal(time, PlayerData.CollectAllClocksTime);
 
 			host = GameStart.Restart();
