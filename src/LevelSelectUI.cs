@@ -7,20 +7,12 @@ using UnityEngine.UI;
 /// The level select screen: the coin count, one button per level with its name and state, a message, and back.
 /// The buttons only report taps; the level select state decides what they do.
 /// </summary>
-public class LevelSelectUI : GuiState
+public class LevelSelectUI : WalletScreenUI
 {
-	public Action OnBackTapped;
-
 	public Action<LevelName> OnLevelTapped;
 
 	[SerializeField]
-	private Text coinInventory;
-
-	[SerializeField]
 	private Text messageText;
-
-	[SerializeField]
-	private Button backButton;
 
 	/// <summary>A hidden button with a text child, that each level's button is cloned from.</summary>
 	[SerializeField]
@@ -52,39 +44,15 @@ public class LevelSelectUI : GuiState
 	protected override void OnInitialize()
 	{
 		levelButtonTemplate.gameObject.SetActive(false);
-		backButton.onClick.AddListener(OnTapBack);
+		base.OnInitialize();
 	}
 
 	protected override void OnActivate()
 	{
 		messageText.text = string.Empty;
-		OnCoinsUpdated();
-		Coins.OnCoinsUpdated += OnCoinsUpdated;
+		base.OnActivate();
 	}
 
-	protected override void OnDeactivate()
-	{
-		Coins.OnCoinsUpdated -= OnCoinsUpdated;
-	}
-
-	protected override void OnCancelInput()
-	{
-		OnTapBack();
-	}
-
-	private void OnCoinsUpdated()
-	{
-		coinInventory.text = NumberFormat.ScoreToString(Coins.Amount);
-	}
-
-	private void OnTapBack()
-	{
-		Audio.PlayButtonSound();
-		if (OnBackTapped != null)
-		{
-			OnBackTapped();
-		}
-	}
 
 	private void OnTapLevel(LevelName level)
 	{

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -7,21 +6,13 @@ using UnityEngine.UI;
 /// The spinner screen: the coin count, the wheel's slots with the one it landed on, the prize, and back. Coins won
 /// fly to the coin count.
 /// </summary>
-public class SpinnerUI : GuiState
+public class SpinnerUI : WalletScreenUI
 {
-	public Action OnBackTapped;
-
-	[SerializeField]
-	private Text coinInventory;
-
 	[SerializeField]
 	private Text slotsText;
 
 	[SerializeField]
 	private Text prizeText;
-
-	[SerializeField]
-	private Button backButton;
 
 	[SerializeField]
 	private UICoinsExplosion coinExplosion;
@@ -40,40 +31,5 @@ public class SpinnerUI : GuiState
 	public void PlayCoinExplosion(int amount)
 	{
 		coinExplosion.Explode(amount, 0f, null);
-	}
-
-	protected override void OnInitialize()
-	{
-		backButton.onClick.AddListener(OnTapBack);
-	}
-
-	protected override void OnActivate()
-	{
-		OnCoinsUpdated();
-		Coins.OnCoinsUpdated += OnCoinsUpdated;
-	}
-
-	protected override void OnDeactivate()
-	{
-		Coins.OnCoinsUpdated -= OnCoinsUpdated;
-	}
-
-	protected override void OnCancelInput()
-	{
-		OnTapBack();
-	}
-
-	private void OnCoinsUpdated()
-	{
-		coinInventory.text = NumberFormat.ScoreToString(Coins.Amount);
-	}
-
-	private void OnTapBack()
-	{
-		Audio.PlayButtonSound();
-		if (OnBackTapped != null)
-		{
-			OnBackTapped();
-		}
 	}
 }

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 /// The store screen: the coin count, the free coins with the time left until they can be claimed again, one
 /// button per item for sale, and back. The buttons only report taps; the store state decides what they give.
 /// </summary>
-public class StoreUI : GuiState
+public class StoreUI : WalletScreenUI
 {
 	public enum Product
 	{
@@ -18,20 +18,12 @@ public class StoreUI : GuiState
 		CoinDoubler
 	}
 
-	public Action OnBackTapped;
-
 	public Action OnFreeCoinsTapped;
 
 	public Action<Product> OnProductTapped;
 
 	[SerializeField]
-	private Text coinInventory;
-
-	[SerializeField]
 	private Text messageText;
-
-	[SerializeField]
-	private Button backButton;
 
 	[SerializeField]
 	private Button freeCoinsButton;
@@ -112,7 +104,7 @@ public class StoreUI : GuiState
 
 	protected override void OnInitialize()
 	{
-		backButton.onClick.AddListener(OnTapBack);
+		base.OnInitialize();
 		freeCoinsButton.onClick.AddListener(OnTapFreeCoins);
 		coinPackSmallButton.onClick.AddListener(delegate { OnTapProduct(Product.CoinPackSmall); });
 		coinPackMediumButton.onClick.AddListener(delegate { OnTapProduct(Product.CoinPackMedium); });
@@ -133,33 +125,9 @@ public class StoreUI : GuiState
 		coinDoublerText.text = texts.GetText("store-coindoubler");
 		messageText.text = string.Empty;
 		UpdateProducts();
-		OnCoinsUpdated();
-		Coins.OnCoinsUpdated += OnCoinsUpdated;
+		base.OnActivate();
 	}
 
-	protected override void OnDeactivate()
-	{
-		Coins.OnCoinsUpdated -= OnCoinsUpdated;
-	}
-
-	protected override void OnCancelInput()
-	{
-		OnTapBack();
-	}
-
-	private void OnCoinsUpdated()
-	{
-		coinInventory.text = NumberFormat.ScoreToString(Coins.Amount);
-	}
-
-	private void OnTapBack()
-	{
-		Audio.PlayButtonSound();
-		if (OnBackTapped != null)
-		{
-			OnBackTapped();
-		}
-	}
 
 	private void OnTapFreeCoins()
 	{
