@@ -136,7 +136,8 @@ namespace Host
 				output.AppendLine("  looks: " + string.Join(", ", new[] { "stickerMesh", "spoilerMesh" }.Select(field => SceneWiring.Get<MeshFilter>(car.VehicleChanger, field))
 					.Append(SceneWiring.Get<Renderer[]>(car.VehicleChanger, "wheelRenderer")[0].GetComponent<MeshFilter>()).Select(filter => filter.sharedMesh.name)));
 			}
-			foreach (Component pickup in UnityEngine.Object.FindObjectsOfType<CollectibleBaja>().Concat<Component>(UnityEngine.Object.FindObjectsOfType<CollectibleCrown>()))
+			foreach (Component pickup in UnityEngine.Object.FindObjectsOfType<CollectibleBaja>().Concat<Component>(UnityEngine.Object.FindObjectsOfType<CollectibleCrown>())
+				.Concat(UnityEngine.Object.FindObjectsOfType<CollectibleGift>()).Concat(UnityEngine.Object.FindObjectsOfType<UFOPickup>()))
 			{
 				Vector3 position = pickup.transform.position;
 				output.AppendLine(string.Format(CultureInfo.InvariantCulture, "[{0}] position: {1:0.0} {2:0.0} {3:0.0}", pickup.GetType().Name, position.x, position.y, position.z));

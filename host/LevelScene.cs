@@ -40,6 +40,7 @@ namespace Host
 				center.MultiplayerSpawn[i] = Point(center.gameObject, "MultiplayerSpawn" + i, new Vector3(i * 4f - 6f, 0.5f, 10f), 0f);
 			}
 			MultiplayerScene.AddArena(level);
+			LevelObjects.Add(level);
 
 			GameObject introduction = SceneWiring.Child(level, "Introduction", typeof(Introduction));
 			Transform carSpawn = Point(introduction, "CarSpawn", new Vector3(0f, 30f, 30f), 0f);

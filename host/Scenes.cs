@@ -15,6 +15,7 @@ namespace Host
 			}
 			CarPrefab.Register();
 			MultiplayerScene.Register();
+			LevelObjects.Register();
 		}
 	}
 }

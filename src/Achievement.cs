@@ -12,4 +12,6 @@ public enum Achievement
 	ChallengeComplete_Bowl,
 	ChallengeComplete_City,
 	ChallengeComplete_Techtropolis,
+	/// <summary>Unlocked by a level's AchievementTrigger</summary>
+	SecretSpot,
 }

@@ -7,19 +7,20 @@ public static class SpecialEvent
 {
 	public static Action OnCheckEvent;
 
-	public static bool Christmas { get; private set; } = IsChristmas();
+	public static bool Christmas { get; private set; } = IsChristmas(DateTime.Now);
 
 	public static void CheckDates()
 	{
-		Christmas = IsChristmas();
+		Christmas = IsChristmas(DateTime.Now);
 		if (OnCheckEvent != null)
 		{
 			OnCheckEvent();
 		}
 	}
 
-	private static bool IsChristmas()
+	/// <summary>Whether the date falls in the Christmas period.</summary>
+	public static bool IsChristmas(DateTime date)
 	{
-		return DateTime.Now.Month == 12;
+		return date.Month == 12;
 	}
 }

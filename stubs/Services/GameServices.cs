@@ -6,7 +6,7 @@ using UnityEngine;
 /// <summary>
 /// The game's gateway to the platform's player services. The platform is never reached: Authenticate fails,
 /// nothing is posted and no online score is loaded. What stays on the device works: each leaderboard's best
-/// is kept in PlayerPrefs (LoadLocal / SaveLocal / GetLocalHighscore), and unlocked achievements are
+/// is kept in PlayerPrefs (LoadLocal / SaveLocal / GetLocalHighscore), and unlocked achievements are logged and
 /// remembered for the session.
 /// </summary>
 public class GameServices
@@ -23,9 +23,9 @@ public class GameServices
 
 	public void UnlockAchievement(Achievement achievement)
 	{
-		if (achievement != Achievement.None)
+		if (achievement != Achievement.None && unlocked.Add(achievement))
 		{
-			unlocked.Add(achievement);
+			Debug.Log("Achievement unlocked: " + achievement);
 		}
 	}
 

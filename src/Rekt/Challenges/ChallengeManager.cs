@@ -144,7 +144,11 @@ namespace Rekt.Challenges
                     new_.Extension.ChallengeStart();
                 }
 
+                // The validator follows the extensions of the session's challenges: swap the old one for the new
+                if (stateValidator != null) stateValidator.StopGameSession();
+                oldChallenge.Cleanup();
                 ActiveChallenges[idx] = new_;
+                if (stateValidator != null) stateValidator.StartGameSession();
                 SaveActiveChallenges();
 
                 return ActiveChallenges[idx];
