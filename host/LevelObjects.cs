@@ -17,7 +17,7 @@ namespace Host
 
 		public static void Register()
 		{
-			Resources.RegisterPrefab("Race/Checkpoint", () => Trigger(null, "Checkpoint", new Vector3(0f, 4f, 0f), new Vector3(12f, 8f, 1f), typeof(Level).Assembly.GetType("Waypoint")).gameObject);
+			Resources.RegisterPrefab("Race/Checkpoint", () => Box(null, "Checkpoint", Vector3.zero, new Vector3(12f, 8f, 1f), typeof(Level).Assembly.GetType("Waypoint")).gameObject);
 			Resources.RegisterPrefab("Race/Track", () =>
 			{
 				var track = new GameObject("Track", typeof(RaceTrackData));
@@ -40,10 +40,10 @@ namespace Host
 		public static void Add(GameObject level)
 		{
 			// A gate to drift through, its cones at its sides
-			GameObject gate = Trigger(level, "ConeGate", new Vector3(24f, 2f, -16f), new Vector3(3f, 4f, 10f), typeof(ConeGate)).gameObject;
+			GameObject gate = Box(level, "ConeGate", new Vector3(24f, 2f, -16f), new Vector3(3f, 4f, 10f), typeof(ConeGate)).gameObject;
 			foreach (float z in new[] { -5.5f, 5.5f })
 			{
-				GameObject cone = Trigger(gate, "Cone", new Vector3(-2.5f, -1.45f, z), new Vector3(0.6f, 1f, 0.6f), typeof(Rigidbody), typeof(CheckBreakables)).gameObject;
+				GameObject cone = Box(gate, "Cone", new Vector3(-2.5f, -1.45f, z), new Vector3(0.6f, 1f, 0.6f), typeof(Rigidbody), typeof(CheckBreakables)).gameObject;
 				cone.GetComponent<BoxCollider>().isTrigger = false;
 				cone.GetComponent<Rigidbody>().useGravity = false;
 			}
@@ -51,10 +51,10 @@ namespace Host
 			var obstacle = SceneWiring.Child<CheckPointObstacle>(level, "CheckPointObstacle");
 			foreach (float x in new[] { 90f, 95f })
 			{
-				Trigger(obstacle.gameObject, "ObstacleCheckPoint", new Vector3(x, 2f, Lane), new Vector3(1f, 4f, 10f), typeof(ObstacleCheckPoint));
+				Box(obstacle.gameObject, "ObstacleCheckPoint", new Vector3(x, 2f, Lane), new Vector3(1f, 4f, 10f), typeof(ObstacleCheckPoint));
 			}
-			Trigger(level, "AchievementTrigger", new Vector3(100f, 2f, Lane), new Vector3(1f, 4f, 10f), typeof(AchievementTrigger)).GetComponent<AchievementTrigger>().achievement = Achievement.SecretSpot;
-			BoxCollider deathZone = Trigger(level, "DeathZone", new Vector3(116f, 2f, Lane), new Vector3(4f, 4f, 12f), typeof(DeathZone));
+			Box(level, "AchievementTrigger", new Vector3(100f, 2f, Lane), new Vector3(1f, 4f, 10f), typeof(AchievementTrigger)).GetComponent<AchievementTrigger>().achievement = Achievement.SecretSpot;
+			BoxCollider deathZone = Box(level, "DeathZone", new Vector3(116f, 2f, Lane), new Vector3(4f, 4f, 12f), typeof(DeathZone));
 			deathZone.gameObject.layer = 0;
 			deathZone.gameObject.tag = "BlockSpawnpoint";
 
@@ -86,7 +86,8 @@ namespace Host
 			return parent;
 		}
 
-		private static BoxCollider Trigger(GameObject parent, string name, Vector3 position, Vector3 size, params Type[] components)
+		/// <summary>A trigger box on the Ignore Raycast layer, which the spawners' ground rays pass through.</summary>
+		private static BoxCollider Box(GameObject parent, string name, Vector3 position, Vector3 size, params Type[] components)
 		{
 			var box = new GameObject(name, components).AddComponent<BoxCollider>();
 			if (parent != null)
@@ -100,6 +101,7 @@ namespace Host
 			return box;
 		}
 
+		/// <summary>A trigger sphere on the Ignore Raycast layer, on the object given or on a new one.</summary>
 		private static SphereCollider Sphere(GameObject parent, float radius, params Type[] components)
 		{
 			GameObject go = parent ?? new GameObject(components[0].Name);

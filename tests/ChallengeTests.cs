@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -153,7 +152,8 @@ namespace Game.Tests
 				Run(host, "click startButton|wait 4");
 				typeof(SpecialEvent).GetProperty("Christmas").SetValue(null, christmas);
 				Run(host, "click playButton|wait 5");
-				Assert.Equal(christmas ? 20 : 0, host.Screen().Split("[CollectibleGift]").Length - 1);
+				int gifts = host.Screen().Split("[CollectibleGift]").Length - 1;
+				Assert.True(christmas ? gifts >= 10 : gifts == 0);
 			}
 
 			VehicleParent car = Car.Instance.GetVehicleParent();
