@@ -417,6 +417,9 @@ namespace UnityEngine
 	{
 		private static System.Random random = new System.Random(1);
 
+		/// <summary>Every start of the simulation draws the same numbers.</summary>
+		internal static void Reset() => random = new System.Random(1);
+
 		public static float value => (float)random.NextDouble();
 		public static float Range(float min, float max) => min + (float)random.NextDouble() * (max - min);
 		public static int Range(int min, int max) => max <= min ? min : random.Next(min, max);

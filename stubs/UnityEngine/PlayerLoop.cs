@@ -122,6 +122,7 @@ namespace UnityEngine
 			BuildingAssets = 0;
 			LoadingScene = null;
 			Time.Reset();
+			Random.Reset();
 			Resources.Reset();
 			QualitySettings.Reset();
 		}
