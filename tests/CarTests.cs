@@ -71,10 +71,7 @@ namespace Game.Tests
 		public void TheResultsOfATimedRunWinTheNextCarWhenTheScoreWithTheCarriedPointsIsEnough(float runScore, int leftOver, bool won)
 		{
 			GameHost host = GameStart.WithSave("{" + IntroductionDone + ",\"leftOverPoints\":" + leftOver + "}");
-			host.Execute("click startButton");
-			host.Execute("wait 4");
-			host.Execute("click playButton");
-			host.Execute("wait 5");
+			GameStart.Drive(host);
 
 			// The score a run's stunts give, as the debug build's key adds it
 			Car.Instance.GetVehicleParent().StuntDetect.TotalScore = runScore;

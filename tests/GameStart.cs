@@ -15,6 +15,16 @@ namespace Game.Tests
 			return Restart();
 		}
 
+		/// <summary>From the menu through the briefing's Play and the countdown to the drive of a run.</summary>
+		public static GameHost Drive(GameHost host)
+		{
+			foreach (string command in new[] { "click startButton", "wait 4", "click playButton", "wait 5" })
+			{
+				host.Execute(command);
+			}
+			return host;
+		}
+
 		/// <summary>Starts again on the save as the last run left it.</summary>
 		public static GameHost Restart()
 		{

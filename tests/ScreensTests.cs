@@ -124,10 +124,7 @@ namespace Game.Tests
 		/// <summary>A timed run to the results, with what the drive does.</summary>
 		private static GameHost Run(GameHost host, System.Action drive)
 		{
-			host.Execute("click startButton");
-			host.Execute("wait 4");
-			host.Execute("click playButton");
-			host.Execute("wait 5");
+			GameStart.Drive(host);
 			drive();
 			host.Execute("wait 95");
 			host.Execute("click nextButton");

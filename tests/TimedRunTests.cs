@@ -11,15 +11,6 @@ namespace Game.Tests
 		private const string BeginnerChallenges = ",\"challengesCompleted\":5,\"challengePending_0\":\"flips_Beginner\","
 			+ "\"challengePending_1\":\"spins_Beginner\",\"challengePending_2\":\"drift_Beginner\"";
 
-		private static GameHost Drive(GameHost host)
-		{
-			host.Execute("click startButton");
-			host.Execute("wait 4");
-			host.Execute("click playButton");
-			host.Execute("wait 5");
-			return host;
-		}
-
 		/// <summary>The seconds left on the HUD's clock.</summary>
 		private static int TimeLeft(GameHost host)
 		{
@@ -57,7 +48,7 @@ namespace Game.Tests
 			host.Execute("wait 4");
 			Assert.Contains("[MenuUI]", host.Screen());
 
-			host = Drive(GameStart.Restart());
+			host = GameStart.Drive(GameStart.Restart());
 			host.Execute("wait 95");
 			host.Execute("click nextButton");
 			host.Execute("wait 6");
@@ -67,7 +58,7 @@ namespace Game.Tests
 		[Fact]
 		public void PauseHoldsTheClockContinueGoesOnAndRestartBeginsANewRun()
 		{
-			GameHost host = Drive(GameStart.WithSave(Save + "}"));
+			GameHost host = GameStart.Drive(GameStart.WithSave(Save + "}"));
 			int before = TimeLeft(host);
 
 			host.Execute("press Start");
@@ -86,7 +77,7 @@ namespace Game.Tests
 		[Fact]
 		public void AMultiplierAddsItsIncrementToTheRunsTime()
 		{
-			GameHost host = Drive(GameStart.WithSave(Save + "}"));
+			GameHost host = GameStart.Drive(GameStart.WithSave(Save + "}"));
 			int before = TimeLeft(host);
 
 			Car.Instance.GetVehicleParent().StuntDetect.IncreaseMultiplier(5);
