@@ -104,6 +104,9 @@ namespace Host
 			{
 				SceneWiring.Set(settings, "selectOnControllerInput", SceneWiring.Get<Button>(settings, "exitButton").gameObject);
 			}
+			ConfirmWidgetUI confirm = canvas.GetComponentInChildren<ConfirmWidgetUI>(true);
+			SceneWiring.Set(confirm, "selectOnControllerInput", SceneWiring.Get<Button>(confirm, "confirmButton").gameObject);
+			WireHiddenParts(canvas);
 			HudUI hud = canvas.GetComponentInChildren<HudUI>(true);
 			SceneWiring.Set(hud, "challengeTexts", Enumerable.Range(0, 3).Select(i => SceneWiring.Child<Text>(hud.gameObject, "challengeText" + i)).ToArray());
 			CarUpgradeItemUI upgradeRow = canvas.GetComponentInChildren<CarUpgradeItemUI>(true);
@@ -143,6 +146,28 @@ namespace Host
 			start.navigation = new Navigation { mode = Navigation.Mode.Explicit, selectOnUp = carSelector };
 			carSelector.navigation = new Navigation { mode = Navigation.Mode.Explicit, selectOnDown = start };
 			SceneWiring.Get<Button>(menu, "spinnerButton").transform.SetParent(SceneWiring.Get<GameObject>(menu, "coinOnlySpinner").transform, false);
+			SceneWiring.Get<GameObject>(menu, "menuMessageBackground").SetActive(false);
+		}
+
+		/// <summary>The texts (and buttons) that the code hides with their button or panel: each inside it (screen, part, button or panel).</summary>
+		private static void WireHiddenParts(GameObject canvas)
+		{
+			foreach (var (screen, part, holder) in new (Type, string, string)[]
+			{
+				(typeof(MenuUI), "spinPriceText", "spinnerButton"), (typeof(ScoreUI), "spinPriceText", "coinSpinnerButton"),
+				(typeof(TimedBriefingUI), "playButtonText", "playButton"), (typeof(TimedBriefingUI), "nextButtonText", "nextButton"),
+				(typeof(FreeroamBriefingUI), "playButtonText", "playButton"), (typeof(FreeroamBriefingUI), "nextButtonText", "nextButton"),
+				(typeof(FreeroamBriefingUI), "timeText", "timeContainer"), (typeof(HudUI), "clocksText", "clocksContainer"),
+				(typeof(CarSelectionUI), "coinAmountLabel", "coinAmountContainer"), (typeof(CarSelectionUI), "customizationInteractionLabel", "customizationButton"),
+				(typeof(CarSelectionUI), "customizationButton", "customizationMenu"), (typeof(CarSelectionUI), "upgradeButton", "customizationMenu"),
+				(typeof(StoreUI), "starterPackText", "starterPackButton"), (typeof(StoreUI), "cheatsText", "cheatsButton"),
+				(typeof(StoreUI), "coinDoublerText", "coinDoublerButton")
+			})
+			{
+				GuiState owner = canvas.GetComponentsInChildren<GuiState>(true).First(screen.IsInstanceOfType);
+				object container = SceneWiring.Get<object>(owner, holder);
+				SceneWiring.Get<Component>(owner, part).transform.SetParent(container is GameObject panel ? panel.transform : ((Component)container).transform, false);
+			}
 		}
 
 		/// <summary>The challenge panel: the skip price on the skip button, and the coins that fly from it when its reward is collected.</summary>

@@ -57,6 +57,7 @@ public class BaseToggleUI : GuiState
         if (Singleton<Localization>.Exists)
         {
             Singleton<Localization>.Instance.OnPlatformChanged += OnPlatformChanged;
+            SetExitButtonLabel(exitButtonKey);
         }
     }
 

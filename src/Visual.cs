@@ -2,7 +2,7 @@
  * Chooses the post-processing profile and graphics quality level and saves both in PlayerData.
  * Initialize caps the resolution and filters the serialized profiles down to those listed for this
  * platform. It picks the default profile on first run, or the disabled profile where effects are
- * unsupported, and drops low-end Android devices to quality level 0 (others get their saved level back). The saved effects setting is
+ * unsupported, and drops low-end Android devices to quality level 0. The saved effects setting is
  * an index into that filtered list, so Initialize must run first; the camera methods call it
  * themselves.
  */
@@ -118,8 +118,6 @@ public class Visual : Singleton<Visual>
 		// If we are dealing with a low end device, set Default quality to low on startup
 		if(LowEndDevice)
 			SetQualityLevel(0);
-		else if(PlayerData.QualitySetting >= 0)
-			SetQualityLevel(PlayerData.QualitySetting);
 
 		initialized = true;
 	}

@@ -22,12 +22,21 @@ namespace UnityEngine
 
 		public static int GetQualityLevel() => level;
 
-		/// <summary>Back to the project's default level, as at the start of the program.</summary>
-		internal static void Reset() => SetQualityLevel(levelNames.Length - 1);
+		/// <summary>The key under which the level chosen last is kept in the save file, from one start to the next.</summary>
+		private const string SavedLevelKey = "UnityGraphicsQuality";
+
+		/// <summary>As at the start of the program: the level chosen last, else the project's default level.</summary>
+		internal static void Reset() => Apply(PlayerPrefs.GetInt(SavedLevelKey, levelNames.Length - 1));
 
 		public static void SetQualityLevel(int index) => SetQualityLevel(index, true);
 
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges)
+		{
+			Apply(index);
+			PlayerPrefs.SetInt(SavedLevelKey, level);
+		}
+
+		private static void Apply(int index)
 		{
 			level = Mathf.Clamp(index, 0, levelNames.Length - 1);
 			shadows = levelShadows[level];
