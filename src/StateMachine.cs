@@ -11,8 +11,6 @@ public class StateMachine : State
 	private State[] states;
 	private State currentState;
 
-	public State CurrentState => currentState;
-
 	public void GotoState<T>() where T : State
 	{
 		Transition(FindState<T>());

@@ -19,8 +19,8 @@ namespace Game.Tests
 
 		private static GameHost Drive(string save, string commands = "")
 		{
-			GameHost host = GameStart.WithSave(save);
-			Run(host, "click startButton|wait 4|click playButton|wait 5|" + commands);
+			GameHost host = GameStart.Drive(GameStart.WithSave(save));
+			Run(host, commands);
 			return host;
 		}
 

@@ -9,10 +9,10 @@ namespace Game.Tests
 	{
 		public static readonly string SaveFile = Path.Combine(Path.GetTempPath(), "game-tests-playerprefs.json");
 
-		public static GameHost WithSave(string json)
+		public static GameHost WithSave(string json, RuntimePlatform platform = RuntimePlatform.WindowsPlayer)
 		{
 			File.WriteAllText(SaveFile, json);
-			return Restart();
+			return Restart(platform);
 		}
 
 		/// <summary>From the menu through the briefing's Play and the countdown to the drive of a run.</summary>
@@ -26,10 +26,10 @@ namespace Game.Tests
 		}
 
 		/// <summary>Starts again on the save as the last run left it.</summary>
-		public static GameHost Restart()
+		public static GameHost Restart(RuntimePlatform platform = RuntimePlatform.WindowsPlayer)
 		{
 			PlayerPrefs.FilePath = SaveFile;
-			var host = new GameHost(RuntimePlatform.WindowsPlayer);
+			var host = new GameHost(platform);
 			host.Execute("wait 3");
 			return host;
 		}

@@ -1,4 +1,5 @@
 using Host;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -82,6 +83,18 @@ namespace Game.Tests
 			host.Execute("click modeRightButton");
 
 			Assert.Contains("startButtonText: Start free roam", GameStart.Restart().Screen());
+		}
+
+		[Fact]
+		public void OnAndroidThePadsSubmitConfirmsTheAdConsentPrompt()
+		{
+			GameHost host = GameStart.WithSave("{" + IntroductionDone + "}", RuntimePlatform.Android);
+			Assert.Contains("[ConfirmWidgetUI]", host.Screen());
+
+			host.Execute("press UISubmit");
+
+			Assert.DoesNotContain("[ConfirmWidgetUI]", host.Screen());
+			Assert.True(PlayerData.GDPRConsent);
 		}
 
 		[Fact]

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using Host;
 using UnityEngine;
 using UnityEngine.UI;
@@ -14,13 +13,15 @@ namespace Game.Tests
 		[Fact]
 		public void WithRecordingOnARunReachesTheResultsWithoutAReplayButton()
 		{
-			File.WriteAllText(GameStart.SaveFile, "{\"hasCompletedIntroduction\":1,\"askedForGDPRConsent\":1,\"hasSeenCheatHighscorePopup\":1}");
-			PlayerPrefs.FilePath = GameStart.SaveFile;
+			GameHost host = GameStart.WithSave("{\"hasCompletedIntroduction\":1,\"askedForGDPRConsent\":1,\"hasSeenCheatHighscorePopup\":1}", RuntimePlatform.IPhonePlayer);
 			var thrown = new List<Exception>();
 			PlayerLoop.ExceptionThrown += thrown.Add;
-			var host = new GameHost(RuntimePlatform.IPhonePlayer);
-			foreach (string command in new[] { "wait 3", "click settingsButton", "click Replay recording", "click exitButton", "wait 1",
-				"click startButton", "wait 4", "click playButton", "wait 100", "click nextButton", "wait 6", "click replayButton" })
+			foreach (string command in new[] { "click settingsButton", "click Replay recording", "click exitButton", "wait 1" })
+			{
+				host.Execute(command);
+			}
+			GameStart.Drive(host);
+			foreach (string command in new[] { "wait 100", "click nextButton", "wait 6", "click replayButton" })
 			{
 				host.Execute(command);
 			}

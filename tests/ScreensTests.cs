@@ -59,6 +59,7 @@ namespace Game.Tests
 			Assert.Equal(CarStatus.Unlockable, Car.Instance.GetAllCarModels()[2].CarStatus);
 			Assert.Equal(CarStatus.Locked, Car.Instance.GetAllCarModels()[3].CarStatus);
 			Assert.Equal("Nothing to click: spinnerButton", host.Execute("click spinnerButton"));
+			Assert.DoesNotContain("spinPriceText", host.Screen());
 		}
 
 		[Fact]

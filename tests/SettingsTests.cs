@@ -1,4 +1,3 @@
-using System.IO;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -14,13 +13,7 @@ namespace Game.Tests
 		/// <summary>Starts on the platform (on a new save when one is given, else on the last run's), then runs the commands.</summary>
 		private static GameHost Start(RuntimePlatform platform, string save, params string[] commands)
 		{
-			if (save != null)
-			{
-				File.WriteAllText(GameStart.SaveFile, save);
-			}
-			PlayerPrefs.FilePath = GameStart.SaveFile;
-			var host = new GameHost(platform);
-			host.Execute("wait 3");
+			GameHost host = save != null ? GameStart.WithSave(save, platform) : GameStart.Restart(platform);
 			foreach (string command in commands)
 			{
 				host.Execute(command);
@@ -51,14 +44,14 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void GraphicsAndEffectsStepOnAndTheQualityIsAppliedAgainAtTheNextStart()
+		public void GraphicsAndEffectsStepOnAndTheEngineKeepsTheQualityForTheNextStart()
 		{
-			Start(Windows, Save + "}", "click settingsButton", "click Graphics", "click Effects");
+			Start(Windows, Save + "}", "click settingsButton", "click Graphics", "click Graphics", "click Effects");
 
 			string screen = Start(Windows, null, "click settingsButton").Screen();
 
-			Assert.Contains("label: Graphics\n  value: Low\n  label: Effects\n  value: High", screen);
-			Assert.Equal(0, QualitySettings.GetQualityLevel());
+			Assert.Contains("label: Graphics\n  value: Medium\n  label: Effects\n  value: High", screen);
+			Assert.Equal(1, QualitySettings.GetQualityLevel());
 		}
 
 		[Fact]
@@ -71,7 +64,9 @@ namespace Game.Tests
 			host.Execute("click exitButton");
 			Assert.Contains("startButtonText: Herausforderung starten", host.Screen());
 
-			Assert.Contains("mainMenuMsg: Auto : Compact", Start(Windows, null).Screen());
+			string kept = Start(Windows, null, "click settingsButton").Screen();
+			Assert.Contains("label: Sprache\n  value: Deutsch", kept);
+			Assert.Contains("exitButtonLabel: Zurück", kept);
 		}
 
 		[Theory]
@@ -163,16 +158,17 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AMenuMessageComesAfterTheSessionsAndNotAgainOnceClosedAndTheNextFollows()
+		public void AMenuMessageComesAfterTheSessionsOpensAndClosesByPadAndNotAgainAndTheNextFollows()
 		{
 			Assert.DoesNotContain("titleText", Start(Windows, Save + ",\"sessionsSinceLastMessage\":2}").Screen());
 			GameHost host = Start(Windows, Save + ",\"sessionsSinceLastMessage\":3}");
 			Assert.Contains("titleText: Welcome", host.Screen());
 
-			foreach (string command in new[] { "press UIOption", "wait 1", "click closeButton", "wait 1" })
-			{
-				host.Execute(command);
-			}
+			host.Execute("press UIOption");
+			host.Execute("wait 1");
+			Assert.Contains("[Selected] closeButton", host.Screen());
+			host.Execute("press UISubmit");
+			host.Execute("wait 1");
 
 			Assert.DoesNotContain("titleText", host.Screen());
 			Assert.DoesNotContain("titleText", Start(Windows, null).Screen());

@@ -83,7 +83,6 @@ namespace Game.Tests
 
 			machine.GotoState<BaseTestState>();
 
-			Assert.Same(state, machine.CurrentState);
 			Assert.Same(machine, state.Owner);
 			Assert.Equal(new[] { "activate DerivedTestState" }, log);
 		}
@@ -93,11 +92,10 @@ namespace Game.Tests
 		{
 			StateMachine machine = Root();
 			AddState<ForwardingState>(machine.transform);
-			var target = AddState<DerivedTestState>(machine.transform);
+			AddState<DerivedTestState>(machine.transform);
 
 			machine.GotoState<ForwardingState>();
 
-			Assert.Same(target, machine.CurrentState);
 			Assert.Equal(new[] { "activate ForwardingState", "deactivate ForwardingState", "activate DerivedTestState" }, log);
 		}
 
@@ -118,10 +116,10 @@ namespace Game.Tests
 			StateMachine root = Root();
 			var nested = AddState<NestedMachine>(root.transform);
 			var inner = AddState<DerivedTestState>(nested.transform);
-			var other = AddState<OtherState>(root.transform);
+			AddState<OtherState>(root.transform);
 
 			root.GotoState<NestedMachine>();
-			Assert.Same(inner, nested.CurrentState);
+			Assert.Equal(new[] { "activate DerivedTestState" }, log);
 			Assert.Same(nested, inner.Owner);
 
 			// The root's own lookup does not reach into the nested machine's states
@@ -129,9 +127,7 @@ namespace Game.Tests
 
 			log.Clear();
 			root.GotoState<OtherState>();
-			Assert.Same(other, root.CurrentState);
-			Assert.Null(nested.CurrentState);
-			Assert.Equal("deactivate DerivedTestState", log[0]);
+			Assert.Equal(new[] { "deactivate DerivedTestState", "activate OtherState" }, log);
 		}
 
 		[Fact]

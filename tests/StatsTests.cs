@@ -10,10 +10,9 @@ namespace Game.Tests
 		[Fact]
 		public void AJumpWithAFlipShowsItsAirTimeHeightAndFlipOnTheResultsAndStaysTheBest()
 		{
-			GameHost host = GameStart.WithSave("{\"hasCompletedIntroduction\":1,\"challengesCompleted\":5,\"challengePending_0\":\"flips_Beginner\","
-				+ "\"challengePending_1\":\"spins_Beginner\",\"challengePending_2\":\"drift_Beginner\"}");
-			foreach (string command in new[] { "click startButton", "wait 4", "click playButton", "wait 5",
-				"hold Accelerate 1 2", "hold Flip 1 1", "hold Stabilize 1 1", "wait 95", "click nextButton", "wait 6" })
+			GameHost host = GameStart.Drive(GameStart.WithSave("{\"hasCompletedIntroduction\":1,\"challengesCompleted\":5,\"challengePending_0\":\"flips_Beginner\","
+				+ "\"challengePending_1\":\"spins_Beginner\",\"challengePending_2\":\"drift_Beginner\"}"));
+			foreach (string command in new[] { "hold Accelerate 1 2", "hold Flip 1 1", "hold Stabilize 1 1", "wait 95", "click nextButton", "wait 6" })
 			{
 				host.Execute(command);
 			}

@@ -11,8 +11,7 @@ namespace Game.Tests
 	{
 		private static GameHost Drive(params string[] commands)
 		{
-			GameHost host = GameStart.WithSave("{\"hasCompletedIntroduction\":1}");
-			Run(host, "click startButton", "wait 4", "click playButton", "wait 5");
+			GameHost host = GameStart.Drive(GameStart.WithSave("{\"hasCompletedIntroduction\":1}"));
 			Run(host, commands);
 			return host;
 		}

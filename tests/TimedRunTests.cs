@@ -27,6 +27,7 @@ namespace Game.Tests
 			Assert.Contains("txtTitle: Jump 10 meters", host.Screen());
 			Assert.Contains("txtTitle: Land a flip", host.Screen());
 			Assert.Contains("txtTitle: Land a spin", host.Screen());
+			Assert.DoesNotContain("nextButtonText", host.Screen());
 
 			host.Execute("click playButton");
 			host.Execute("wait 5");
