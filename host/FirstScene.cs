@@ -135,8 +135,8 @@ namespace Host
 
 		/// <summary>
 		/// The menu's layout for a pad or keyboard: the car selector above the start button, each changing its
-		/// choice with left and right; the start button is selected first. The spinner button is in the spinner
-		/// panel, hidden when everything in the spinner is owned.
+		/// choice with left and right; the start button is selected first. The menu message's background is off
+		/// until a message opens.
 		/// </summary>
 		private static void WireMenu(MenuUI menu)
 		{
@@ -145,7 +145,6 @@ namespace Host
 			SceneWiring.Set(menu, "selectOnControllerInput", start.gameObject);
 			start.navigation = new Navigation { mode = Navigation.Mode.Explicit, selectOnUp = carSelector };
 			carSelector.navigation = new Navigation { mode = Navigation.Mode.Explicit, selectOnDown = start };
-			SceneWiring.Get<Button>(menu, "spinnerButton").transform.SetParent(SceneWiring.Get<GameObject>(menu, "coinOnlySpinner").transform, false);
 			SceneWiring.Get<GameObject>(menu, "menuMessageBackground").SetActive(false);
 		}
 
@@ -154,7 +153,8 @@ namespace Host
 		{
 			foreach (var (screen, part, holder) in new (Type, string, string)[]
 			{
-				(typeof(MenuUI), "spinPriceText", "spinnerButton"), (typeof(ScoreUI), "spinPriceText", "coinSpinnerButton"),
+				(typeof(MenuUI), "spinnerButton", "coinOnlySpinner"), (typeof(MenuUI), "spinPriceText", "spinnerButton"),
+				(typeof(CheatUI), "cheatListText", "cheatList"), (typeof(ScoreUI), "spinPriceText", "coinSpinnerButton"),
 				(typeof(TimedBriefingUI), "playButtonText", "playButton"), (typeof(TimedBriefingUI), "nextButtonText", "nextButton"),
 				(typeof(FreeroamBriefingUI), "playButtonText", "playButton"), (typeof(FreeroamBriefingUI), "nextButtonText", "nextButton"),
 				(typeof(FreeroamBriefingUI), "timeText", "timeContainer"), (typeof(HudUI), "clocksText", "clocksContainer"),

@@ -39,7 +39,6 @@ namespace Host
 			Place(SceneWiring.Get<Button>(cheats, "backButton"), -1, 3);
 			Place(SceneWiring.Get<Button>(cheats, "resetButton"), 1, 3);
 			SceneWiring.Set<GuiState>(cheats, "selectOnControllerInput", digits[1].gameObject);
-			SceneWiring.Get<Text>(cheats, "cheatListText").transform.SetParent(SceneWiring.Get<GameObject>(cheats, "cheatList").transform, false);
 
 			var credits = canvas.GetComponentInChildren<CreditsUI>(true);
 			SceneWiring.Set<GuiState>(credits, "selectOnControllerInput", SceneWiring.Get<Button>(credits, "backButton").gameObject);

@@ -12,10 +12,7 @@ namespace Game.Tests
 			GameHost host = GameStart.WithSave("{\"hasCompletedIntroduction\":1,\"selectedMode\":2}");
 			host.Execute("click modeRightButton");
 			Assert.Contains("startButtonText: Start tutorial", host.Screen());
-			host.Execute("click startButton");
-			host.Execute("wait 4");
-			host.Execute("click playButton");
-			host.Execute("wait 5");
+			GameStart.Drive(host);
 			Assert.Contains("left: (left button)", host.Screen());
 			Assert.Contains("right: (right button)", host.Screen());
 
