@@ -81,7 +81,7 @@ public class GrindMovement : MonoBehaviour
             {
                 grindPoint.position = collision.contacts[0].point;
                 grindPoint.rotation = collision.transform.rotation;
-                var pointOnRail = rail.PointOnRail(currentPercentageOnRail);
+                var pointOnRail = rail.PointOnRail(rail.Percentage(grindPoint.position));
                 var offset = transform.position - pointOnRail;
             
                 var projectOnPlane = Vector3.ProjectOnPlane(offset, rail.Direction());
@@ -99,6 +99,7 @@ public class GrindMovement : MonoBehaviour
         if (enableColliderRoutine != null)
         {
             StopCoroutine(enableColliderRoutine);
+            IgnoreCollisionWithRail(false, currentRail);
         }
         
         rb.isKinematic = true;
@@ -193,13 +194,11 @@ public class GrindMovement : MonoBehaviour
         {
             StopGrind((transform.position - pointOnRail) * 2);
         }
-
-        if (currentPercentageOnRail <= 0.01f || currentPercentageOnRail >= 0.99f)
+        else if (currentPercentageOnRail <= 0.01f || currentPercentageOnRail >= 0.99f)
         {
             StopGrind(Vector3.zero);
         }
-
-        if (parent.IsRekt)
+        else if (parent.IsRekt)
         {
             StopGrind(Vector3.zero);
         }
@@ -400,7 +399,7 @@ public class GrindMovement : MonoBehaviour
             {
                 if (grindRotation == GrindRotation.Forward)
                 {
-                    return ChallengeActionType.DoBoost;
+                    return ChallengeActionType.DoNoseGrind;
                 }
 
                 if (grindRotation == GrindRotation.ForwardRight)

@@ -50,7 +50,7 @@ public class Rail : MonoBehaviour
         var index = 0;
 
         var initial = path.points[index];
-        var final = path.points[index+1];
+        var final = path.points[path.points.Length - 1];
         var inverseProjected = Vector3.Project(initial-point, Direction());
         var projected = initial - inverseProjected;
         

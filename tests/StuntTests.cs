@@ -2,6 +2,7 @@ using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Host;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -34,6 +35,20 @@ namespace Game.Tests
 		private static int Number(string screen, string text)
 		{
 			return int.Parse(Regex.Match(screen, text + @": ([\d,]+)").Groups[1].Value.Replace(",", ""));
+		}
+
+		/// <summary>Lays a rail along z through the points, its collider on the last stretch, as the level lays its own.</summary>
+		private static void LayRail(params Vector3[] points)
+		{
+			PlayerLoop.Build(() =>
+			{
+				var rail = new GameObject("LaidRail", typeof(BoxCollider), typeof(Rail));
+				rail.layer = LayerMask.NameToLayer("Rail");
+				rail.transform.position = (points[points.Length - 2] + points[points.Length - 1]) / 2f;
+				rail.GetComponent<BoxCollider>().size = new Vector3(0.2f, 0.2f, points[points.Length - 1].z - points[points.Length - 2].z);
+				SceneWiring.Set(rail.GetComponent<Rail>(), "myCollider", rail.GetComponent<BoxCollider>());
+				SceneWiring.Set(rail.GetComponent<Rail>(), "transforms", points.Select(point => new GameObject("Point") { transform = { position = point } }.transform).ToArray());
+			});
 		}
 
 		[Fact]
@@ -120,6 +135,34 @@ namespace Game.Tests
 
 			Run(host, "wait 0.5");
 			Assert.True(Number(host.Screen(), "stuntText") > Number(grinding, "stuntText") + 5000);
+		}
+
+		[Fact]
+		public void ARailRightAfterTheFirstGrindsOnAndTheFirstGrindsAgainNextTime()
+		{
+			GameHost host = Drive();
+			LayRail(new Vector3(0f, 1.8f, 74f), new Vector3(0f, 1.8f, 114f));
+			const string grind = "hold Accelerate,Boost 1 2|hold Spin 1 0.1|hold Stabilize 1 0.5|wait 1.2";
+			Run(host, grind.Split('|'));
+			Run(host, "wait 2.4");
+			float[] car = Car(host);
+			Assert.True(car[1] > 2f && car[2] > 80f, "grinding the second rail");
+
+			Run(host, "wait 4", "hold Reset 1 2.2");
+			Run(host, grind.Split('|'));
+			car = Car(host);
+			Assert.True(car[1] > 2f && car[2] > 40f, "grinding the first rail again");
+		}
+
+		[Fact]
+		public void ALandingOnARailThatComesDownFromAboveGrindsAlongIt()
+		{
+			GameHost host = Drive();
+			GameObject.Find("Rail").SetActive(false);
+			LayRail(new Vector3(0f, 10f, 20f), new Vector3(0f, 2f, 33f), new Vector3(0f, 2f, 73f));
+			Run(host, "hold Accelerate,Boost 1 2", "hold Spin 1 0.1", "hold Stabilize 1 0.5", "wait 1.2");
+			Assert.Contains("grind", host.Screen());
+			Assert.True(Car(host)[1] > 2f);
 		}
 
 		[Fact]

@@ -36,6 +36,7 @@ namespace Rekt.Challenges
 
 		// Grinds (GrindMovement.GrindType)
 		DoGrind,
+		DoNoseGrind,
 		DoCrookedGrind,
 		Do50Grind,
 		DoSaladGrind,

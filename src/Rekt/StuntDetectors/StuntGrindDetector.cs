@@ -45,7 +45,7 @@ namespace Rekt.StuntDetectors
             defaultGrindNameLocalized = stuntsLoc.GetText("grind");
             localizedGrindNames = new Dictionary<ChallengeActionType, string>()
             {
-                { ChallengeActionType.DoBoost, stuntsLoc.GetText(GetGrindLocalizationKey(ChallengeActionType.DoBoost)) },
+                { ChallengeActionType.DoNoseGrind, stuntsLoc.GetText(GetGrindLocalizationKey(ChallengeActionType.DoNoseGrind)) },
                 { ChallengeActionType.DoCrookedGrind, stuntsLoc.GetText(GetGrindLocalizationKey(ChallengeActionType.DoCrookedGrind)) },
                 { ChallengeActionType.Do50Grind, stuntsLoc.GetText(GetGrindLocalizationKey(ChallengeActionType.Do50Grind)) },
                 { ChallengeActionType.DoSaladGrind, stuntsLoc.GetText(GetGrindLocalizationKey(ChallengeActionType.DoSaladGrind)) },
@@ -162,7 +162,7 @@ namespace Rekt.StuntDetectors
         {
             switch (actionType)
             {
-                case ChallengeActionType.DoBoost:
+                case ChallengeActionType.DoNoseGrind:
                     return "nose-grind";
                 case ChallengeActionType.DoCrookedGrind:
                     return "crooked-grind";
