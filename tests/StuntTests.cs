@@ -85,6 +85,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AHopTooSmallToBeAJumpAddsNothingToTheNextJump()
+		{
+			int[] streaks = new[] { false, true }.Select(hop =>
+			{
+				GameHost host = Drive();
+				if (hop)
+				{
+					global::Car.Instance.GetVehicleParent().rb.position += Vector3.up * 0.6f;
+				}
+				Run(host, "wait 1", "hold Accelerate 1 2", "wait 2.5");
+				return Number(host.Screen(), "streakText");
+			}).ToArray();
+			Assert.Equal(streaks[0], streaks[1]);
+		}
+
+		[Fact]
 		public void FlipsSpinsAndRollsInTheAirAreNamedOnTheHud()
 		{
 			GameHost host = Drive("hold Accelerate 1 2", "hold Flip 1 1");

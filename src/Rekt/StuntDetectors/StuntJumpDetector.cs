@@ -251,6 +251,7 @@ namespace Rekt.StuntDetectors
                 else // No jump
                 {
                     jumpStart = tr.position;
+                    jumpTime = jumpHeight = 0;
                 }
             }
         }
@@ -272,7 +273,7 @@ namespace Rekt.StuntDetectors
             Vector3 velocity = initialVelocity;
 
             jumpPath = new Vector3[resolution];
-            highPoint = Vector3.zero;
+            highPoint = initialPosition;
             for (int i = 0; i < resolution; i++)
             {
                 jumpPath[i] = position;
