@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
 using Host;
+using Rekt.Challenges;
 using UnityEngine;
 using Xunit;
 
@@ -47,6 +49,21 @@ namespace Game.Tests
 			Assert.Contains("completedInfoTxt: 3", briefing);
 			Assert.DoesNotContain("Jump 10 meters", briefing);
 			Assert.Contains("txtTitle: Land a flip", briefing);
+		}
+
+		[Fact]
+		public void AStuntChallengeOfTwoActionsIsFinishedOnlyWhenBothAreDone()
+		{
+			GameHost host = GameStart.WithSave(Save + ",\"challengesCompleted\":2}");
+			ChallengeDesciptor jump = SceneWiring.Get<ChallengeDesciptor[]>(ChallengeManager.Instance, "challengeDesciptors").First(d => d.Identifier == "drive_tutorial");
+			jump.Actions = new[] { jump.Actions[0], new ChallengeSubAction { Type = ChallengeActionType.DoFlipAny, TargetMin = 1, TargetMax = 1 } };
+			GameStart.Drive(host);
+
+			Run(host, "hold Accelerate 1 2|wait 3");
+			Assert.Contains("challengeText0: Jump 10 meters", host.Screen());
+
+			Run(host, "hold Reset 1 2.2|hold Accelerate 1 2|hold Flip 1 1|hold Stabilize 1 1|wait 1");
+			Assert.Contains("challengeText0: <color=#3CFF3CFF>Jump 10 meters</color>", host.Screen());
 		}
 
 		[Fact]

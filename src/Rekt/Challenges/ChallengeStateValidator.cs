@@ -113,7 +113,7 @@ namespace Rekt.Challenges
                 var descriptor = challenge.Descriptor;
 
                 // Check for finish condition
-                if (descriptor.FinishCondition == ChallengeCondition.EndOfStunt)
+                if (descriptor.FinishCondition == ChallengeCondition.EndOfStunt && challenge.AllActionsCompleted)
                 {
                     var lenActions = descriptor.Actions.Length;
                     for (int i = 0; i < lenActions; ++i)
