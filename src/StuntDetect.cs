@@ -59,9 +59,10 @@ public class StuntDetect : MonoBehaviour
                 }
                 else
                 {
-                    if (StreakScore != cachedStreakScore)
+                    if (StreakScore != cachedStreakScore || Multiplier != cachedMultiplier)
                     {
                         cachedStreakScore = StreakScore;
+                        cachedMultiplier = Multiplier;
 
                         cachedStreakScoreString = NumberFormat.ScoreToString(StreakScore);
                     }
@@ -245,7 +246,7 @@ public class StuntDetect : MonoBehaviour
 
 		foreach(var obstacleObj in obstaclesHit)
 		{
-			obstacleHitString += Localization.Instance.StuntsModel.GetText("adjective-through") + " " + obstacleObj.subject + "! ";
+			obstacleHitString += Localization.Instance.StuntsModel.GetFormattedText("adjective-through", new object[] { Localization.Instance.StuntsModel.GetText("obstacle-" + obstacleObj.subject) }) + "! ";
 
 			if (obstacleObj.amountHit > 0)
 			{
@@ -602,13 +603,13 @@ public class StuntDetect : MonoBehaviour
 
         if (flipDetector.flipStreakStringBuilder.Length != 0)
         {
-            if (flipDetector.flipStreakStringBuilder.Length > 60)
+            string flips = flipDetector.flipStreakStringBuilder.ToString();
+            if (flips.Length > 60)
             {
-                flipDetector.flipStreakStringBuilder.Length = 57;
-                flipDetector.flipStreakStringBuilder.Insert(0, "...");
+                flips = "..." + flips.Substring(flips.Length - 57);
             }
 
-            streakStringBuilder.AppendLine(flipDetector.flipStreakStringBuilder.ToString());
+            streakStringBuilder.AppendLine(flips);
         }
 
 

@@ -127,6 +127,9 @@ namespace Game.Tests
 		{
 			GameHost host = Drive(Save + "}", EastLane + "|hold Accelerate 1 5.2|wait 0.4");
 			Assert.Contains("Through the checkpoints", host.Screen());
+			StuntDetect stunts = Car.Instance.GetVehicleParent().StuntDetect;
+			stunts.BuildStreakString();
+			Assert.Contains("Through the checkpoints! ", stunts.StreakString);
 		}
 
 		[Fact]
