@@ -91,6 +91,8 @@ public class FreeroamDriveState : BaseDriveState
 
         var playerCar = car.GetVehicleParent(0);
         playerCar.CarCollisionHandler.OnObstacleHit -= OnObstacleHit;
+        playerCar.StuntDetect.OnMultiplierIncreased -= OnMultiplierIncreased;
+        playerCar.StuntDetect.OnComboEnded -= OnComboEnded;
         playerCar.CameraController.OnCinematicStateChanged -= OnCameraCinematicStateChanged;
 
         playerCar.StuntDetect.DetectStunts = false;

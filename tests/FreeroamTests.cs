@@ -48,5 +48,18 @@ namespace Game.Tests
 			host.Execute("wait 4");
 			Assert.Contains("timeText: Fastest time to collect all clocks: " + TimeHelper.FormatDetailed(time), host.Screen());
 		}
+
+		[Fact]
+		public void PausingAndGoingOnKeepsOneListenerToTheCarsCombos()
+		{
+			GameHost host = Drive(GameStart.WithSave("{\"hasCompletedIntroduction\":1,\"selectedMode\":1}"));
+			StuntDetect stunts = Car.Instance.GetVehicleParent().StuntDetect;
+			int listeners = stunts.OnComboEnded.GetInvocationList().Length + stunts.OnMultiplierIncreased.GetInvocationList().Length;
+
+			host.Execute("press Start");
+			host.Execute("click exitButton");
+			Assert.Contains("clocksText: 0/3", host.Screen());
+			Assert.Equal(listeners, stunts.OnComboEnded.GetInvocationList().Length + stunts.OnMultiplierIncreased.GetInvocationList().Length);
+		}
 	}
 }
