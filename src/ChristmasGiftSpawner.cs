@@ -71,7 +71,7 @@ public class ChristmasGiftSpawner : MonoBehaviour
 	private void OnGiftHit()
 	{
 		foundAmount++;
-		if (foundAmount >= neededGiftAmount)
+		if (foundAmount == neededGiftAmount)
 		{
 			Singleton<Car>.Instance.WinCarById("sled");
 			Singleton<Audio>.Instance.PlayFMOD("World/WinCarDuringGame");

@@ -41,7 +41,7 @@ public class JumpPad : MonoBehaviour
         Vector3 halfExtents = new Vector3(
             transform.localScale.x * 0.5f, 
             0.1f, 
-            transform.localScale.z
+            transform.localScale.z * 0.5f
         );
 
         RaycastHit[] hitInfo = Physics.BoxCastAll(

@@ -25,6 +25,7 @@ public class MultiplayerDriveState : BaseDriveState
 			if (CurrentGameModeHasTimeLimit())
 			{
 				timer.Setup(GetTimeLimit(), OnTimerFinished);
+				timer.OnSecondPassed -= Timer_OnSecondPassed;
 				timer.OnSecondPassed += Timer_OnSecondPassed;
 			}
 		}

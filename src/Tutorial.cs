@@ -142,7 +142,7 @@ public class Tutorial : MonoBehaviour
 			{
 				if (!shownAirTutorial && !shownStabilizeTutorial)
 				{
-					if (CurrentlyActive(TutorialHintType.Spinning))
+					if (CurrentlyActive(TutorialHintType.Spinning) && !CurrentlyActive(TutorialHintType.Flipping))
 					{
 						string hintText = Localization.Instance.LocalizationModel.GetText("introduction-spin");
 

@@ -43,6 +43,7 @@ class Waypoint : MonoBehaviour
             tweenTime
         )
         .SetEase(Ease.InOutCubic)
+        .SetTarget(this)
         .OnUpdate(UpdateFade)
         .OnComplete(() => gameObject.SetActive(false));
     }
@@ -76,11 +77,14 @@ class Waypoint : MonoBehaviour
             tweenTime
         )
         .SetEase(flashCurve)
+        .SetTarget(this)
         .OnUpdate(UpdateFade);
     }
 
     void OnDestroy()
     {
+        DOTween.Kill(this);
+
         if (fadeMaterials != null)
         {
             foreach (var item in fadeMaterials)

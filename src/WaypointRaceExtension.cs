@@ -64,7 +64,7 @@ public class WaypointRaceExtension : BaseChallengeExtension
             //determine difficulty
             RaceTrackData track = selectedTrack.GetComponent<RaceTrackData>();
             float curI = Mathf.Floor(instanceIndex / Tracks.Count);
-            float fraction = Mathf.Clamp01(curI / (track.steps - 1));
+            float fraction = Mathf.Clamp01(curI / Mathf.Max(1, track.steps - 1));
             time = maxTime = Mathf.Round(track.minTime + (1 - fraction) * (track.maxTime - track.minTime));
 
 
