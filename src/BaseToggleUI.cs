@@ -113,8 +113,9 @@ public class BaseToggleUI : GuiState
     }
 
     /// <summary>
-    /// Submit on a selected slider calls DecreaseBy(0.1f). Nothing happens when nothing is selected
-    /// or the selection isn't a slider.
+    /// Submit on a selected slider locks its navigation, so left and right step its value until a
+    /// cancel unlocks it. Nothing happens when nothing is selected, the selection isn't a slider or
+    /// the slider is already locked.
     /// </summary>
     protected override void OnSubmitInput()
     {
@@ -122,10 +123,10 @@ public class BaseToggleUI : GuiState
             return;
 
         SliderSetting selectedSlider = EventSystem.current.currentSelectedGameObject.GetComponent<SliderSetting>();
-        if (selectedSlider == null)
+        if (selectedSlider == null || selectedSlider.NavigationLocked)
             return;
 
-        selectedSlider.DecreaseBy(0.1f);
+        selectedSlider.LockNavigation(true);
     }
 
     /// <summary>

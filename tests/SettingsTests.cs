@@ -31,16 +31,17 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ThePadAloneStepsTheVolumeOpensTheCheatsTypesAndGoesBackAndTheVolumeIsKept()
+		public void ThePadAloneHoldsAndStepsTheVolumeOpensTheCheatsTypesAndGoesBackAndTheVolumeIsKept()
 		{
 			GameHost host = Start(Windows, Save + "}", "move up", "move up", "move up", "press UISubmit", "wait 1",
-				"move down", "press UISubmit", "move right", "move up", "press UISubmit", "wait 1", "press UISubmit");
+				"move down", "press UISubmit", "move left", "move down", "move left", "press UICancel",
+				"move right", "move up", "press UISubmit", "wait 1", "press UISubmit");
 			Assert.Contains("codeText: 1", host.Screen());
 
 			host.Execute("press UICancel");
 
-			Assert.Contains("label: Sound effects\n  value: 90%\n  label: Music\n  value: 100%", host.Screen());
-			Assert.Contains("value: 90%", Start(Windows, null, "click settingsButton").Screen());
+			Assert.Contains("label: Sound effects\n  value: 80%\n  label: Music\n  value: 100%", host.Screen());
+			Assert.Contains("value: 80%", Start(Windows, null, "click settingsButton").Screen());
 		}
 
 		[Fact]
