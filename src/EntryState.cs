@@ -76,10 +76,10 @@ public class EntryState : State
 
 		Application.targetFrameRate = targetFrameRate;
 
-		PlayerData.NewPlayer = PlayerData.CurrentVersion == "1.9";
+		PlayerData.NewPlayer = PlayerData.CurrentVersion == "";
 		if (PlayerData.NewPlayer)
 		{
-			PlayerData.FirstVersion = PlayerData.CurrentVersion;
+			PlayerData.FirstVersion = PlayerData.CurrentVersion = "1.9";
 		}
 		else
 		{

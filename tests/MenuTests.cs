@@ -34,6 +34,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void OnlyTheFirstStartMarksANewPlayerAndKeepsItsVersionAsTheFirst()
+		{
+			GameStart.WithSave("{}");
+			Assert.True(PlayerData.NewPlayer);
+			Assert.Equal("1.9", PlayerData.FirstVersion);
+
+			GameStart.Restart();
+
+			Assert.False(PlayerData.NewPlayer);
+			Assert.Equal("1.9", PlayerData.FirstVersion);
+		}
+
+		[Fact]
 		public void TheCarSelectorSkipsLockedCarsWrapsRoundAndIsKeptForTheNextStart()
 		{
 			GameHost host = GameStart.WithSave("{" + IntroductionDone + ",\"carStatus_muscle\":2}");
