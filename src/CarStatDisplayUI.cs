@@ -41,6 +41,14 @@ public class CarStatDisplayUI : MonoBehaviour
 		}
 	}
 
+	void OnDestroy()
+	{
+		if (Singleton<Localization>.Exists)
+		{
+			Singleton<Localization>.Instance.OnPlatformChanged -= OnPlatformChanged;
+		}
+	}
+
 	void OnPlatformChanged(Localization.Platform obj)
     {
 		if (obj == Localization.Platform.Gamepad)

@@ -56,6 +56,12 @@ public class GuiState : MonoBehaviour
         }
     }
     
+    protected virtual void OnDestroy()
+    {
+        DetectInput.OnAxisEventSent -= OnAxisEventDataSent;
+        DetectInput.OnInputDetected -= OnInputDetected;
+    }
+
     private void OnInputDetected(ControllerType controller)
     {
         switch (controller)

@@ -29,8 +29,9 @@ public class SavingWidgetUI : GuiState
         }
     }
 
-    private void OnDestroy()
+    protected override void OnDestroy()
     {
+        base.OnDestroy();
         PlayerData.OnWritingSave -= OnWritingSave;
     }
 

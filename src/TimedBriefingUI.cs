@@ -313,8 +313,9 @@ public class TimedBriefingUI : BaseBriefingUI
 		return active == 0;
 	}
 
-	private void OnDestroy()
+	protected override void OnDestroy()
 	{
+		base.OnDestroy();
 		if (coinsInventoryTxt)
 		{
 			DOTween.Kill(coinsInventoryTxt);
