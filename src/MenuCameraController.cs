@@ -21,6 +21,8 @@ public class MenuCameraController : MonoBehaviour
     {
         if (instant)
         {
+            transform.DOKill();
+            isTweeningInMenu = false;
             menuLocation = target;
             return;
         }

@@ -46,6 +46,7 @@ public class MultiplayerPlayerUI : MonoBehaviour
     public void SetScoreChange(string change)
     {
         addScoreLabel.text = change;
+        addScoreLabel.DOKill();
         // Alpha is forced back to 1 so the new delta appears fully visible before fading to 0 over
         // 3 seconds.
         var col = addScoreLabel.color;

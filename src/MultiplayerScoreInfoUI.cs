@@ -71,7 +71,7 @@ public class MultiplayerScoreInfoUI : MonoBehaviour
         if (instant)
         {
             revealObject.alpha = 1;
-            playerLabel.rectTransform.anchoredPosition = new Vector2(originalXplayerLabel, 0);
+            playerLabel.rectTransform.anchoredPosition = new Vector2(originalXplayerLabel, playerLabel.rectTransform.anchoredPosition.y);
             winsContainer.SetActive(wins != 0);
             winsContainer.transform.localScale = Vector3.one;
         }

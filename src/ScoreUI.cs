@@ -343,6 +343,7 @@ public class ScoreUI : GuiState
 		counterEventInstance.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
 		counterEventInstance.release();
 		Coins.OnCoinsUpdated -= OnCoinsUpdated;
+		Singleton<Replay>.Instance.OnReplayAvailable -= OnReplayAvailable;
 		nextTargetWidget.Stop();
 	}
 
