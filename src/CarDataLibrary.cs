@@ -35,10 +35,10 @@ public class CarDataLibrary : ScriptableObject {
         }
 
         if (left) {
-            return leftIndex != -1 ? leftIndex : FirstAvailableCar (cars.Count, true);
+            return leftIndex != -1 || startIndex == cars.Count ? leftIndex : FirstAvailableCar (cars.Count, true);
         }
 
-        return rightIndex != -1 ? rightIndex : FirstAvailableCar (-1, false);
+        return rightIndex != -1 || startIndex == -1 ? rightIndex : FirstAvailableCar (-1, false);
     }
 
     public bool AllPreviousCarsAvailable (int index) {
@@ -252,11 +252,12 @@ public class CarDataLibrary : ScriptableObject {
     [ContextMenu ("Apply Unlock Scores")]
     void ApplyUnlockCriteria () {
         int amount = DynamicUnlockScoreCarAmount ();
+        int spinnerIndex = 0;
 
         for (int i = 0; i < cars.Count; i++) {
             if (cars[i].AvailableInSpinner) {
                 float normalizedValue = 1f / (float) amount;
-                float step            = normalizedValue * (float) i;
+                float step            = normalizedValue * (float) spinnerIndex++;
                 float value           = EasingFunction.EaseInQuad (lowestCarRequirement, highestCarRequirement, step);
 
                 if(value < 100000) {

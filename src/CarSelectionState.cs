@@ -226,6 +226,8 @@ public class CarSelectionState : State
 
 	private void SetCustomizationCategory(int direction)
 	{
+		if (!selectedCarCustomizable) return;
+
 		bool nextCategory = direction > 0;
 
 		customizationCategory = nextCategory ? customizationCategory.Next() : customizationCategory.Previous();

@@ -108,6 +108,30 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ACarWithoutCustomizationsKeepsTheCustomizationMenuClosed()
+		{
+			GameHost host = GameStart.WithSave("{" + IntroductionDone + "}");
+			CarDataObject compact = Car.Instance.GetCarModelData("compact");
+			compact.HideWheels = true;
+			compact.AllowCustomSpoiler = compact.AllowCustomSticker = false;
+			host.Execute("click vehicleSelectButton");
+			host.Execute("wait 1");
+			host.Execute("press UIOption");
+			host.Execute("wait 1");
+			Assert.Contains("statusLabel: <color=white>Select</color>", host.Screen());
+		}
+
+		[Fact]
+		public void ALibraryWithNoOpenCarFindsNoneToEitherSide()
+		{
+			GameStart.WithSave("{" + IntroductionDone + "}");
+			CarDataLibrary library = Resources.Load<CarDataLibrary>("CarDataLibrary");
+			library.GetAllCarModels().ForEach(car => car.CarStatus = CarStatus.Locked);
+			Assert.Equal(-1, library.FirstAvailableCar(0, true));
+			Assert.Equal(-1, library.FirstAvailableCar(0, false));
+		}
+
+		[Fact]
 		public void UpgradesAreBoughtWithCoinsRefusedWithoutThemAndToggledForFree()
 		{
 			GameHost host = GameStart.WithSave("{" + IntroductionDone + ",\"coinAmount\":300}");
