@@ -615,7 +615,8 @@ public class Car : Singleton<Car>
         }
         else
         {
-            currentVehicles[playerIndex] = car;
+            currentVehicles[currentVehicles.IndexOf(oldCar)] = car;
+            UnityEngine.Object.Destroy(oldCar.gameObject);
             cameraManager.AssignGameCamera(car);
         }
 

@@ -86,7 +86,7 @@ public class CarCollisionHandler : MonoBehaviour
         float magnitude = col.relativeVelocity.magnitude;
 
         //is hitting side?
-        if (!parent.VehicleChanger.IsBottomCollider(col.contacts[0].thisCollider))
+        if (col.contacts.Length > 0 && !parent.VehicleChanger.IsBottomCollider(col.contacts[0].thisCollider))
         {
             if (magnitude > 0.5f)
             {
@@ -117,6 +117,7 @@ public class CarCollisionHandler : MonoBehaviour
                     var dot = Vector3.Dot(contact.normal, parent.upDir);
                     if (dot < 0) {
                         HitObstacle();
+                        break;
                     }
                 }
             }

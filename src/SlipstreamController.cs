@@ -36,7 +36,13 @@ public class SlipstreamController : MonoBehaviour {
     }
 
     void CheckSlipstream () {
-        if (parent.SpeedPercentage < .25f) { return; }
+        if (parent.SpeedPercentage < .25f) {
+            if (slipStreamer != null) {
+                slipStreamer.slipstream = 0;
+                slipStreamer = null;
+            }
+            return;
+        }
 
         startPos = transform.position - parent.forwardDir * radius * 2;
 

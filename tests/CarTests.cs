@@ -1,3 +1,4 @@
+using System.Reflection;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -129,6 +130,21 @@ namespace Game.Tests
 			library.GetAllCarModels().ForEach(car => car.CarStatus = CarStatus.Locked);
 			Assert.Equal(-1, library.FirstAvailableCar(0, true));
 			Assert.Equal(-1, library.FirstAvailableCar(0, false));
+		}
+
+		[Fact]
+		public void AnUpsideDownLandingOnAnObstacleCrashesOnceForAllItsContacts()
+		{
+			GameHost host = GameStart.Drive(GameStart.WithSave("{" + IntroductionDone + "}"));
+			VehicleParent car = Car.Instance.GetVehicleParent();
+			car.rb.position = new Vector3(0f, 10f, -20f);
+			host.Execute("wait 0.1");
+			int crashes = 0;
+			car.CarCollisionHandler.OnObstacleHit += player => crashes++;
+			Collider cone = GameObject.Find("Cone").GetComponent<Collider>(), body = car.VehicleChanger.AllColliders[2];
+			var contacts = new[] { new ContactPoint(car.transform.position, -car.upDir, body, cone), new ContactPoint(car.transform.position, -car.upDir, body, cone) };
+			typeof(CarCollisionHandler).GetMethod("OnCollisionEnter", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(car.CarCollisionHandler, new object[] { new Collision(cone, contacts, Vector3.zero) });
+			Assert.Equal(1, crashes);
 		}
 
 		[Fact]

@@ -123,6 +123,35 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ACarSpawnedAgainAfterAnotherCarWasRemovedReplacesItsPlayersOwnCar()
+		{
+			GameHost host = Play(0);
+			Car.Instance.RemoveCar(0);
+			Car.Instance.SpawnCar(1);
+			host.Execute("wait 0.1");
+			Assert.Equal(1, Car.Instance.GetVehicleParent(0).PlayerID);
+			Assert.Single(Regex.Matches(host.Screen(), @"\[Car \d\]"));
+		}
+
+		[Fact]
+		public void TheFollowerLosesTheSlipstreamWhenTheLeaderSlowsDown()
+		{
+			GameHost host = Play(0);
+			host.Execute("wait 3");
+			VehicleParent leader = Car.Instance.GetVehicleParent(0), follower = Car.Instance.GetVehicleParent(1);
+			SceneWiring.Set(leader.GetComponent<SlipstreamController>(), "vehicleMask", (LayerMask)LayerMask.GetMask("Vehicles"));
+			Place(0, 0f, 20f);
+			Place(1, 0f, 8f);
+			leader.rb.velocity = follower.rb.velocity = new Vector3(0f, 0f, 20f);
+			host.Execute("wait 0.05");
+			Assert.True(follower.slipstream > 0f);
+
+			leader.rb.velocity = Vector3.zero;
+			host.Execute("wait 0.05");
+			Assert.Equal(0f, follower.slipstream);
+		}
+
+		[Fact]
 		public void SetupWrapsTheModesKeepsBajaOffArenaOnlyLevelsAndPlaysTheChoice()
 		{
 			GameHost host = ToSetup();
