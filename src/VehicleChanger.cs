@@ -367,7 +367,7 @@ public class VehicleChanger : MonoBehaviour
                 newRenderers[i].material.SetColor("_TintColor", data.TrailColor);
 
                 lightTrails[i].transform.localPosition = taillightTransforms[i].localPosition;
-                lightTrails[i].transform.rotation = taillightTransforms[i].rotation;
+                lightTrails[i].transform.localRotation = taillightTransforms[i].localRotation;
                 vp.VehicleDamange.AddDisplacePart(lightTrails[i].transform);
             }
             vp.CarFX.SetLightTrails(newRenderers);

@@ -345,7 +345,7 @@ public class VehicleParent : MonoBehaviour {
 		// records the parent's position.
 		if (identityPosition == Vector3.zero)
         {
-			identityPosition = transform.parent.localPosition;
+			identityPosition = transform.parent.position;
 		}
 		// Offsets along the menu camera. An amount of 1 moves 0.29 right and 0.07 forward, and -1
 		// moves 0.29 left and still 0.07 forward because of Mathf.Abs.
