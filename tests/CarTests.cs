@@ -1,4 +1,3 @@
-using System.Reflection;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -143,7 +142,7 @@ namespace Game.Tests
 			car.CarCollisionHandler.OnObstacleHit += player => crashes++;
 			Collider cone = GameObject.Find("Cone").GetComponent<Collider>(), body = car.VehicleChanger.AllColliders[2];
 			var contacts = new[] { new ContactPoint(car.transform.position, -car.upDir, body, cone), new ContactPoint(car.transform.position, -car.upDir, body, cone) };
-			typeof(CarCollisionHandler).GetMethod("OnCollisionEnter", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(car.CarCollisionHandler, new object[] { new Collision(cone, contacts, Vector3.zero) });
+			PlayerLoop.Call(car.CarCollisionHandler, "OnCollisionEnter", new Collision(cone, contacts, Vector3.zero));
 			Assert.Equal(1, crashes);
 		}
 
