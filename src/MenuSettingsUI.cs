@@ -41,76 +41,76 @@ public class MenuSettingsUI : BaseAudioSettingsUI
 		if (PlatformDependent.Android)
 		{
 			quitButton.onClick.AddListener(OnTapQuit);
-			quitButton.gameObject.SetActive(value: true);
+			quitButton.gameObject.SetActive(true);
 		}
 		else
 		{
-			quitButton.gameObject.SetActive(value: false);
+			quitButton.gameObject.SetActive(false);
 		}
-		ToggleSetting toggleSetting = CreateToggleSetting();
-		ToggleSetting toggleSetting2 = CreateToggleSetting();
-		SettingContainer settingContainer = CreateContainer();
-		settingContainer.Add(toggleSetting2);
+		ToggleSetting effectsSetting = CreateToggleSetting();
+		ToggleSetting graphicsSetting = CreateToggleSetting();
+		SettingContainer graphicsContainer = CreateContainer();
+		graphicsContainer.Add(graphicsSetting);
 		if (Visual.PostProcessingSupported)
 		{
-			settingContainer.Add(toggleSetting);
+			graphicsContainer.Add(effectsSetting);
 		}
-		ToggleSetting toggleSetting3 = CreateToggleSetting();
-		ToggleSetting toggleSetting4 = CreateToggleSetting();
-		SettingContainer settingContainer2 = CreateContainer();
-		settingContainer2.Add(toggleSetting3);
+		ToggleSetting languageSetting = CreateToggleSetting();
+		ToggleSetting cloudSetting = CreateToggleSetting();
+		SettingContainer languageContainer = CreateContainer();
+		languageContainer.Add(languageSetting);
 		if (PlatformDependent.AllowCloudSyncing)
 		{
-			settingContainer2.Add(toggleSetting4);
+			languageContainer.Add(cloudSetting);
 		}
-		ToggleSetting toggleSetting5 = CreateToggleSetting();
-		ToggleSetting toggleSetting6 = CreateToggleSetting();
-		ToggleSetting toggleSetting7 = CreateToggleSetting();
-		SettingContainer settingContainer3 = CreateContainer();
-		settingContainer3.Add(toggleSetting6);
-		settingContainer3.Add(toggleSetting7);
-		ToggleSetting toggleSetting8 = CreateToggleSetting();
-		ToggleSetting toggleSetting9 = CreateToggleSetting();
-		SettingContainer settingContainer4 = CreateContainer();
-		settingContainer4.Add(toggleSetting8);
-		settingContainer4.Add(toggleSetting9);
+		ToggleSetting vibrationSetting = CreateToggleSetting();
+		ToggleSetting controlSchemeSetting = CreateToggleSetting();
+		ToggleSetting controlsVisibleSetting = CreateToggleSetting();
+		SettingContainer touchControlsContainer = CreateContainer();
+		touchControlsContainer.Add(controlSchemeSetting);
+		touchControlsContainer.Add(controlsVisibleSetting);
+		ToggleSetting controlSchemeScreenSetting = CreateToggleSetting();
+		ToggleSetting tiltSensitivitySetting = CreateToggleSetting();
+		SettingContainer remoteControlsContainer = CreateContainer();
+		remoteControlsContainer.Add(controlSchemeScreenSetting);
+		remoteControlsContainer.Add(tiltSensitivitySetting);
 		replaySetting = CreateToggleSetting();
-		ToggleSetting toggleSetting10 = CreateToggleSetting();
-		ToggleSetting toggleSetting11 = CreateToggleSetting();
-		SettingContainer settingContainer5 = CreateContainer();
-		settingContainer5.Add(toggleSetting10);
-		settingContainer5.Add(toggleSetting11);
-		toggleSetting.Setup("settings-effects", OnTapFX, cloudVariable: true);
-		toggleSetting2.Setup("settings-graphics", OnTapQuality, cloudVariable: true);
-		toggleSetting3.Setup("settings-language", OnTapLanguage, cloudVariable: true);
-		toggleSetting4.Setup("settings-cloud", OnTapCloud);
-		toggleSetting5.Setup("settings-vibration", OnTapVibration, cloudVariable: true);
-		toggleSetting6.Setup("settings-controls", OnTapControlScheme, cloudVariable: true);
-		toggleSetting7.Setup("settings-controls-visible", OnTapControlVisible, cloudVariable: true);
-		toggleSetting8.Setup("settings-controls", OnTapControlSchemeScreen);
-		toggleSetting9.Setup("settings-tilt-sensitivty", OnTapTiltSensitivity, cloudVariable: true);
+		ToggleSetting creditsSetting = CreateToggleSetting();
+		ToggleSetting tutorialSetting = CreateToggleSetting();
+		SettingContainer aboutContainer = CreateContainer();
+		aboutContainer.Add(creditsSetting);
+		aboutContainer.Add(tutorialSetting);
+		effectsSetting.Setup("settings-effects", OnTapFX, cloudVariable: true);
+		graphicsSetting.Setup("settings-graphics", OnTapQuality, cloudVariable: true);
+		languageSetting.Setup("settings-language", OnTapLanguage, cloudVariable: true);
+		cloudSetting.Setup("settings-cloud", OnTapCloud);
+		vibrationSetting.Setup("settings-vibration", OnTapVibration, cloudVariable: true);
+		controlSchemeSetting.Setup("settings-controls", OnTapControlScheme, cloudVariable: true);
+		controlsVisibleSetting.Setup("settings-controls-visible", OnTapControlVisible, cloudVariable: true);
+		controlSchemeScreenSetting.Setup("settings-controls", OnTapControlSchemeScreen);
+		tiltSensitivitySetting.Setup("settings-tilt-sensitivty", OnTapTiltSensitivity, cloudVariable: true);
 		replaySetting.Setup("settings-replayrecording", OnTapReplay, cloudVariable: true);
-		toggleSetting10.Setup("settings-credits", OnTapCredits);
-		toggleSetting11.Setup("settings-tutorial", OnTapTutorial);
-		ActiveNavigationOptions.Add(settingContainer);
-		ActiveNavigationOptions.Add(settingContainer2);
+		creditsSetting.Setup("settings-credits", OnTapCredits);
+		tutorialSetting.Setup("settings-tutorial", OnTapTutorial);
+		ActiveNavigationOptions.Add(graphicsContainer);
+		ActiveNavigationOptions.Add(languageContainer);
 		if (PlatformDependent.NintendoSwitch)
 		{
-			ActiveNavigationOptions.Add(toggleSetting5);
+			ActiveNavigationOptions.Add(vibrationSetting);
 		}
 		if (PlatformDependent.tvOS)
 		{
-			ActiveNavigationOptions.Add(settingContainer4);
+			ActiveNavigationOptions.Add(remoteControlsContainer);
 		}
 		else if (PlatformDependent.AllowOnScreenTouchControls)
 		{
-			ActiveNavigationOptions.Add(settingContainer3);
+			ActiveNavigationOptions.Add(touchControlsContainer);
 		}
 		if (PlatformDependent.AllowReplayRecording)
 		{
 			ActiveNavigationOptions.Add(replaySetting);
 		}
-		ActiveNavigationOptions.Add(settingContainer5);
+		ActiveNavigationOptions.Add(aboutContainer);
 		InitializeNavigation();
 		UnityEngine.UI.Navigation navigation = musicSetting.Navigation;
 		navigation.mode = UnityEngine.UI.Navigation.Mode.Explicit;
@@ -155,9 +155,9 @@ public class MenuSettingsUI : BaseAudioSettingsUI
 		Application.OpenURL("https://www.facebook.com/example-studio");
 	}
 
-	private void OnTapCloud(bool arg0, ToggleSetting arg1)
+	private void OnTapCloud(bool toggleValue, ToggleSetting setting)
 	{
-		if (arg0)
+		if (toggleValue)
 		{
 			if (CloudSyncService.Instance.Initialized)
 			{
@@ -173,13 +173,13 @@ public class MenuSettingsUI : BaseAudioSettingsUI
 		}
 	}
 
-	private void OnTapLanguage(bool arg0, ToggleSetting arg1)
+	private void OnTapLanguage(bool toggleValue, ToggleSetting setting)
 	{
-		if (arg0)
+		if (toggleValue)
 		{
 			Singleton<Localization>.Instance.ChangeLanguage(1);
 		}
-		arg1.Value = Singleton<Localization>.Instance.LanguageName;
+		setting.Value = Singleton<Localization>.Instance.LanguageName;
 	}
 
 	private void OnTapFX(bool toggleValue, ToggleSetting setting)
@@ -204,9 +204,7 @@ public class MenuSettingsUI : BaseAudioSettingsUI
 	{
 		if (toggleValue)
 		{
-			ControlSchemeName selectedControlScheme = PlayerData.SelectedControlScheme;
-			selectedControlScheme = selectedControlScheme.Next();
-			PlayerData.SelectedControlScheme = selectedControlScheme;
+			PlayerData.SelectedControlScheme = PlayerData.SelectedControlScheme.Next();
 		}
 		setting.ValueKey = "settings-controls-" + PlayerData.SelectedControlScheme.ToString().ToLower();
 	}
@@ -215,8 +213,7 @@ public class MenuSettingsUI : BaseAudioSettingsUI
 	{
 		if (toggleValue)
 		{
-			bool showControls = PlayerData.ShowControls;
-			PlayerData.ShowControls = !showControls;
+			PlayerData.ShowControls = !PlayerData.ShowControls;
 		}
 		setting.ValueKey = "settings-show-controls-" + PlayerData.ShowControls.ToString().ToLower();
 	}
@@ -233,26 +230,26 @@ public class MenuSettingsUI : BaseAudioSettingsUI
 	{
 		if (toggleValue)
 		{
-			int num = PlayerData.TiltSensitivity;
-			num++;
-			if (num > 10)
+			int sensitivity = PlayerData.TiltSensitivity;
+			sensitivity++;
+			if (sensitivity > 10)
 			{
-				num = 1;
+				sensitivity = 1;
 			}
-			PlayerData.TiltSensitivity = num;
+			PlayerData.TiltSensitivity = sensitivity;
 		}
 		setting.Value = PlayerData.TiltSensitivity.ToString();
 	}
 
 	private void OnTapVibration(bool toggleValue, ToggleSetting setting)
 	{
-		bool flag = PlayerData.VibrationEnabled;
+		bool vibrationEnabled = PlayerData.VibrationEnabled;
 		if (toggleValue)
 		{
-			flag = !flag;
-			Singleton<VibrationManager>.Instance.SetVibrationEnabled(flag);
+			vibrationEnabled = !vibrationEnabled;
+			Singleton<VibrationManager>.Instance.SetVibrationEnabled(vibrationEnabled);
 		}
-		setting.ValueKey = ((!flag) ? "settings-bool-off" : "settings-bool-on");
+		setting.ValueKey = !vibrationEnabled ? "settings-bool-off" : "settings-bool-on";
 	}
 
 	private void OnTapReplay(bool toggleValue, ToggleSetting setting)
@@ -261,7 +258,7 @@ public class MenuSettingsUI : BaseAudioSettingsUI
 		{
 			Singleton<Replay>.Instance.ToggleRecording();
 		}
-		setting.ValueKey = ((!PlayerData.UseReplayRecording) ? "settings-bool-off" : "settings-bool-on");
+		setting.ValueKey = !PlayerData.UseReplayRecording ? "settings-bool-off" : "settings-bool-on";
 	}
 
 	private void OnTapCredits(bool toggleValue, ToggleSetting setting)
@@ -272,7 +269,7 @@ public class MenuSettingsUI : BaseAudioSettingsUI
 		}
 	}
 
-	private void OnTapTutorial(bool toggleValue, ToggleSetting arg1)
+	private void OnTapTutorial(bool toggleValue, ToggleSetting setting)
 	{
 		if (toggleValue && OnTutorialTapped != null)
 		{
