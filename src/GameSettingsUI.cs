@@ -13,24 +13,24 @@ public class GameSettingsUI : BaseAudioSettingsUI
 	protected override void OnInitialize()
 	{
 		base.OnInitialize();
-		ToggleSetting toggleSetting = CreateToggleSetting();
-		ToggleSetting toggleSetting2 = CreateToggleSetting();
-		ToggleSetting toggleSetting3 = CreateToggleSetting();
-		ToggleSetting toggleSetting4 = CreateToggleSetting();
-		ToggleSetting toggleSetting5 = CreateToggleSetting();
-		toggleSetting3.Setup("pausemenu-reset", OnTapResetButton);
-		toggleSetting4.Setup("pausemenu-restart", OnTapRestartButton);
-		toggleSetting5.Setup("pausemenu-exit", OnTapMenuButton);
-		toggleSetting2.Setup("settings-controls", OnTapControlsButton);
-		toggleSetting.Setup("settings-vibration", OnTapVibration, cloudVariable: true);
+		ToggleSetting vibrationSetting = CreateToggleSetting();
+		ToggleSetting controlsSetting = CreateToggleSetting();
+		ToggleSetting resetSetting = CreateToggleSetting();
+		ToggleSetting restartSetting = CreateToggleSetting();
+		ToggleSetting exitSetting = CreateToggleSetting();
+		resetSetting.Setup("pausemenu-reset", OnTapResetButton);
+		restartSetting.Setup("pausemenu-restart", OnTapRestartButton);
+		exitSetting.Setup("pausemenu-exit", OnTapMenuButton);
+		controlsSetting.Setup("settings-controls", OnTapControlsButton);
+		vibrationSetting.Setup("settings-vibration", OnTapVibration, cloudVariable: true);
 		if (PlatformDependent.NintendoSwitchOnDevice)
 		{
-			ActiveNavigationOptions.Add(toggleSetting);
-			ActiveNavigationOptions.Add(toggleSetting2);
+			ActiveNavigationOptions.Add(vibrationSetting);
+			ActiveNavigationOptions.Add(controlsSetting);
 		}
-		ActiveNavigationOptions.Add(toggleSetting3);
-		ActiveNavigationOptions.Add(toggleSetting4);
-		ActiveNavigationOptions.Add(toggleSetting5);
+		ActiveNavigationOptions.Add(resetSetting);
+		ActiveNavigationOptions.Add(restartSetting);
+		ActiveNavigationOptions.Add(exitSetting);
 		InitializeNavigation();
 		SetExitButtonLabel("pausemenu-continue");
 	}
@@ -45,13 +45,13 @@ public class GameSettingsUI : BaseAudioSettingsUI
 
 	private void OnTapVibration(bool toggleValue, ToggleSetting setting)
 	{
-		bool flag = PlayerData.VibrationEnabled;
+		bool vibrationEnabled = PlayerData.VibrationEnabled;
 		if (toggleValue)
 		{
-			flag = !flag;
-			Singleton<VibrationManager>.Instance.SetVibrationEnabled(flag);
+			vibrationEnabled = !vibrationEnabled;
+			Singleton<VibrationManager>.Instance.SetVibrationEnabled(vibrationEnabled);
 		}
-		setting.ValueKey = ((!flag) ? "settings-bool-off" : "settings-bool-on");
+		setting.ValueKey = !vibrationEnabled ? "settings-bool-off" : "settings-bool-on";
 	}
 
 	private void OnTapResetButton(bool toggleValue, ToggleSetting setting)
