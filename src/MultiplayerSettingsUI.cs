@@ -59,23 +59,23 @@ public class MultiplayerSettingsUI : BaseToggleUI
 	{
 		base.OnInitialize();
 		timeSetting = CreateToggleSetting();
-		ToggleSetting toggleSetting = CreateToggleSetting();
-		ToggleSetting toggleSetting2 = CreateToggleSetting();
-		ToggleSetting toggleSetting3 = CreateToggleSetting();
+		ToggleSetting markerSetting = CreateToggleSetting();
+		ToggleSetting upgradesSetting = CreateToggleSetting();
+		ToggleSetting boostSetting = CreateToggleSetting();
 		checkpointsSetting = CreateToggleSetting();
 		crownTimeSetting = CreateToggleSetting();
 		virusTimeLimitSetting = CreateToggleSetting();
 		timeSetting.Setup("multiplayer-setup-time-limit", OnToggleTime, cloudVariable: true);
-		toggleSetting.Setup("multiplayer-setup-marker", OnTapPlayerMarker, cloudVariable: true);
-		toggleSetting2.Setup("multiplayer-setup-no-upgrades", OnTapDefaultCars, cloudVariable: true);
-		toggleSetting3.Setup("multiplayer-setup-boost", OnTapBoost, cloudVariable: true);
+		markerSetting.Setup("multiplayer-setup-marker", OnTapPlayerMarker, cloudVariable: true);
+		upgradesSetting.Setup("multiplayer-setup-no-upgrades", OnTapDefaultCars, cloudVariable: true);
+		boostSetting.Setup("multiplayer-setup-boost", OnTapBoost, cloudVariable: true);
 		checkpointsSetting.Setup("multiplayer-setup-checkpoints", OnTapCheckpoints, cloudVariable: true);
 		crownTimeSetting.Setup("multiplayer-setup-crowntime", OnTapCrowntime, cloudVariable: true);
 		virusTimeLimitSetting.Setup("multiplayer-setup-virustime", OnTapVirustime, cloudVariable: true);
 		ActiveNavigationOptions.Add(timeSetting);
-		ActiveNavigationOptions.Add(toggleSetting);
-		ActiveNavigationOptions.Add(toggleSetting2);
-		ActiveNavigationOptions.Add(toggleSetting3);
+		ActiveNavigationOptions.Add(markerSetting);
+		ActiveNavigationOptions.Add(upgradesSetting);
+		ActiveNavigationOptions.Add(boostSetting);
 		ActiveNavigationOptions.Add(checkpointsSetting);
 		ActiveNavigationOptions.Add(crownTimeSetting);
 		ActiveNavigationOptions.Add(virusTimeLimitSetting);
@@ -86,12 +86,12 @@ public class MultiplayerSettingsUI : BaseToggleUI
 	{
 		if (toggle)
 		{
-			int num = PlayerData.MultiplayerVirusTimeLimit + 1;
-			if (num >= 11)
+			int virusTimeLimit = PlayerData.MultiplayerVirusTimeLimit + 1;
+			if (virusTimeLimit >= 11)
 			{
-				num = 1;
+				virusTimeLimit = 1;
 			}
-			PlayerData.MultiplayerVirusTimeLimit = num;
+			PlayerData.MultiplayerVirusTimeLimit = virusTimeLimit;
 		}
 		SetVirusTimeLimitLabel(PlayerData.MultiplayerVirusTimeLimit);
 	}
@@ -100,12 +100,12 @@ public class MultiplayerSettingsUI : BaseToggleUI
 	{
 		if (toggle)
 		{
-			int num = PlayerData.MultiplayerCrownTime + 30;
-			if (num >= 121)
+			int crownTime = PlayerData.MultiplayerCrownTime + 30;
+			if (crownTime >= 121)
 			{
-				num = 30;
+				crownTime = 30;
 			}
-			PlayerData.MultiplayerCrownTime = num;
+			PlayerData.MultiplayerCrownTime = crownTime;
 		}
 		SetCrownTimeLabel(PlayerData.MultiplayerCrownTime);
 	}
@@ -114,12 +114,12 @@ public class MultiplayerSettingsUI : BaseToggleUI
 	{
 		if (toggle)
 		{
-			int num = PlayerData.MultiplayerTimeLimit + 1;
-			if (num >= 11)
+			int timeLimit = PlayerData.MultiplayerTimeLimit + 1;
+			if (timeLimit >= 11)
 			{
-				num = 0;
+				timeLimit = 0;
 			}
-			PlayerData.MultiplayerTimeLimit = num;
+			PlayerData.MultiplayerTimeLimit = timeLimit;
 		}
 		SetTimeLimitLabel(PlayerData.MultiplayerTimeLimit);
 	}
@@ -128,46 +128,46 @@ public class MultiplayerSettingsUI : BaseToggleUI
 	{
 		if (toggle)
 		{
-			int num = PlayerData.MultiplayerCheckpoints + 1;
-			if (num >= 21)
+			int checkpoints = PlayerData.MultiplayerCheckpoints + 1;
+			if (checkpoints >= 21)
 			{
-				num = 1;
+				checkpoints = 1;
 			}
-			PlayerData.MultiplayerCheckpoints = num;
+			PlayerData.MultiplayerCheckpoints = checkpoints;
 		}
 		SetCheckpointsLabel(PlayerData.MultiplayerCheckpoints);
 	}
 
 	private void OnTapPlayerMarker(bool toggleValue, ToggleSetting setting)
 	{
-		bool flag = PlayerData.MultiplayerShowMarkers;
+		bool showMarkers = PlayerData.MultiplayerShowMarkers;
 		if (toggleValue)
 		{
-			flag = !flag;
-			PlayerData.MultiplayerShowMarkers = flag;
+			showMarkers = !showMarkers;
+			PlayerData.MultiplayerShowMarkers = showMarkers;
 		}
-		setting.ValueKey = ((!flag) ? "settings-bool-off" : "settings-bool-on");
+		setting.ValueKey = !showMarkers ? "settings-bool-off" : "settings-bool-on";
 	}
 
 	private void OnTapDefaultCars(bool toggleValue, ToggleSetting setting)
 	{
-		bool flag = PlayerData.MultiplayerUpgrades;
+		bool upgrades = PlayerData.MultiplayerUpgrades;
 		if (toggleValue)
 		{
-			flag = !flag;
-			PlayerData.MultiplayerUpgrades = flag;
+			upgrades = !upgrades;
+			PlayerData.MultiplayerUpgrades = upgrades;
 		}
-		setting.ValueKey = ((!flag) ? "settings-bool-off" : "settings-bool-on");
+		setting.ValueKey = !upgrades ? "settings-bool-off" : "settings-bool-on";
 	}
 
 	private void OnTapBoost(bool toggleValue, ToggleSetting setting)
 	{
-		bool flag = PlayerData.MultiplayerBoost;
+		bool boost = PlayerData.MultiplayerBoost;
 		if (toggleValue)
 		{
-			flag = !flag;
-			PlayerData.MultiplayerBoost = flag;
+			boost = !boost;
+			PlayerData.MultiplayerBoost = boost;
 		}
-		setting.ValueKey = ((!flag) ? "settings-bool-off" : "settings-bool-on");
+		setting.ValueKey = !boost ? "settings-bool-off" : "settings-bool-on";
 	}
 }
