@@ -50,7 +50,7 @@ public class Introduction : MonoBehaviour
 		stuntDetect = car.VehicleParent.StuntDetect;
 		stuntDetect.MakeStuntStrings(true);
 		carInput = car.VehicleParent.CarInput;
-		fallingCam = base.gameObject.GetComponentInChildren<FallingCam>();
+		fallingCam = gameObject.GetComponentInChildren<FallingCam>();
 		originalCarPosition = car.transform.position;
 		originalCarRotation = car.transform.rotation;
 		car.VehicleParent.tr.position = carSpawnTransform.position;
@@ -67,7 +67,7 @@ public class Introduction : MonoBehaviour
 		Singleton<Localization>.Instance.OnPlatformChanged += Localization_OnPlatformChanged;
 	}
 
-	private void Localization_OnPlatformChanged(Localization.Platform obj)
+	private void Localization_OnPlatformChanged(Localization.Platform platform)
 	{
 		if (introductionProgress > -1 && introductionProgress < introductionItems.Count)
 		{
@@ -167,24 +167,24 @@ public class Introduction : MonoBehaviour
 			}
 			return;
 		}
-		bool flag = Time.realtimeSinceStartup > introductionItems[introductionProgress].ShowTime + introductionItemStartTime;
+		bool shownLongEnough = Time.realtimeSinceStartup > introductionItems[introductionProgress].ShowTime + introductionItemStartTime;
 		if (currentIntroductionItem.Stunts == null && !currentIntroductionItem.CheckStraighten)
 		{
-			if (flag)
+			if (shownLongEnough)
 			{
 				HandleNextIntroductionItem(1);
 			}
 		}
 		else if (currentIntroductionItem.CheckStraighten)
 		{
-			bool flag2 = Vector3.Dot(car.VehicleParent.tr.up, Vector3.up) >= 1f - currentIntroductionItem.StraightenMargin;
-			bool flag3 = Vector3.Dot(car.VehicleParent.tr.up, Vector3.up) >= 1f - straightUpMargin;
-			bool flag4 = car.VehicleParent.rb.angularVelocity.sqrMagnitude < 0.01f;
-			if (carInput.Stabilizing && flag4 && flag2)
+			bool straightened = Vector3.Dot(car.VehicleParent.tr.up, Vector3.up) >= 1f - currentIntroductionItem.StraightenMargin;
+			bool straightUp = Vector3.Dot(car.VehicleParent.tr.up, Vector3.up) >= 1f - straightUpMargin;
+			bool stoppedRotating = car.VehicleParent.rb.angularVelocity.sqrMagnitude < 0.01f;
+			if (carInput.Stabilizing && stoppedRotating && straightened)
 			{
 				if (introductionProgress == 4)
 				{
-					if (flag3)
+					if (straightUp)
 					{
 						HandleNextIntroductionItem(2);
 					}
@@ -199,7 +199,7 @@ public class Introduction : MonoBehaviour
 				}
 			}
 		}
-		else if (CheckStuntAmount(currentIntroductionItem.Stunts) > 0 && flag)
+		else if (CheckStuntAmount(currentIntroductionItem.Stunts) > 0 && shownLongEnough)
 		{
 			HandleNextIntroductionItem(1);
 		}
@@ -208,18 +208,18 @@ public class Introduction : MonoBehaviour
 
 	private int CheckStuntAmount(List<Stunt> stunts)
 	{
-		int num = 0;
+		int doneCount = 0;
 		foreach (Stunt stunt in stunts)
 		{
 			foreach (Stunt doneStunt in stuntDetect.DoneStunts)
 			{
 				if (stunt.type == doneStunt.type)
 				{
-					num++;
+					doneCount++;
 				}
 			}
 		}
-		return num;
+		return doneCount;
 	}
 
 	private IEnumerator CarNotKinematic()
