@@ -49,7 +49,7 @@ public class BaseSettingsUI : GuiState
         }
     }
 
-    private void OnPlatformChanged(Localization.Platform obj)
+    private void OnPlatformChanged(Localization.Platform platform)
     {
         foreach (ISetting setting in ActiveNavigationOptions)
         {

@@ -147,7 +147,7 @@ public class BaseToggleUI : GuiState
         OnTapExit();
     }
 
-    private void OnPlatformChanged(Localization.Platform obj)
+    private void OnPlatformChanged(Localization.Platform platform)
     {
         foreach (var navigation in ActiveNavigationOptions)
         {

@@ -86,10 +86,10 @@ public class MultiplayerSetupState : State
         }
     }
 
-    private void OnModeClicked(MoveDirection obj)
+    private void OnModeClicked(MoveDirection direction)
     {
         MultiplayerModeName nextMode = PlayerData.MultiplayerSelectedMode;
-        if (obj == MoveDirection.Right)
+        if (direction == MoveDirection.Right)
         {
             nextMode = nextMode.Next();
         }
