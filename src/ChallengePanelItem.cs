@@ -175,14 +175,14 @@ public class ChallengePanelItem : MonoBehaviour
     {
         if (collectCallback != null)
         {
-            int multip = GetMultiplier();
-            int newValue = challenge.Reward * multip;
+            int multiplier = GetMultiplier();
+            int newValue = challenge.Reward * multiplier;
             txtReward.text = NumberFormat.ScoreToString(newValue);
             float t = Mathf.Clamp01(newValue / 300f);
             int amount = Mathf.RoundToInt(Mathf.Lerp(10f, 70f, t));
             coinExplosion.Explode(amount, 0f, null);
             btnCollect.gameObject.SetActive(false);
-            collectCallback(challenge, multip, doublers);
+            collectCallback(challenge, multiplier, doublers);
         }
     }
 
