@@ -494,7 +494,7 @@ public class MenuUI : GuiState {
                 highlights[imgIndex] = GameObjectHelper.FindChildComponentByName<UnityEngine.UI.Image>(gameObject, data.highlightNames[imgIndex]);
             }
         }
-        currentMessage = GameObject.Instantiate(menuMessageTemplate, menuMessageTemplate.transform.parent) as MenuMessageUI;
+        currentMessage = GameObject.Instantiate(menuMessageTemplate, menuMessageTemplate.transform.parent);
         currentMessage.Setup(data.id, data.LocalizedTitle, data.LocalizedBody, highlights, menuMessageBackground);
         currentMessage.OnClosed += OnMenuMessageClosed;
     }
