@@ -25,7 +25,7 @@ public class GameOverState : State
 		gameoverUI.OnContinueTapped += OnContinueTapped;
 		gameoverUI.SetScore("0");
 		gameoverUI.RandomizeLabelText();
-		gameoverUI.SetContineLabelActive(false);
+		gameoverUI.SetContinueLabelActive(false);
 		StartCoroutine(PlayGameOverOverTime());
 		gameoverUI.SetActive(true);
 		continueTapped = false;
@@ -56,7 +56,7 @@ public class GameOverState : State
 		replay.StopRecording();
 		if (ShowInterstitialAdvertisement())
 		{
-			gameoverUI.SetContineLabelActive(true);
+			gameoverUI.SetContinueLabelActive(true);
 		}
 		else
 		{

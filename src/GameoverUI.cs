@@ -42,7 +42,7 @@ public class GameoverUI : GuiState
 		labelText.text = Localization.Instance.LocalizationModel.GetRandomText("gameover-label", '~');
 	}
 
-	public void SetContineLabelActive(bool active)
+	public void SetContinueLabelActive(bool active)
 	{
 		continueLabel.gameObject.SetActive(active);
 	}
