@@ -21,7 +21,7 @@ public class ControlUI : GuiState
 	private GameObject[] buttons;
 
 	/// <summary>Shows or hides the control whose object has the given name (case is ignored).</summary>
-	public void SetButtonVisiblity(string buttonName, bool visible)
+	public void SetButtonVisibility(string buttonName, bool visible)
 	{
 		foreach (GameObject button in buttons)
 		{

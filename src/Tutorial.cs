@@ -306,7 +306,7 @@ public class Tutorial : MonoBehaviour
 		{
             foreach (string item in controls)
 			{
-				controlUI.SetButtonVisiblity(item, true);
+				controlUI.SetButtonVisibility(item, true);
 			}
 		}
 
