@@ -159,7 +159,7 @@ public class EntryState : State
 		}
 		else
 		{
-			float stationaryTolerance = (screenDpi * 0.2f);
+			float stationaryTolerance = screenDpi * 0.2f;
 			EasyTouch.SetStationaryTolerance(stationaryTolerance);
 		}
 

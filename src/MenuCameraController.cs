@@ -30,11 +30,11 @@ public class MenuCameraController : MonoBehaviour
         isTweeningInMenu = true;
 
         transform.DOMove(target.transform.position, 0.5f).SetEase(Ease.OutQuart);
-        transform.DORotate(target.transform.rotation.eulerAngles, 0.5f).SetEase(Ease.OutQuart).OnComplete((() =>
+        transform.DORotate(target.transform.rotation.eulerAngles, 0.5f).SetEase(Ease.OutQuart).OnComplete(() =>
         {
             menuLocation = target;
             isTweeningInMenu = false;
-        }));
+        });
     }
 
     private void Awake()

@@ -80,7 +80,7 @@ public class MultiplayerPlayerUI : MonoBehaviour
 
     public void UpdateResetTimer(float time)
     {
-        resetTimerImage.gameObject.SetActive((time > 0));
+        resetTimerImage.gameObject.SetActive(time > 0);
         // Image.fillAmount clamps to 0 to 1, so the image is full at a timer of 2: a timer of 1
         // gives 0.5, and at 0 the image is hidden.
         resetTimerImage.fillAmount = time / 2f;
