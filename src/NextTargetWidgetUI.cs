@@ -117,8 +117,8 @@ public class NextTargetWidgetUI : MonoBehaviour
 		{
 			// Duration grows with the score: 0 gives 2s, 500000 gives 2.5s, and 1000000 or more
 			// gives 3s.
-			float num = Mathf.Lerp(2f, 3f, Mathf.Clamp01(setScore / 1000000f));
-			TweenScoreTextTo(setScore, num);
+			float duration = Mathf.Lerp(2f, 3f, Mathf.Clamp01(setScore / 1000000f));
+			TweenScoreTextTo(setScore, duration);
 		}
 		else
 		{
@@ -130,7 +130,7 @@ public class NextTargetWidgetUI : MonoBehaviour
 	private void SetTarget()
 	{
 		targetIsHighscore = Singleton<Car>.Instance.AllCarsInSpinnerOwned();
-		bool flag = Score.LevelToLeaderboard(PlayerData.SelectedLevel) != LevelLeaderboard.None;
+		bool hasLeaderboard = Score.LevelToLeaderboard(PlayerData.SelectedLevel) != LevelLeaderboard.None;
 		if (multiplayer)
 		{
 			if (targetIsHighscore)
@@ -138,7 +138,7 @@ public class NextTargetWidgetUI : MonoBehaviour
 				// In multiplayer with a highscore target, the widget shows only if the level has a
 				// leaderboard and multiplayer mode 0 is selected. In single player the widget's
 				// active state is left as it is.
-				base.gameObject.SetActive(flag && PlayerData.MultiplayerSelectedMode == 0);
+				base.gameObject.SetActive(hasLeaderboard && PlayerData.MultiplayerSelectedMode == 0);
 			}
 			else
 			{
@@ -196,8 +196,7 @@ public class NextTargetWidgetUI : MonoBehaviour
 		// divided by the duration, so 2s gives 1.2 and 3s gives 0.8; longer fills sound lower.
 		if (PercentageToGoal(score) > 0.4f)
 		{
-			float num = 2.4f;
-			float pitch = num / Mathf.Clamp(duration, 2f, 3f);
+			float pitch = 2.4f / Mathf.Clamp(duration, 2f, 3f);
 			fillBarEventInstance.setPitch(pitch);
 			fillBarEventInstance.start();
 		}
@@ -212,23 +211,23 @@ public class NextTargetWidgetUI : MonoBehaviour
 	private void SetCurrentScore(float score)
 	{
 		currentScore = score;
-		float num = PercentageToGoal(currentScore);
+		float percentage = PercentageToGoal(currentScore);
 		// The first crossing of 100% cuts the fill sound and triggers the flash. Later frames skip
 		// this because of the targetReached latch.
-		if (num >= 1f && !targetReached)
+		if (percentage >= 1f && !targetReached)
 		{
 			fillBarEventInstance.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
 			ReachedTarget();
 		}
 		if (targetIsHighscore)
 		{
-			SetProgressBar(num, currentScore);
+			SetProgressBar(percentage, currentScore);
 		}
 		else
 		{
 			// A car target shows the carried-over points plus the session score. A highscore
 			// target shows the session score alone, since its leftover is zero.
-			SetProgressBar(num, currentScore + initialLeftOverScore);
+			SetProgressBar(percentage, currentScore + initialLeftOverScore);
 		}
 	}
 
@@ -281,7 +280,7 @@ public class NextTargetWidgetUI : MonoBehaviour
 	{
 		progressBar.localScale = new Vector3(percentage, 1f, 1f);
 		// The "needed" text stays until the bar is full. A zero score keeps it even at 100%.
-		infoText.text = (((percentage < 1f || score == 0f) ? neededScoreForTargetText : targetReachedText));
+		infoText.text = (percentage < 1f || score == 0f) ? neededScoreForTargetText : targetReachedText;
 		if (targetIsHighscore)
 		{
 			// Highscore target: shows "score / highscore" until it is beaten, then the score
