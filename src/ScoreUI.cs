@@ -159,11 +159,11 @@ public class ScoreUI : GuiState
 		counterEventInstance.setPitch(0.9f);
 		bool counterAudioIsPlaying = false;
 		// Rows need distinct localisation keys, because Dictionary.Add throws on a repeat.
-		Dictionary<string, string> ScoreDataLocalizedTextDictionary = new Dictionary<string, string>();
+		Dictionary<string, string> localizedTexts = new Dictionary<string, string>();
 		foreach (ScoreData item in scoresToAnimate)
 		{
-			string text = Singleton<Localization>.Instance.LocalizationModel.GetText(item.LocalisationKey);
-			ScoreDataLocalizedTextDictionary.Add(item.LocalisationKey, text);
+			string localizedText = Singleton<Localization>.Instance.LocalizationModel.GetText(item.LocalisationKey);
+			localizedTexts.Add(item.LocalisationKey, localizedText);
 		}
 		string newHighscoreText = Singleton<Localization>.Instance.LocalizationModel.GetText("score-highscore");
 		while (animatingScores && !skipScoreAnimation)
@@ -176,7 +176,7 @@ public class ScoreUI : GuiState
 				// Row progress is the percentage minus 0.1 per row index, clamped to 0..1 and
 				// passed through MathHelper.Sinerp. At percentage 0.35, row 2 gets 0.15 before
 				// that step.
-				float num = MathHelper.Sinerp(0f, 1f, Mathf.Clamp(percentage - scoreRowOffset * i, 0f, 1f));
+				float rowProgress = MathHelper.Sinerp(0f, 1f, Mathf.Clamp(percentage - scoreRowOffset * i, 0f, 1f));
 				ScoreData scoreData = scoresToAnimate[i];
 				// The counter sound starts at most once, on the first row with a positive session
 				// score.
@@ -187,7 +187,7 @@ public class ScoreUI : GuiState
 				}
 				// The right column switches to the new-highscore text once a row's progress passes
 				// 0.75. Until then it shows the entry's own ScoreToString in red.
-				if (num > 0.75f && scoreData.NewHighscore)
+				if (rowProgress > 0.75f && scoreData.NewHighscore)
 				{
 					highscoreInfo += newHighscoreText;
 				}
@@ -195,7 +195,7 @@ public class ScoreUI : GuiState
 				{
 					highscoreInfo += scoreData.ScoreToString().WrapInColor("red");
 				}
-				scoreInfo = scoreInfo + ScoreDataLocalizedTextDictionary[scoreData.LocalisationKey] + " " + scoreData.GetScoreAtPercentage(num).WrapInColor("red");
+				scoreInfo = scoreInfo + localizedTexts[scoreData.LocalisationKey] + " " + scoreData.GetScoreAtPercentage(rowProgress).WrapInColor("red");
 				if (i < scoresToAnimate.Count - 1)
 				{
 					scoreInfo += "\n";
@@ -228,38 +228,38 @@ public class ScoreUI : GuiState
 	/// </summary>
 	private void SetAllScoreData()
 	{
-		string text = string.Empty;
-		string text2 = string.Empty;
-		List<ScoreData> list = new List<ScoreData>();
-		list.Add(Singleton<Score>.Instance.GetLevelLeaderboardData(PlayerData.SelectedLevel));
-		list.AddRange(Singleton<Score>.Instance.StatsLeaderboardData);
-		Dictionary<string, string> dictionary = new Dictionary<string, string>();
-		foreach (ScoreData item in list)
+		string scoreInfo = string.Empty;
+		string highscoreInfo = string.Empty;
+		List<ScoreData> scores = new List<ScoreData>();
+		scores.Add(Singleton<Score>.Instance.GetLevelLeaderboardData(PlayerData.SelectedLevel));
+		scores.AddRange(Singleton<Score>.Instance.StatsLeaderboardData);
+		Dictionary<string, string> localizedTexts = new Dictionary<string, string>();
+		foreach (ScoreData item in scores)
 		{
-			string text3 = Singleton<Localization>.Instance.LocalizationModel.GetText(item.LocalisationKey);
-			dictionary.Add(item.LocalisationKey, text3);
+			string localizedText = Singleton<Localization>.Instance.LocalizationModel.GetText(item.LocalisationKey);
+			localizedTexts.Add(item.LocalisationKey, localizedText);
 		}
-		string text4 = Singleton<Localization>.Instance.LocalizationModel.GetText("score-highscore");
-		for (int i = 0; i < list.Count; i++)
+		string newHighscoreText = Singleton<Localization>.Instance.LocalizationModel.GetText("score-highscore");
+		for (int i = 0; i < scores.Count; i++)
 		{
-			ScoreData scoreData = list[i];
+			ScoreData scoreData = scores[i];
 			if (scoreData.NewHighscore)
 			{
-				text2 += text4;
+				highscoreInfo += newHighscoreText;
 			}
 			else
 			{
-				text2 += scoreData.ScoreToString().WrapInColor("red");
+				highscoreInfo += scoreData.ScoreToString().WrapInColor("red");
 			}
-			text = text + dictionary[scoreData.LocalisationKey] + " " + scoreData.CurrentSessionToString().WrapInColor("red");
-			if (i < list.Count - 1)
+			scoreInfo = scoreInfo + localizedTexts[scoreData.LocalisationKey] + " " + scoreData.CurrentSessionToString().WrapInColor("red");
+			if (i < scores.Count - 1)
 			{
-				text += "\n";
-				text2 += "\n";
+				scoreInfo += "\n";
+				highscoreInfo += "\n";
 			}
 		}
-		scoreInfoText.text = text;
-		highscoreInfoText.text = text2;
+		scoreInfoText.text = scoreInfo;
+		highscoreInfoText.text = highscoreInfo;
 		Singleton<Score>.Instance.SaveScores();
 	}
 
