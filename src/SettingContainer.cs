@@ -53,12 +53,12 @@ public class SettingContainer : MonoBehaviour, ISetting
 	{
 		for (int i = 0; i < toggles.Count; i++)
 		{
-			int num = ((i - 1 >= 0) ? (i - 1) : (toggles.Count - 1));
-			int num2 = ((i + 1 <= toggles.Count - 1) ? (i + 1) : 0);
+			int leftIndex = (i - 1 >= 0) ? (i - 1) : (toggles.Count - 1);
+			int rightIndex = (i + 1 <= toggles.Count - 1) ? (i + 1) : 0;
 			Navigation navigation = toggles[i].Navigation;
 			navigation.mode = Navigation.Mode.Explicit;
-			navigation.selectOnLeft = toggles[num].Selectable;
-			navigation.selectOnRight = toggles[num2].Selectable;
+			navigation.selectOnLeft = toggles[leftIndex].Selectable;
+			navigation.selectOnRight = toggles[rightIndex].Selectable;
 			toggles[i].Navigation = navigation;
 		}
 	}
