@@ -244,9 +244,9 @@ public class Visual : Singleton<Visual>
 	{
 		// Only the width is checked, and the height keeps the aspect: 2560×1440 becomes 1920 by
 		// ceil(1920 / 1.778) = 1080.
-		float screenAspect = (float)Screen.currentResolution.width / (float)Screen.currentResolution.height;
+		float screenAspect = (float)Screen.currentResolution.width / Screen.currentResolution.height;
 		if(Screen.currentResolution.width > SCREEN_WIDTH_CAP)
-			Screen.SetResolution(SCREEN_WIDTH_CAP, Mathf.CeilToInt((float)SCREEN_WIDTH_CAP / screenAspect), true);
+			Screen.SetResolution(SCREEN_WIDTH_CAP, Mathf.CeilToInt(SCREEN_WIDTH_CAP / screenAspect), true);
 	}
 
 	// Quality level may disable/enable directional light
