@@ -84,7 +84,7 @@ public class TimedBriefingUI : BaseBriefingUI
 		CreateActiveItems(isDebrief);
 
 		Coins.OnCoinsUpdated += OnCoinsUpdated;
-		Singleton<Localization>.Instance.OnPlatformChanged += Instance_OnPlatformChanged;
+		Singleton<Localization>.Instance.OnPlatformChanged += OnPlatformChanged;
 		coinDoublerButton.onClick.AddListener (OnCoinDoublerButton);
 	}
 
@@ -93,11 +93,11 @@ public class TimedBriefingUI : BaseBriefingUI
 		base.OnDeactivate();
 
 		Coins.OnCoinsUpdated -= OnCoinsUpdated;
-		Singleton<Localization>.Instance.OnPlatformChanged -= Instance_OnPlatformChanged;
+		Singleton<Localization>.Instance.OnPlatformChanged -= OnPlatformChanged;
 		coinDoublerButton.onClick.RemoveListener(OnCoinDoublerButton);
 	}
 
-	private void Instance_OnPlatformChanged(Localization.Platform obj)
+	private void OnPlatformChanged(Localization.Platform platform)
 	{
 		foreach (ChallengePanelItem item in activeItems)
 		{
@@ -206,7 +206,7 @@ public class TimedBriefingUI : BaseBriefingUI
 		difficultyInfoTxt.text = difficulty + " * " + cap;
 		completedInfoTxt.text = Singleton<Level>.Instance.ChallengeManager.GetTotalCompletedCount(LevelName.None).ToString();
 		playButton.gameObject.SetActive(!isEndScreen);
-		nextButton.gameObject.SetActive(isEndScreen && CheckRequireWaitForClaim());
+		nextButton.gameObject.SetActive(isEndScreen && AllRewardsClaimed());
 		SetCoinDoubleButtonActive(false);
 	}
 
@@ -304,13 +304,13 @@ public class TimedBriefingUI : BaseBriefingUI
 			OnChallengeCollected(originalReward, grandReward);
 		}
 
-		nextButton.gameObject.SetActive(CheckRequireWaitForClaim());
+		nextButton.gameObject.SetActive(AllRewardsClaimed());
 	}
 
-	private bool CheckRequireWaitForClaim()
+	private bool AllRewardsClaimed()
 	{ 
-		int active = Array.FindAll(Singleton<ChallengeManager>.Instance.ActiveChallenges, item => item.IsFinished && item.Reward > 0).Length;
-		return active == 0;
+		int unclaimed = Array.FindAll(Singleton<ChallengeManager>.Instance.ActiveChallenges, item => item.IsFinished && item.Reward > 0).Length;
+		return unclaimed == 0;
 	}
 
 	protected override void OnDestroy()
