@@ -104,9 +104,9 @@ public class SliderSetting : MonoBehaviour, ISetting {
         }
     }
 
-    private void OnSlideChanged(float arg0) {
+    private void OnSlideChanged(float sliderValue) {
         if (onSlide != null) {
-            onSlide(arg0, this);
+            onSlide(sliderValue, this);
         }
     }
 
