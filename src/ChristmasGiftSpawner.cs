@@ -61,9 +61,9 @@ public class ChristmasGiftSpawner : MonoBehaviour
 			}
 			foreach (Vector3 spawnPosition in spawnPositions)
 			{
-				CollectibleGift item = UnityEngine.Object.Instantiate(giftPrefab, spawnPosition, Quaternion.identity, base.transform);
-				item.OnHit += OnGiftHit;
-				spawnedGifts.Add(item);
+				CollectibleGift gift = UnityEngine.Object.Instantiate(giftPrefab, spawnPosition, Quaternion.identity, base.transform);
+				gift.OnHit += OnGiftHit;
+				spawnedGifts.Add(gift);
 			}
 		}
 	}
@@ -88,19 +88,19 @@ public class ChristmasGiftSpawner : MonoBehaviour
 
 	private void GenerateSpawnPositions()
 	{
-		GameObject gameObject = GameObject.FindGameObjectWithTag(groundTag);
-		BoxCollider component = gameObject.GetComponent<BoxCollider>();
-		float num = 20f;
-		Vector3 vector = component.bounds.center + new Vector3(component.bounds.extents.x - num, 0f, component.bounds.extents.z - num);
-		Vector3 vector2 = component.bounds.center - new Vector3(component.bounds.extents.x - num, 0f, component.bounds.extents.z - num);
-		List<Vector3> list = new List<Vector3>();
+		GameObject ground = GameObject.FindGameObjectWithTag(groundTag);
+		BoxCollider groundCollider = ground.GetComponent<BoxCollider>();
+		float offset = 20f;
+		Vector3 topRight = groundCollider.bounds.center + new Vector3(groundCollider.bounds.extents.x - offset, 0f, groundCollider.bounds.extents.z - offset);
+		Vector3 bottomLeft = groundCollider.bounds.center - new Vector3(groundCollider.bounds.extents.x - offset, 0f, groundCollider.bounds.extents.z - offset);
+		List<Vector3> flatPositions = new List<Vector3>();
 		spawnPositions = new List<Vector3>();
 		for (int i = 0; i < gridSize; i++)
 		{
 			for (int j = 0; j < gridSize; j++)
 			{
-				Vector3 vector3 = new Vector3(Mathf.Lerp(vector.x, vector2.x, (float)i / (float)gridSize), 250f, Mathf.Lerp(vector.z, vector2.z, (float)j / (float)gridSize));
-				if (!Physics.Raycast(new Ray(vector3, -Vector3.up), out var hitInfo, 300f, groundMask, QueryTriggerInteraction.Collide))
+				Vector3 testPosition = new Vector3(Mathf.Lerp(topRight.x, bottomLeft.x, (float)i / gridSize), 250f, Mathf.Lerp(topRight.z, bottomLeft.z, (float)j / gridSize));
+				if (!Physics.Raycast(new Ray(testPosition, -Vector3.up), out var hitInfo, 300f, groundMask, QueryTriggerInteraction.Collide))
 				{
 					continue;
 				}
@@ -108,34 +108,34 @@ public class ChristmasGiftSpawner : MonoBehaviour
 				{
 					continue;
 				}
-				float num2 = 6f;
-				if (OnFlatSurface(hitInfo.point, num2))
+				float radius = 6f;
+				if (OnFlatSurface(hitInfo.point, radius))
 				{
-					list.Add(hitInfo.point + new Vector3(Random.insideUnitCircle.x * num2, 0f, Random.insideUnitCircle.y * num2));
+					flatPositions.Add(hitInfo.point + new Vector3(Random.insideUnitCircle.x * radius, 0f, Random.insideUnitCircle.y * radius));
 				}
 			}
 		}
 		for (int k = 0; k < totalGiftAmount; k++)
 		{
-			spawnPositions.Add(list[Random.Range(0, list.Count)]);
+			spawnPositions.Add(flatPositions[Random.Range(0, flatPositions.Count)]);
 		}
 	}
 
 	private bool OnFlatSurface(Vector3 point, float distance)
 	{
-		int num = 4;
-		float num2 = 360 / num;
-		int num3 = 0;
-		for (int i = 0; i < num; i++)
+		int pings = 4;
+		float angle = 360 / pings;
+		int confirmationCount = 0;
+		for (int i = 0; i < pings; i++)
 		{
-			Vector3 vector = point + new Vector3(Mathf.Sin((float)i * num2 * ((float)Math.PI / 180f)), 0f, Mathf.Cos((float)i * num2 * ((float)Math.PI / 180f))) * distance;
-			Ray ray = new Ray(vector + Vector3.up, Vector3.down);
+			Vector3 adjacentPoint = point + new Vector3(Mathf.Sin(i * angle * Mathf.Deg2Rad), 0f, Mathf.Cos(i * angle * Mathf.Deg2Rad)) * distance;
+			Ray ray = new Ray(adjacentPoint + Vector3.up, Vector3.down);
 			RaycastHit hitInfo;
 			if (Physics.Raycast(ray, out hitInfo, 10f, groundMask) && Mathf.Abs(hitInfo.point.y - point.y) < 1f)
 			{
-				num3++;
+				confirmationCount++;
 			}
 		}
-		return num3 == num;
+		return confirmationCount == pings;
 	}
 }
