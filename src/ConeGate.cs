@@ -25,14 +25,13 @@ public class ConeGate : ResetObject
 	private void Awake()
 	{
 		cones = base.GetComponentsInChildren<CheckBreakables>();
-		CheckBreakables[] array = cones;
-		foreach (CheckBreakables checkBreakables in array)
+		foreach (CheckBreakables cone in cones)
 		{
-			checkBreakables.OnHit += OnConeHit;
+			cone.OnHit += OnConeHit;
 		}
 	}
 
-	private void OnConeHit(CheckBreakables obj)
+	private void OnConeHit(CheckBreakables cone)
 	{
 		hitCones = true;
 		StopAllCoroutines();
@@ -51,10 +50,9 @@ public class ConeGate : ResetObject
 		}
 		if (hitByVehicle.StuntDetect.IsDrifting)
 		{
-			CheckBreakables[] array = cones;
-			foreach (CheckBreakables checkBreakables in array)
+			foreach (CheckBreakables cone in cones)
 			{
-				checkBreakables.DisableBreakable();
+				cone.DisableBreakable();
 			}
 			driftedBetweenCones = true;
 			StopAllCoroutines();
