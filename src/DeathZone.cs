@@ -18,10 +18,10 @@ public class DeathZone : MonoBehaviour
 		if (other.CompareTag("Car"))
 		{
 			functionalAfter = 1f;
-			VehicleParent componentInParent = other.GetComponentInParent<VehicleParent>();
-			if (componentInParent != null)
+			VehicleParent vehicle = other.GetComponentInParent<VehicleParent>();
+			if (vehicle != null)
 			{
-				int vehicleIndex = Singleton<Car>.Instance.GetVehicleIndex(componentInParent);
+				int vehicleIndex = Singleton<Car>.Instance.GetVehicleIndex(vehicle);
 				Singleton<Car>.Instance.RespawnCar(vehicleIndex);
 			}
 		}
