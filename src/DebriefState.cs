@@ -46,10 +46,10 @@ public class DebriefState : State
 		{
 			return false;
 		}
-		int @int = PlayerData.GetInt(PlayerData.Keys.SEEN_COIN_DOUBLER, 0);
-		if (@int < amountBeforePopup)
+		int timesSeen = PlayerData.GetInt(PlayerData.Keys.SEEN_COIN_DOUBLER, 0);
+		if (timesSeen < amountBeforePopup)
 		{
-			PlayerData.SetInt(PlayerData.Keys.SEEN_COIN_DOUBLER, @int + 1);
+			PlayerData.SetInt(PlayerData.Keys.SEEN_COIN_DOUBLER, timesSeen + 1);
 			return false;
 		}
 		return true;
