@@ -37,8 +37,7 @@ public class DrivePathRenderer : MonoBehaviour
 		{
 			for (int i = 0; i < recordedPositions.Count; i++)
 			{
-				int num = i + 1;
-				if (num < recordedPositions.Count)
+				if (i + 1 < recordedPositions.Count)
 				{
 					Gizmos.DrawLine(recordedPositions[i], recordedPositions[i + 1]);
 				}
