@@ -58,7 +58,7 @@ public class MultiplayerGameOverState : StateWithData<MultiplayerGameOverState.D
 	{
 		LoadLevelState.Data data = new LoadLevelState.Data();
 		data.LevelName = levelDataLibrary.GetSinglePlayerLevelToLoad();
-		data.ContinueAction = ((!Singleton<Car>.Instance.AnyUnlockable()) ? LoadLevelState.ContinueAction.GotoMenu : LoadLevelState.ContinueAction.GotoMenuWithUnlockablePopup);
+		data.ContinueAction = !Singleton<Car>.Instance.AnyUnlockable() ? LoadLevelState.ContinueAction.GotoMenu : LoadLevelState.ContinueAction.GotoMenuWithUnlockablePopup;
 		gameStateMachine.GotoState<LoadLevelState, LoadLevelState.Data>(data);
 	}
 
