@@ -23,8 +23,8 @@ public class MultiplayerResetLevelState : BaseResetLevelState
 		}
 		if (PlayerData.MultiplayerSelectedMode == MultiplayerModeName.Party)
 		{
-			List<BaseMultiplayerGameMode> list = gameModes.FindAll((BaseMultiplayerGameMode x) => x.AllowInParty && x != previousPartyGameMode);
-			gameStateMachine.CurrentGameMode = EnumerableHelper.Random(list);
+			List<BaseMultiplayerGameMode> partyModes = gameModes.FindAll((BaseMultiplayerGameMode x) => x.AllowInParty && x != previousPartyGameMode);
+			gameStateMachine.CurrentGameMode = EnumerableHelper.Random(partyModes);
 			previousPartyGameMode = gameStateMachine.CurrentGameMode;
 		}
 		else
