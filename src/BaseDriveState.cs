@@ -61,7 +61,7 @@ public class BaseDriveState : StateWithData<BaseDriveState.Data>
         EventSystem.current.SetSelectedGameObject(null);
     }
 
-    private void OnPlayerPauseClicked(int obj)
+    private void OnPlayerPauseClicked(int player)
     {
         OnPauseClicked();
     }
@@ -99,9 +99,9 @@ public class BaseDriveState : StateWithData<BaseDriveState.Data>
 
     private void OnApplicationPause(bool pause)
     {
-		var PermissionPopupActive = PlayerData.UseReplayRecording && timeInState < pauseTimeOutForReplayPermissionPopup;
+		var permissionPopupActive = PlayerData.UseReplayRecording && timeInState < pauseTimeOutForReplayPermissionPopup;
 
-        if (pauseAllowed && pause && !PermissionPopupActive)
+        if (pauseAllowed && pause && !permissionPopupActive)
         {
             OnPauseClicked();
         }

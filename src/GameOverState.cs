@@ -78,7 +78,7 @@ public class GameOverState : State
 		stateMachine.GotoState<DebriefState>();
 	}
 
-	private void OnAdFailed(Advertisement.FailReason obj)
+	private void OnAdFailed(Advertisement.FailReason reason)
 	{
 		stateMachine.GotoState<DebriefState>();
 	}

@@ -77,7 +77,7 @@ namespace Rekt.Challenges {
             if (Extension != null) { Extension.finished -= HandleChallengeFinished; }
         }
 
-        private void HandleChallengeFinished(BaseChallengeExtension obj)
+        private void HandleChallengeFinished(BaseChallengeExtension extension)
         {
             if (finished != null)
                 finished(this);
