@@ -47,9 +47,7 @@ public class Rail : MonoBehaviour
 
     public float Percentage(Vector3 point)
     {
-        var index = 0;
-
-        var initial = path.points[index];
+        var initial = path.points[0];
         var final = path.points[path.points.Length - 1];
         var inverseProjected = Vector3.Project(initial-point, Direction());
         var projected = initial - inverseProjected;
