@@ -51,8 +51,7 @@ public class KeepConstantDistance : MonoBehaviour
 				base.transform.position = new Vector3(base.transform.position.x, floorheight, base.transform.position.z);
 			}
 			Vector3 forward = target.position - base.transform.position;
-			Quaternion rotation = Quaternion.LookRotation(forward);
-			base.transform.rotation = rotation;
+			base.transform.rotation = Quaternion.LookRotation(forward);
 		}
 		else if (menuLocation != null)
 		{
