@@ -154,7 +154,7 @@ public class GrindMovement : MonoBehaviour
         lastAngle = balanceAngle;
 
         var localRail = transform.InverseTransformDirection(direction);
-        var quaternion = rb.rotation * Quaternion.Euler(localRail * inverseAngle);
+        var rotation = rb.rotation * Quaternion.Euler(localRail * inverseAngle);
 
         var pointOffset = transform.position - pointOnRail;
         var projectOnPlane = Vector3.ProjectOnPlane(pointOffset, direction);
@@ -186,7 +186,7 @@ public class GrindMovement : MonoBehaviour
         var movePos = pointOnRail - rotatedOffset;
 
         rb.MovePosition(movePos);
-        rb.MoveRotation(quaternion);
+        rb.MoveRotation(rotation);
 
 		Singleton<Audio>.Instance.SetCarScrapeVolume(Mathf.Abs(parent.SpeedPercentage));
 
