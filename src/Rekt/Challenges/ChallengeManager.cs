@@ -109,9 +109,9 @@ namespace Rekt.Challenges
             this.ActiveChallenges[activeIndex].IsFinished = true;
             this.SaveActiveChallenges();
 
-            int ccount = PlayerData.Challenges.IncrementChallengesCompleted();
+            int completedCount = PlayerData.Challenges.IncrementChallengesCompleted();
 
-            if (ccount >= Coins.Challenges_Needed_For_Complete)
+            if (completedCount >= Coins.Challenges_Needed_For_Complete)
             {
                 Score.Instance.GameServices.UnlockAchievement(Score.LevelToAchievement(PlayerData.SelectedLevel));
             }
@@ -138,16 +138,16 @@ namespace Rekt.Challenges
             if (idx != -1)
             {
                 var hash = GetRandomUnusedHash();
-                var new_ = CreateNewChallengeInstance(hash, true);
-                if (new_.Extension != null)
+                var newChallenge = CreateNewChallengeInstance(hash, true);
+                if (newChallenge.Extension != null)
                 {
-                    new_.Extension.ChallengeStart();
+                    newChallenge.Extension.ChallengeStart();
                 }
 
                 // The validator follows the extensions of the session's challenges: swap the old one for the new
                 if (stateValidator != null) stateValidator.StopGameSession();
                 oldChallenge.Cleanup();
-                ActiveChallenges[idx] = new_;
+                ActiveChallenges[idx] = newChallenge;
                 if (stateValidator != null) stateValidator.StartGameSession();
                 SaveActiveChallenges();
 
@@ -500,12 +500,12 @@ namespace Rekt.Challenges
 
         ChallengeDifficulty GetLevelCap()
         {
-            int cc = PlayerData.Challenges.GetCompletedChallengesCount();
+            int completedCount = PlayerData.Challenges.GetCompletedChallengesCount();
             var cap = ChallengeDifficulty.Tutorial;
 
             for (int i = 0; i < difficultyCaps.Length; ++i)
             {
-                if (cc >= difficultyCaps[i])
+                if (completedCount >= difficultyCaps[i])
                 {
                     cap = (ChallengeDifficulty)i;
                 }
