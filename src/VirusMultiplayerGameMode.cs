@@ -61,12 +61,12 @@ public class VirusMultiplayerGameMode : BaseMultiplayerGameMode
 	public override void HandlePlayerCollision(int hittingPlayer, int hitPlayer)
 	{
 		bool hittingPlayerInfected = infectedPlayers.Contains(hittingPlayer);
-		bool hittedPlayerInfected = infectedPlayers.Contains(hitPlayer);
-		if (hittingPlayerInfected && !hittedPlayerInfected)
+		bool hitPlayerInfected = infectedPlayers.Contains(hitPlayer);
+		if (hittingPlayerInfected && !hitPlayerInfected)
 		{
 			InfectPlayer(hittingPlayer, hitPlayer);
 		}
-		else if (!hittingPlayerInfected && hittedPlayerInfected)
+		else if (!hittingPlayerInfected && hitPlayerInfected)
 		{
 			InfectPlayer(hitPlayer, hittingPlayer);
 		}
@@ -77,11 +77,11 @@ public class VirusMultiplayerGameMode : BaseMultiplayerGameMode
 		}
 	}
 
-	private void InfectPlayer(int infected, int playerID)
+	private void InfectPlayer(int infectingPlayer, int playerID)
 	{
-		if (infected != -1)
+		if (infectingPlayer != -1)
 		{
-			points[infected] += infectPoints;
+			points[infectingPlayer] += infectPoints;
 		}
 		VehicleParent vehicle = carManager.GetVehicleParent(playerID);
 		vehicle.VehicleChanger.Blackout(true);
@@ -91,20 +91,20 @@ public class VirusMultiplayerGameMode : BaseMultiplayerGameMode
 
 		Singleton<Audio>.Instance.PlayFMOD("World/Infect", false);
 
-		foreach (int itemInfected in infectedPlayers)
+		foreach (int infectedPlayer in infectedPlayers)
 		{
-			VehicleParent infectedVehicle = carManager.GetVehicleParent(itemInfected);
-			foreach (int itemInfected1 in infectedPlayers)
+			VehicleParent infectedVehicle = carManager.GetVehicleParent(infectedPlayer);
+			foreach (int otherInfectedPlayer in infectedPlayers)
 			{
-				if (itemInfected == itemInfected1)
+				if (infectedPlayer == otherInfectedPlayer)
 				{
 					continue;
 				}
-				infectedVehicle.CameraController.SetMarkerVisible(carManager.GetVehicleParent(itemInfected1).tr, false);
+				infectedVehicle.CameraController.SetMarkerVisible(carManager.GetVehicleParent(otherInfectedPlayer).tr, false);
 			}
 		}
 
-		if (infected != -1)
+		if (infectingPlayer != -1)
 		{
 			GiveSurvivingPlayersPoints(outlastPoints);
 		}
