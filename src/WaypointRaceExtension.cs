@@ -63,8 +63,8 @@ public class WaypointRaceExtension : BaseChallengeExtension
 
             //determine difficulty
             RaceTrackData track = selectedTrack.GetComponent<RaceTrackData>();
-            float curI = Mathf.Floor(instanceIndex / Tracks.Count);
-            float fraction = Mathf.Clamp01(curI / Mathf.Max(1, track.steps - 1));
+            float difficultyStep = Mathf.Floor(instanceIndex / Tracks.Count);
+            float fraction = Mathf.Clamp01(difficultyStep / Mathf.Max(1, track.steps - 1));
             time = maxTime = Mathf.Round(track.minTime + (1 - fraction) * (track.maxTime - track.minTime));
 
 
@@ -174,15 +174,15 @@ public class WaypointRaceExtension : BaseChallengeExtension
 
     public override void ChallengeStop()
     {
-        foreach (GameObject gameObject in spawnedCheckpoints)
+        foreach (GameObject checkpoint in spawnedCheckpoints)
         {
-            if (gameObject != null)
+            if (checkpoint != null)
             {
-                Waypoint waypoint = gameObject.GetComponent<Waypoint>();
+                Waypoint waypoint = checkpoint.GetComponent<Waypoint>();
 
                 waypoint.waypointReached -= HandleWaypointReached;
             }
-            Destroy(gameObject);
+            Destroy(checkpoint);
         }
 
         spawnedCheckpoints.Clear();
