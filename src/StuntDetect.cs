@@ -208,28 +208,28 @@ public class StuntDetect : MonoBehaviour
             OnMultiplierIncreased(vp.PlayerID, increment, Multiplier);
     }
 
-    public void ObstacleHit(string Obstacle, ChallengeActionType type, int score = 10, bool multiplyByVelocity = true)
+    public void ObstacleHit(string obstacle, ChallengeActionType type, int score = 10, bool multiplyByVelocity = true)
     {
-        float _score = score;
+        float hitScore = score;
 
         if (multiplyByVelocity)
-            _score *= Mathf.CeilToInt(vp.velMag);
+            hitScore *= Mathf.CeilToInt(vp.velMag);
 
-        string obstacleName = Localization.Instance.StuntsModel.GetText("obstacle-" + Obstacle);
+        string obstacleName = Localization.Instance.StuntsModel.GetText("obstacle-" + obstacle);
         obstacleHitCurrentString = Localization.Instance.StuntsModel.GetFormattedText("adjective-through", new object[] { obstacleName }) + " ";
 
         if (driftDetector.IsDrifting)
         {
             obstacleHitCurrentString = obstacleHitCurrentString + Localization.Instance.StuntsModel.GetText("adjective-drift") + "! ";
-            _score *= 2;
+            hitScore *= 2;
         }
 
         StuntManager.NotifyStunt(vp.PlayerID, type, 1);
         StuntManager.NotifyStuntComplete(vp.PlayerID, type);
 
-        StreakScore += _score;
+        StreakScore += hitScore;
 
-        ObstacleObject obstacleObject = obstaclesHit.Find(obj => obj.subject == Obstacle);
+        ObstacleObject obstacleObject = obstaclesHit.Find(obj => obj.subject == obstacle);
 
         if (obstacleObject != null)
         {
@@ -237,7 +237,7 @@ public class StuntDetect : MonoBehaviour
         }
         else
         {
-            obstaclesHit.Add(new ObstacleObject(Obstacle));
+            obstaclesHit.Add(new ObstacleObject(obstacle));
         }
 
 		obstacleHitString = string.Empty;
