@@ -279,13 +279,13 @@ public class StuntManager : Singleton<StuntManager>
 
     static int GetSetDeltaAmount(int player, ChallengeActionType type, int amount)
     {
-        int value = 0;
+        int previousAmount = 0;
 
-        if (stuntAmountTables[player].TryGetValue((int)type, out value))
+        if (stuntAmountTables[player].TryGetValue((int)type, out previousAmount))
         {
             stuntAmountTables[player][(int)type] = amount;
 
-            return Mathf.Max(0, amount - value);
+            return Mathf.Max(0, amount - previousAmount);
         }
         else
         {
