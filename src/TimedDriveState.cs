@@ -38,7 +38,7 @@ public class TimedDriveState : BaseDriveState
 		vehicleParent.CarCollisionHandler.OnObstacleHit += OnObstacleHit;
 		vehicleParent.StuntDetect.DetectStunts = true;
 		vehicleParent.StuntDetect.MakeStuntStrings(true);
-		vehicleParent.CameraController.OnCinematicStateChanged += OnCameraCinamaticStateChanged;
+		vehicleParent.CameraController.OnCinematicStateChanged += OnCameraCinematicStateChanged;
 		hudUI.SetActive(true);
 		if (stateData.StartNewSession)
 		{
@@ -47,7 +47,7 @@ public class TimedDriveState : BaseDriveState
 		base.OnActivate();
 	}
 
-	private void OnCameraCinamaticStateChanged(bool cinematic)
+	private void OnCameraCinematicStateChanged(bool cinematic)
 	{
 		if (cinematic)
 		{
@@ -75,7 +75,7 @@ public class TimedDriveState : BaseDriveState
 		vehicleParent.StuntDetect.OnMultiplierIncreased -= OnMultiplierIncreased;
 		vehicleParent.StuntDetect.OnComboEnded -= OnComboEnded;
 		vehicleParent.CarCollisionHandler.OnObstacleHit -= OnObstacleHit;
-		vehicleParent.CameraController.OnCinematicStateChanged -= OnCameraCinamaticStateChanged;
+		vehicleParent.CameraController.OnCinematicStateChanged -= OnCameraCinematicStateChanged;
 	}
 
 	protected override void OnActiveUpdate()
