@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The rules of the game's state machine that every job's flow rests on.</summary>
+	/// <summary>The rules of the state machine that the game's flow rests on.</summary>
 	public class StateMachineTests
 	{
 		private static readonly List<string> log = new List<string>();
