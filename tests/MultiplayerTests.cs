@@ -10,7 +10,7 @@ namespace Game.Tests
 	/// <summary>
 	/// Local multiplayer from the menu: the player count, each player's car, the setup, a match of each mode with its
 	/// win rule, the results and pause. Player 0 plays on the keyboard, the others on pads that a press plugs in. The
-	/// contacts the modes need are made by placing cars, which the host's Contacts reports.
+	/// contacts the modes need are made by placing cars, which the engine stand-in's physics reports.
 	/// </summary>
 	public class MultiplayerTests
 	{
