@@ -124,8 +124,7 @@ namespace DG.Tweening
 				PlayerLoop.BuildingAssets = 0;
 				try
 				{
-					var go = new GameObject("[DOTween]");
-					runner = go.AddComponent<DOTweenComponent>();
+					runner = new GameObject("[DOTween]").AddComponent<DOTweenComponent>();
 				}
 				finally
 				{
