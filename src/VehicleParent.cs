@@ -656,10 +656,10 @@ public class VehicleParent : MonoBehaviour {
             for (int i = 0; i < Wheels.Length; i++)
             {
 				// Each wheel's parent must carry a Suspension component.
-				var susSus = Wheels[i].transform.parent.GetComponent<Suspension>().suspensionDistance;
+				var suspensionDistance = Wheels[i].transform.parent.GetComponent<Suspension>().suspensionDistance;
 				// A running blend rather than a plain mean: distances 0.2, 0.2, 0.2, 0.4 give 0.2,
 				// 0.2, 0.2, then 0.3, so later wheels weigh more.
-				wheelSuspensionDist = i == 0 ? susSus : (wheelSuspensionDist + susSus) * 0.5f;
+				wheelSuspensionDist = i == 0 ? suspensionDistance : (wheelSuspensionDist + suspensionDistance) * 0.5f;
             }
 			
         }
