@@ -246,7 +246,7 @@ public class VehicleChanger : MonoBehaviour
 
         UpdateBlackout();
 
-        vp.VehicleDamange.ClearDisplaceParts();
+        vp.VehicleDamage.ClearDisplaceParts();
 
         // Set meshes
         bodyMesh.sharedMesh = data.BodyGO.GetComponent<MeshFilter>().sharedMesh;
@@ -332,7 +332,7 @@ public class VehicleChanger : MonoBehaviour
                 newEx.transform.localPosition = exhaustTransforms[i].localPosition;
                 newEx.transform.localRotation = exhaustTransforms[i].localRotation;
 
-                vp.VehicleDamange.AddDisplacePart(newEx.transform);
+                vp.VehicleDamage.AddDisplacePart(newEx.transform);
             }
 
             vp.CarFX.SetBoostParticles(newEmmiters);
@@ -368,7 +368,7 @@ public class VehicleChanger : MonoBehaviour
 
                 lightTrails[i].transform.localPosition = taillightTransforms[i].localPosition;
                 lightTrails[i].transform.localRotation = taillightTransforms[i].localRotation;
-                vp.VehicleDamange.AddDisplacePart(lightTrails[i].transform);
+                vp.VehicleDamage.AddDisplacePart(lightTrails[i].transform);
             }
             vp.CarFX.SetLightTrails(newRenderers);
         }
@@ -404,7 +404,7 @@ public class VehicleChanger : MonoBehaviour
 
         SetSlipstreamParticles(colRear.sharedMesh, colRear.transform);
 
-        vp.VehicleDamange.InitializeDisplaceParts();
+        vp.VehicleDamage.InitializeDisplaceParts();
 
         if (OnVehicleChanged != null)
         {

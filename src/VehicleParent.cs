@@ -179,7 +179,7 @@ public class VehicleParent : MonoBehaviour {
 	private GrindMovement grindMovement;
 	private VelocityTracker velocityTracker;
 	private Vector3 lastPos;
-	public VehicleDamage VehicleDamange { get; private set; }
+	public VehicleDamage VehicleDamage { get; private set; }
 	private Motor engine;
 	public VehicleDebug VehicleDebug { get; private set; }
 	public VehicleChanger VehicleChanger { get; private set; }
@@ -305,7 +305,7 @@ public class VehicleParent : MonoBehaviour {
 			wheel.Initialize();
 		}
 
-		VehicleDamange.InitializeDeformParts ();
+		VehicleDamage.InitializeDeformParts ();
 
 		tireVibration.Initialize();
 	}
@@ -324,7 +324,7 @@ public class VehicleParent : MonoBehaviour {
 		CarInput = GetComponent<CarInput>();
 		StabilizeVisual = GetComponentInChildren<StabilizeVisual>();
 		CarCollisionHandler = GetComponent<CarCollisionHandler>();
-		VehicleDamange = GetComponent<VehicleDamage>();
+		VehicleDamage = GetComponent<VehicleDamage>();
 		CarAudio = GetComponent<CarFMODAudio>();
 	}
 	#endregion
