@@ -593,10 +593,10 @@ public class CameraController : MonoBehaviour
 
                     if (vp.groundedWheels == 0 || vp.SpeedPercentage < 0)
                     {
-                        if (vp.VelocityTracker.sqrMagnitude > 10)
+                        if (vp.Velocity.sqrMagnitude > 10)
                         {
                             lookObj.rotation = Quaternion.Lerp(lookObj.rotation,
-                                           Quaternion.LookRotation(vp.VelocityTracker, upLook), rotateSpeed * Time.fixedDeltaTime);
+                                           Quaternion.LookRotation(vp.Velocity, upLook), rotateSpeed * Time.fixedDeltaTime);
                         }
                         else
                         {

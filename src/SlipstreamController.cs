@@ -32,7 +32,7 @@ public class SlipstreamController : MonoBehaviour {
             return;
 
         var amount = parent.slipstream * 2;
-        parent.rb.AddForce (parent.VelocityTracker.normalized * amount, ForceMode.Acceleration);
+        parent.rb.AddForce (parent.Velocity.normalized * amount, ForceMode.Acceleration);
     }
 
     void CheckSlipstream () {
@@ -46,7 +46,7 @@ public class SlipstreamController : MonoBehaviour {
 
         startPos = transform.position - parent.forwardDir * radius * 2;
 
-        int numOfHits = Physics.SphereCastNonAlloc (startPos, radius, -parent.VelocityTracker.normalized, sphereCastHits, distance, vehicleMask);
+        int numOfHits = Physics.SphereCastNonAlloc (startPos, radius, -parent.Velocity.normalized, sphereCastHits, distance, vehicleMask);
         if (numOfHits > 0) {
             VehicleParent otherCar = sphereCastHits[0].collider.GetComponentInParent<VehicleParent> ();
             if (slipStreamer != null && otherCar != slipStreamer) {
@@ -58,7 +58,7 @@ public class SlipstreamController : MonoBehaviour {
             if (slipStreamer == null) { return; }
 
             float amount = 1 - (sphereCastHits[0].distance / (distance)) * .7f;
-            amount *= Mathf.Clamp01 (Vector3.Dot (parent.forwardDir, parent.VelocityTracker.normalized));
+            amount *= Mathf.Clamp01 (Vector3.Dot (parent.forwardDir, parent.Velocity.normalized));
             amount *= slipStreamer.SpeedPercentage;
 
             slipStreamer.slipstream = amount;

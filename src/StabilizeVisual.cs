@@ -35,7 +35,7 @@ public class StabilizeVisual : MonoBehaviour {
 
         if (stabilizeVisualTransform && stabilizeLookAt) {
             stabilizeVisualTransform.transform.LookAt (stabilizeLookAt);
-        } else if (vp.VelocityTracker.sqrMagnitude > 10f)
-            stabilizeVisualTransform.transform.rotation = Quaternion.LookRotation (-vp.VelocityTracker);
+        } else if (vp.Velocity.sqrMagnitude > 10f)
+            stabilizeVisualTransform.transform.rotation = Quaternion.LookRotation (-vp.Velocity);
     }
 }

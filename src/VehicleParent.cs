@@ -80,7 +80,7 @@ public class VehicleParent : MonoBehaviour {
 	public ChallengeActionType GrindType { get { return grindMovement.GrindType; } }
 
 	//Getter for velocity of vehicle grinding accounting for top speed.
-	public Vector3 VelocityTracker { get { return velocityTracker.Velocity; } }
+	public Vector3 Velocity { get { return velocityTracker.Velocity; } }
 	/// <summary>
 	/// Position change over one fixed step, set in FixedUpdate, so it is distance per step rather
 	/// than per second.

@@ -29,7 +29,7 @@ public class VirusTentacles : MonoBehaviour {
     
     void Update() {
         foreach(var tentacle in tentacles) {
-            tentacle.Rotate(Mathf.Abs(vp.SpeedPercentage), -vp.VelocityTracker.normalized);
+            tentacle.Rotate(Mathf.Abs(vp.SpeedPercentage), -vp.Velocity.normalized);
         }
     }
 }
