@@ -266,13 +266,13 @@ public class VehicleChanger : MonoBehaviour
             Debug.Log("VehicleParent " + data.Id + " colliders is null or wrong length.");
         }
 
-        Vector3 tempVec = new Vector3(0, data.HeightOffset, 0);
+        Vector3 heightOffset = new Vector3(0, data.HeightOffset, 0);
 
-        bodyMesh.transform.localPosition = tempVec;
-        colRear.transform.localPosition = tempVec;
-        colUnder.transform.localPosition = tempVec;
-        colFront.transform.localPosition = tempVec;
-        colMid.transform.localPosition = tempVec;
+        bodyMesh.transform.localPosition = heightOffset;
+        colRear.transform.localPosition = heightOffset;
+        colUnder.transform.localPosition = heightOffset;
+        colFront.transform.localPosition = heightOffset;
+        colMid.transform.localPosition = heightOffset;
 
         // Sticker
         Transform stickerTransform = GameObjectHelper.FindChild(data.BodyGO.transform, "sticker", false);
@@ -375,9 +375,9 @@ public class VehicleChanger : MonoBehaviour
 
         lightTrailTemplate.SetActive(false);
 
-        foreach (Renderer wheelRenderer in wheelRenderer)
+        foreach (Renderer wheel in wheelRenderer)
         {
-            wheelRenderer.enabled = !data.HideWheels;
+            wheel.enabled = !data.HideWheels;
         }
 
         AxleFx[] axleFxs = gameObject.GetComponentsInChildren<AxleFx>();
@@ -412,7 +412,7 @@ public class VehicleChanger : MonoBehaviour
         }
     }
 
-    public void IncrementCarCustomizationTo(CustomizationCategory customizationCategory, int incremenentValue)
+    public void IncrementCarCustomizationTo(CustomizationCategory customizationCategory, int incrementValue)
     {
         string currentId = Singleton<Car>.Instance.GetCarCustomizationId(vp.PlayerID, Singleton<Car>.Instance.SingleplayerSelectedCarId, customizationCategory);
 
@@ -423,7 +423,7 @@ public class VehicleChanger : MonoBehaviour
 
         bool customizationFound = true;
 
-        int wantedCustomizationIndex = currentIndex + incremenentValue;
+        int wantedCustomizationIndex = currentIndex + incrementValue;
 
         while (customizationFound)
         {
@@ -446,7 +446,7 @@ public class VehicleChanger : MonoBehaviour
             }
             else
             {
-                wantedCustomizationIndex += incremenentValue;
+                wantedCustomizationIndex += incrementValue;
                 continue;
             }
 
