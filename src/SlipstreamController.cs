@@ -57,7 +57,7 @@ public class SlipstreamController : MonoBehaviour {
 
             if (slipStreamer == null) { return; }
 
-            float amount = 1 - (sphereCastHits[0].distance / (distance)) * .7f;
+            float amount = 1 - (sphereCastHits[0].distance / distance) * .7f;
             amount *= Mathf.Clamp01 (Vector3.Dot (parent.forwardDir, parent.Velocity.normalized));
             amount *= slipStreamer.SpeedPercentage;
 
