@@ -103,12 +103,12 @@ public class VibrationManager : Singleton<VibrationManager>
 
 		foreach(var rewiredPlayer in ReInput.players.Players)
 		{
-			PlayerVibrationData playerVibrationData = GetPlayerVibrationData(rewiredPlayer.id);
+			PlayerVibrationData data = GetPlayerVibrationData(rewiredPlayer.id);
 
 			// Count down timer
-			bool timedVibrationEnabled = playerVibrationData.Duration > 0f;
+			bool timedVibrationEnabled = data.Duration > 0f;
 			if(timedVibrationEnabled)
-				playerVibrationData.Duration = Mathf.Clamp(playerVibrationData.Duration - Time.deltaTime, 0f, float.MaxValue);
+				data.Duration = Mathf.Clamp(data.Duration - Time.deltaTime, 0f, float.MaxValue);
 
 			foreach(var joystick in rewiredPlayer.controllers.Joysticks)
 			{
@@ -122,11 +122,11 @@ public class VibrationManager : Singleton<VibrationManager>
 						}
 							
 						// Check for non-locked vibration
-						float mostVibrationValue = Mathf.Max(playerVibrationData.LeftVibration, playerVibrationData.RightVibration);
-						float mostLockedVibrationValue = Mathf.Max(playerVibrationData.LockedLeftVibration, playerVibrationData.LockedRightVibration);
+						float mostVibrationValue = Mathf.Max(data.LeftVibration, data.RightVibration);
+						float mostLockedVibrationValue = Mathf.Max(data.LockedLeftVibration, data.LockedRightVibration);
 
-						float curLeftVib = timedVibrationEnabled ? playerVibrationData.LockedLeftVibration : playerVibrationData.LeftVibration;
-						float curRightVib = timedVibrationEnabled ? playerVibrationData.LockedRightVibration : playerVibrationData.RightVibration;
+						float curLeftVib = timedVibrationEnabled ? data.LockedLeftVibration : data.LeftVibration;
+						float curRightVib = timedVibrationEnabled ? data.LockedRightVibration : data.RightVibration;
 
 						float curMostVib = timedVibrationEnabled ? mostLockedVibrationValue : mostVibrationValue;
 
