@@ -329,11 +329,11 @@ public class VehicleParent : MonoBehaviour {
 	}
 	#endregion
 
-	void OnStuntComboEnded(int playerId, bool succes)
+	void OnStuntComboEnded(int playerId, bool success)
     {
 		// The playerId argument is not checked: any failed combo from this car's StuntDetect
 		// raises OnPlayerCrashed with this car's own PlayerID.
-		if (!succes && OnPlayerCrashed != null) {
+		if (!success && OnPlayerCrashed != null) {
 			OnPlayerCrashed (PlayerID);
 		}
 	}
