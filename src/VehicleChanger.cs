@@ -421,11 +421,11 @@ public class VehicleChanger : MonoBehaviour
 
         int count = Singleton<Car>.Instance.CarCustomizationsLibrary.CustomizationsCount(customizationCategory);
 
-        bool customizationFound = true;
+        bool searching = true;
 
         int wantedCustomizationIndex = currentIndex + incrementValue;
 
-        while (customizationFound)
+        while (searching)
         {
             if (wantedCustomizationIndex >= count)
             {
