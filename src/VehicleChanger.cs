@@ -246,7 +246,7 @@ public class VehicleChanger : MonoBehaviour
 
         UpdateBlackout();
 
-        vp.VehicleDamange.ClearDisplaceParts();
+        vp.VehicleDamage.ClearDisplaceParts();
 
         // Set meshes
         bodyMesh.sharedMesh = data.BodyGO.GetComponent<MeshFilter>().sharedMesh;
@@ -266,13 +266,13 @@ public class VehicleChanger : MonoBehaviour
             Debug.Log("VehicleParent " + data.Id + " colliders is null or wrong length.");
         }
 
-        Vector3 tempVec = new Vector3(0, data.HeightOffset, 0);
+        Vector3 heightOffset = new Vector3(0, data.HeightOffset, 0);
 
-        bodyMesh.transform.localPosition = tempVec;
-        colRear.transform.localPosition = tempVec;
-        colUnder.transform.localPosition = tempVec;
-        colFront.transform.localPosition = tempVec;
-        colMid.transform.localPosition = tempVec;
+        bodyMesh.transform.localPosition = heightOffset;
+        colRear.transform.localPosition = heightOffset;
+        colUnder.transform.localPosition = heightOffset;
+        colFront.transform.localPosition = heightOffset;
+        colMid.transform.localPosition = heightOffset;
 
         // Sticker
         Transform stickerTransform = GameObjectHelper.FindChild(data.BodyGO.transform, "sticker", false);
@@ -332,7 +332,7 @@ public class VehicleChanger : MonoBehaviour
                 newEx.transform.localPosition = exhaustTransforms[i].localPosition;
                 newEx.transform.localRotation = exhaustTransforms[i].localRotation;
 
-                vp.VehicleDamange.AddDisplacePart(newEx.transform);
+                vp.VehicleDamage.AddDisplacePart(newEx.transform);
             }
 
             vp.CarFX.SetBoostParticles(newEmmiters);
@@ -368,16 +368,16 @@ public class VehicleChanger : MonoBehaviour
 
                 lightTrails[i].transform.localPosition = taillightTransforms[i].localPosition;
                 lightTrails[i].transform.localRotation = taillightTransforms[i].localRotation;
-                vp.VehicleDamange.AddDisplacePart(lightTrails[i].transform);
+                vp.VehicleDamage.AddDisplacePart(lightTrails[i].transform);
             }
             vp.CarFX.SetLightTrails(newRenderers);
         }
 
         lightTrailTemplate.SetActive(false);
 
-        foreach (Renderer wheelRenderer in wheelRenderer)
+        foreach (Renderer wheel in wheelRenderer)
         {
-            wheelRenderer.enabled = !data.HideWheels;
+            wheel.enabled = !data.HideWheels;
         }
 
         AxleFx[] axleFxs = gameObject.GetComponentsInChildren<AxleFx>();
@@ -404,7 +404,7 @@ public class VehicleChanger : MonoBehaviour
 
         SetSlipstreamParticles(colRear.sharedMesh, colRear.transform);
 
-        vp.VehicleDamange.InitializeDisplaceParts();
+        vp.VehicleDamage.InitializeDisplaceParts();
 
         if (OnVehicleChanged != null)
         {
@@ -412,7 +412,7 @@ public class VehicleChanger : MonoBehaviour
         }
     }
 
-    public void IncrementCarCustomizationTo(CustomizationCategory customizationCategory, int incremenentValue)
+    public void IncrementCarCustomizationTo(CustomizationCategory customizationCategory, int incrementValue)
     {
         string currentId = Singleton<Car>.Instance.GetCarCustomizationId(vp.PlayerID, Singleton<Car>.Instance.SingleplayerSelectedCarId, customizationCategory);
 
@@ -421,11 +421,11 @@ public class VehicleChanger : MonoBehaviour
 
         int count = Singleton<Car>.Instance.CarCustomizationsLibrary.CustomizationsCount(customizationCategory);
 
-        bool customizationFound = true;
+        bool searching = true;
 
-        int wantedCustomizationIndex = currentIndex + incremenentValue;
+        int wantedCustomizationIndex = currentIndex + incrementValue;
 
-        while (customizationFound)
+        while (searching)
         {
             if (wantedCustomizationIndex >= count)
             {
@@ -446,7 +446,7 @@ public class VehicleChanger : MonoBehaviour
             }
             else
             {
-                wantedCustomizationIndex += incremenentValue;
+                wantedCustomizationIndex += incrementValue;
                 continue;
             }
 

@@ -80,7 +80,7 @@ public class VehicleParent : MonoBehaviour {
 	public ChallengeActionType GrindType { get { return grindMovement.GrindType; } }
 
 	//Getter for velocity of vehicle grinding accounting for top speed.
-	public Vector3 VelocityTracker { get { return velocityTracker.Velocity; } }
+	public Vector3 Velocity { get { return velocityTracker.Velocity; } }
 	/// <summary>
 	/// Position change over one fixed step, set in FixedUpdate, so it is distance per step rather
 	/// than per second.
@@ -179,7 +179,7 @@ public class VehicleParent : MonoBehaviour {
 	private GrindMovement grindMovement;
 	private VelocityTracker velocityTracker;
 	private Vector3 lastPos;
-	public VehicleDamage VehicleDamange { get; private set; }
+	public VehicleDamage VehicleDamage { get; private set; }
 	private Motor engine;
 	public VehicleDebug VehicleDebug { get; private set; }
 	public VehicleChanger VehicleChanger { get; private set; }
@@ -305,7 +305,7 @@ public class VehicleParent : MonoBehaviour {
 			wheel.Initialize();
 		}
 
-		VehicleDamange.InitializeDeformParts ();
+		VehicleDamage.InitializeDeformParts ();
 
 		tireVibration.Initialize();
 	}
@@ -324,16 +324,16 @@ public class VehicleParent : MonoBehaviour {
 		CarInput = GetComponent<CarInput>();
 		StabilizeVisual = GetComponentInChildren<StabilizeVisual>();
 		CarCollisionHandler = GetComponent<CarCollisionHandler>();
-		VehicleDamange = GetComponent<VehicleDamage>();
+		VehicleDamage = GetComponent<VehicleDamage>();
 		CarAudio = GetComponent<CarFMODAudio>();
 	}
 	#endregion
 
-	void OnStuntComboEnded(int playerId, bool succes)
+	void OnStuntComboEnded(int playerId, bool success)
     {
 		// The playerId argument is not checked: any failed combo from this car's StuntDetect
 		// raises OnPlayerCrashed with this car's own PlayerID.
-		if (!succes && OnPlayerCrashed != null) {
+		if (!success && OnPlayerCrashed != null) {
 			OnPlayerCrashed (PlayerID);
 		}
 	}
@@ -656,10 +656,10 @@ public class VehicleParent : MonoBehaviour {
             for (int i = 0; i < Wheels.Length; i++)
             {
 				// Each wheel's parent must carry a Suspension component.
-				var susSus = Wheels[i].transform.parent.GetComponent<Suspension>().suspensionDistance;
+				var suspensionDistance = Wheels[i].transform.parent.GetComponent<Suspension>().suspensionDistance;
 				// A running blend rather than a plain mean: distances 0.2, 0.2, 0.2, 0.4 give 0.2,
 				// 0.2, 0.2, then 0.3, so later wheels weigh more.
-				wheelSuspensionDist = i == 0 ? susSus : (wheelSuspensionDist + susSus) * 0.5f;
+				wheelSuspensionDist = i == 0 ? suspensionDistance : (wheelSuspensionDist + suspensionDistance) * 0.5f;
             }
 			
         }
