@@ -24,29 +24,29 @@ public class FallingCam : MonoBehaviour
 	public void SetLookTarget(Transform tr)
 	{
 		lookAtTarget = tr;
-		if ((bool)tr)
+		if (tr)
 		{
-			originalPosition = base.transform.position;
-			base.transform.position = new Vector3(originalPosition.x, originalPosition.y - startHeighDif, originalPosition.z);
-			base.transform.LookAt(tr);
-			base.transform.DOMoveY(originalPosition.y + yHeight, heightDuration);
+			originalPosition = transform.position;
+			transform.position = new Vector3(originalPosition.x, originalPosition.y - startHeighDif, originalPosition.z);
+			transform.LookAt(tr);
+			transform.DOMoveY(originalPosition.y + yHeight, heightDuration);
 		}
 	}
 
 	private void Update()
 	{
-		if ((bool)lookAtTarget)
+		if (lookAtTarget)
 		{
-			Quaternion to = Quaternion.LookRotation(lookAtTarget.position + Vector3.up * 0.5f - base.transform.position, Vector3.up);
+			Quaternion to = Quaternion.LookRotation(lookAtTarget.position + Vector3.up * 0.5f - transform.position, Vector3.up);
 			to *= Quaternion.Euler(Shake(shakeDamp) * shakeAmp);
-			base.transform.rotation = Quaternion.Slerp(base.transform.rotation, to, lookAtSpeed * Time.deltaTime);
+			transform.rotation = Quaternion.Slerp(transform.rotation, to, lookAtSpeed * Time.deltaTime);
 		}
 	}
 
 	public void Reset()
 	{
-		DOTween.Kill(base.transform);
-		base.transform.position = originalPosition;
+		DOTween.Kill(transform);
+		transform.position = originalPosition;
 	}
 
 	private Vector3 Shake(float shakeDamper)
