@@ -20,14 +20,14 @@ public class MenuCar : MonoBehaviour
     public static MenuCar InstantiateMenuCar(SpawnPosition spawnPosition)
     {
         // Instantiate Car
-        MenuCar prefabInstance = new GameObject("Menu Car Container").AddComponent<MenuCar>();
+        MenuCar menuCar = new GameObject("Menu Car Container").AddComponent<MenuCar>();
 
-        prefabInstance.transform.position = Positions.CarMenuFallingSpawn.position;
-        prefabInstance.transform.rotation = Positions.CarMenuFallingSpawn.rotation;
+        menuCar.transform.position = Positions.CarMenuFallingSpawn.position;
+        menuCar.transform.rotation = Positions.CarMenuFallingSpawn.rotation;
 
         VehicleParent vehiclePrefab = Resources.Load<VehicleParent>("Cars/DefaultCar");
 
-        VehicleParent vehicleParent = UnityEngine.Object.Instantiate(vehiclePrefab, prefabInstance.transform) as VehicleParent;
+        VehicleParent vehicleParent = UnityEngine.Object.Instantiate(vehiclePrefab, menuCar.transform);
 
         switch (spawnPosition)
         {
@@ -56,12 +56,12 @@ public class MenuCar : MonoBehaviour
             }
         }
 
-        prefabInstance.VehicleParent = vehicleParent;
+        menuCar.VehicleParent = vehicleParent;
 
-        prefabInstance.carVehicleDebug = vehicleParent.VehicleDebug;
-        prefabInstance.carVehicleDebug.SpawnPosition = Positions.CarMenuFallingSpawn.position;
-        prefabInstance.carVehicleDebug.SpawnRotation = Positions.CarMenuFallingSpawn.rotation;
+        menuCar.carVehicleDebug = vehicleParent.VehicleDebug;
+        menuCar.carVehicleDebug.SpawnPosition = Positions.CarMenuFallingSpawn.position;
+        menuCar.carVehicleDebug.SpawnRotation = Positions.CarMenuFallingSpawn.rotation;
 
-        return prefabInstance;
+        return menuCar;
     }
 }
