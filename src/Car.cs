@@ -189,27 +189,27 @@ public class Car : Singleton<Car>
 
     public string GetCarCustomizationId(int player, string carId, CustomizationCategory category)
     {
-        string defaultCategory = CarCustomizationsLibrary.GetDefaultCustomization(category).Id;
+        string defaultCustomizationId = CarCustomizationsLibrary.GetDefaultCustomization(category).Id;
         CarDataObject carData = carModels.GetCar(carId);
         switch (category)
         {
             case CustomizationCategory.Wheels:
                 if (!string.IsNullOrEmpty(carData.DefaultWheelId))
-                    defaultCategory = carData.DefaultWheelId;
+                    defaultCustomizationId = carData.DefaultWheelId;
                 break;
             case CustomizationCategory.Spoiler:
                 if (!string.IsNullOrEmpty(carData.DefaultSpoilerId))
-                    defaultCategory = carData.DefaultSpoilerId;
+                    defaultCustomizationId = carData.DefaultSpoilerId;
                 break;
             case CustomizationCategory.Sticker:
                 if (!string.IsNullOrEmpty(carData.DefaultStickerId))
-                    defaultCategory = carData.DefaultStickerId;
+                    defaultCustomizationId = carData.DefaultStickerId;
                 break;
             default:
                 break;
         }
 
-        return PlayerData.GetString(FormatCarCustomizationKey(player, carId, category), defaultCategory);
+        return PlayerData.GetString(FormatCarCustomizationKey(player, carId, category), defaultCustomizationId);
     }
 
     public void RandomizeAllCustomizations()
@@ -538,8 +538,8 @@ public class Car : Singleton<Car>
         CarCustomizationsLibrary.Unlock(category, id);
 
         // set new customization for currently selected car
-        string id2 = carModels.GetIdFromIndex(SingleplayerSelectedCarIndex);
-        SetCarCustomizationId(0, id2, category, id);
+        string selectedCarId = carModels.GetIdFromIndex(SingleplayerSelectedCarIndex);
+        SetCarCustomizationId(0, selectedCarId, category, id);
     }
 
     public bool AllCarsInSpinnerOwned()
@@ -602,7 +602,7 @@ public class Car : Singleton<Car>
             spawn = Positions.CarGameSpawn;
         }
 
-        VehicleParent car = UnityEngine.Object.Instantiate(vehiclePrefab, spawn.position, spawn.rotation) as VehicleParent;
+        VehicleParent car = UnityEngine.Object.Instantiate(vehiclePrefab, spawn.position, spawn.rotation);
 
         car.PlayerID = playerIndex;
 
