@@ -157,7 +157,7 @@ public class CameraController : MonoBehaviour
 
         noFXCam = camToSpawn.AddComponent<Camera>();
         noFXCam.CopyFrom(cam);
-        noFXCam.cullingMask = (int)noFXMask;
+        noFXCam.cullingMask = noFXMask;
         noFXCam.clearFlags = CameraClearFlags.Depth;
     }
 
@@ -409,10 +409,9 @@ public class CameraController : MonoBehaviour
         cinematicCameraPosition = position;
         switchToNormalCamWhenOutOfRange = false;
         inCinematicCam = !inCinematicCam;
-        Action<bool> onCinematicStateChanged;
-        if ((onCinematicStateChanged = OnCinematicStateChanged) != null)
+        if (OnCinematicStateChanged != null)
         {
-            onCinematicStateChanged(inCinematicCam);
+            OnCinematicStateChanged(inCinematicCam);
         }
     }
 
@@ -472,10 +471,9 @@ public class CameraController : MonoBehaviour
         {
             doCinematicCam = false;
             inCinematicCam = true;
-            Action<bool> onCinematicStateChanged;
-            if ((onCinematicStateChanged = OnCinematicStateChanged) != null)
+            if (OnCinematicStateChanged != null)
             {
-                onCinematicStateChanged(inCinematicCam);
+                OnCinematicStateChanged(inCinematicCam);
             }
         }
 
@@ -492,10 +490,9 @@ public class CameraController : MonoBehaviour
             if (switchToNormalCamWhenOutOfRange && Vector3.Distance(carToFollow.position, jumpHighPoint) > autoCinematicJumpRange)
             {
                 inCinematicCam = false;
-                Action<bool> onCinematicStateChanged;
-                if ((onCinematicStateChanged = OnCinematicStateChanged) != null)
+                if (OnCinematicStateChanged != null)
                 {
-                    onCinematicStateChanged(inCinematicCam);
+                    OnCinematicStateChanged(inCinematicCam);
                 }
             }
         }
@@ -589,7 +586,7 @@ public class CameraController : MonoBehaviour
 
                     forwardLook = Vector3.Lerp(forwardLook, targetForward, Time.deltaTime * smoothDamping);
 
-                    RaycastHit ray;
+                    RaycastHit hit;
 
                     if (vp.groundedWheels == 0 || vp.SpeedPercentage < 0)
                     {
@@ -622,9 +619,9 @@ public class CameraController : MonoBehaviour
                     }
                     else
                     {
-                        if (Physics.Linecast(carToFollow.position, camPos, out ray, castMask))
+                        if (Physics.Linecast(carToFollow.position, camPos, out hit, castMask))
                         {
-                            tr.position = ray.point + (carToFollow.position - camPos).normalized * (cam.nearClipPlane + 0.1f);
+                            tr.position = hit.point + (carToFollow.position - camPos).normalized * (cam.nearClipPlane + 0.1f);
                         }
                         else
                         {
@@ -665,12 +662,12 @@ public class CameraController : MonoBehaviour
         if (vp.Grinding)
             return grindFov;
 
-        var difference = Mathf.Lerp(slowFov, fastFov, Mathf.Clamp01(Mathf.Abs(vp.GetSpeed(false) / 70)));
+        var speedFov = Mathf.Lerp(slowFov, fastFov, Mathf.Clamp01(Mathf.Abs(vp.GetSpeed(false) / 70)));
 
         if (vp.Boosting)
-            return difference + addedBoostFov;
+            return speedFov + addedBoostFov;
 
-        return difference;
+        return speedFov;
     }
 
     private float CalculateVerticalFOV(float hFOVInDeg, float aspectRatio)
@@ -686,8 +683,8 @@ public class CameraController : MonoBehaviour
 
     private float GetFieldOfView(Vector3 cameraPosition, Vector3 objectPosition, float objectHeight)
     {
-        Vector3 directionAngle = objectPosition - cameraPosition;
-        float objectDistance = Vector3.Dot(directionAngle, transform.forward);
+        Vector3 direction = objectPosition - cameraPosition;
+        float objectDistance = Vector3.Dot(direction, transform.forward);
 
         float halfHeight = Mathf.Atan((objectHeight * 0.5f) / objectDistance);
         float fov = (halfHeight * 2) * Mathf.Rad2Deg;
