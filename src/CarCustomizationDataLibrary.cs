@@ -80,14 +80,14 @@ public class CarCustomizationDataLibrary : ScriptableObject
     public CarCustomizationDataObject GetCustomization(CustomizationCategory category, string id)
     {
         CarCustomizationCategoryData data = carCustomizations.First(c => c.Category == category);
-        CarCustomizationDataObject obj =data.Items.Find(x => x.Id == id);
+        CarCustomizationDataObject customization =data.Items.Find(x => x.Id == id);
 
-        if (obj == null)
+        if (customization == null)
         {
             return GetDefaultCustomization(category);
         }
 
-        return obj;
+        return customization;
     }
 
     public CarCustomizationDataObject GetCustomization(CustomizationCategory category, int index)
@@ -216,8 +216,8 @@ public class CarCustomizationDataLibrary : ScriptableObject
     {
         foreach (var cat in carCustomizations)
         {
-            CustomizationCategory catCat = cat.Category;
-            string staticCatCat = catCat.ToString();
+            CustomizationCategory category = cat.Category;
+            string categoryName = category.ToString();
 
             foreach (var item in cat.Items)
             {
@@ -226,18 +226,18 @@ public class CarCustomizationDataLibrary : ScriptableObject
                     continue;
                 }
 
-                string key = "locked" + staticCatCat + item.PreviousIndex;
-                bool bol = PlayerData.GetBool(key, true);
-                PlayerData.SetCustomizationWon(catCat, item, !bol);
+                string key = "locked" + categoryName + item.PreviousIndex;
+                bool locked = PlayerData.GetBool(key, true);
+                PlayerData.SetCustomizationWon(category, item, !locked);
                 PlayerData.DeleteKey(key);
             }
 
-            if (catCat == CustomizationCategory.Wheels)
+            if (category == CustomizationCategory.Wheels)
             {
                 foreach (var car in Singleton<Car>.Instance.GetAllCarModels())
                 {
-                    int wheel = PlayerData.GetInt(car.PreviousIndex + staticCatCat, 0);
-                    var newwheel = GetCustomization(catCat, wheel);
+                    int wheel = PlayerData.GetInt(car.PreviousIndex + categoryName, 0);
+                    var newwheel = GetCustomization(category, wheel);
 
                     if (wheel != 0)
                     {
