@@ -256,8 +256,8 @@ public class CarDataLibrary : ScriptableObject {
 
         for (int i = 0; i < cars.Count; i++) {
             if (cars[i].AvailableInSpinner) {
-                float normalizedValue = 1f / (float) amount;
-                float step            = normalizedValue * (float) spinnerIndex++;
+                float normalizedValue = 1f / amount;
+                float step            = normalizedValue * spinnerIndex++;
                 float value           = EasingFunction.EaseInQuad (lowestCarRequirement, highestCarRequirement, step);
 
                 if(value < 100000) {
