@@ -151,16 +151,16 @@ public class CarSelectionState : State
 		stateMachine.GotoState<MenuState, MenuState.Data>(new MenuState.Data { MenuCarSpawnPosition = MenuCar.SpawnPosition.Standing });
 	}
 
-	private void OnChangeCarUpgrade(CarUpgradeData obj)
+	private void OnChangeCarUpgrade(CarUpgradeData upgrade)
 	{
 		var carId = Car.Instance.SingleplayerSelectedCarId;
 		var upgrades = PlayerData.GetCarUpgrades(carId);
 
 		for (int i = 0; i < upgrades.Length; i++)
 		{
-			if (upgrades[i].Type == obj.Type)
+			if (upgrades[i].Type == upgrade.Type)
 			{
-				upgrades[i] = obj;
+				upgrades[i] = upgrade;
 			}
 		}
 
@@ -234,9 +234,9 @@ public class CarSelectionState : State
 
 		var hasCustomizations = carManager.CarHasCustomization(customizationCategory, carManager.SingleplayerSelectedCarIndex);
 
-		var customizableCategory = customizationCategory == CustomizationCategory.Car;
+		var carCategory = customizationCategory == CustomizationCategory.Car;
 
-		if (!hasCustomizations || customizableCategory)
+		if (!hasCustomizations || carCategory)
 		{
 			SetCustomizationCategory(direction);
 			return;
@@ -363,8 +363,8 @@ public class CarSelectionState : State
 		if (!selectedCarAvailable && prevCarsUnlocked && carManager.CarIsAvailableInSpinner(selectedCarIndex))
 		{
 			// Your car is missing %x% points!
-			var pointsColor = carManager.GetRequiredScoreToUnlock(selectedCarIndex) - PlayerData.LeftOverPoints;
-			var requiredScore = pointsColor.ScoreToString().WrapInColor("red");
+			var missingPoints = carManager.GetRequiredScoreToUnlock(selectedCarIndex) - PlayerData.LeftOverPoints;
+			var requiredScore = missingPoints.ScoreToString().WrapInColor("red");
 			actionText = Localization.Instance.LocalizationModel.GetFormattedText("mainmenu-scorerequired", requiredScore);
 		}
 
