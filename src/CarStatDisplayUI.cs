@@ -24,10 +24,10 @@ public class CarStatDisplayUI : MonoBehaviour
 
 	public void Initialize()
 	{
-		Array CarUpgradeTypes = Enum.GetValues(typeof(CarUpgradeType));
-		foreach (var val in CarUpgradeTypes)
+		Array upgradeTypes = Enum.GetValues(typeof(CarUpgradeType));
+		foreach (var upgradeType in upgradeTypes)
 		{
-			SpawnStatItem((CarUpgradeType)val);
+			SpawnStatItem((CarUpgradeType)upgradeType);
 		}
 
 		statItemTemplate.gameObject.SetActive(false);
@@ -49,9 +49,9 @@ public class CarStatDisplayUI : MonoBehaviour
 		}
 	}
 
-	void OnPlatformChanged(Localization.Platform obj)
+	void OnPlatformChanged(Localization.Platform platform)
     {
-		if (obj == Localization.Platform.Gamepad)
+		if (platform == Localization.Platform.Gamepad)
         {
 			arrows.gameObject.SetActive(false);
 			buttonText.CrossFadeAlpha(1.0f, 0.0f, true);
