@@ -61,12 +61,12 @@ public class CarUpgradeItemUI : MonoBehaviour
 
         for (int i = 0; i < bars.Length; ++i)
         {
-            int val = i + 1;
-            if (val <= data.Current)
+            int level = i + 1;
+            if (level <= data.Current)
             {
                 bars[i].color = ActiveColor;
             }
-            else if (val <= data.Unlocked)
+            else if (level <= data.Unlocked)
             {
                 bars[i].color = InactiveColor;
             }
