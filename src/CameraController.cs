@@ -104,8 +104,7 @@ public class CameraController : MonoBehaviour
 
         if (!lookObj)
         {
-            GameObject templook = new GameObject("Camera Looker");
-            lookObj = templook.transform;
+            lookObj = new GameObject("Camera Looker").transform;
         }
 
         carToFollow = parent.tr;
@@ -556,12 +555,12 @@ public class CameraController : MonoBehaviour
                     forwardLook = vp.norm.up;
                     lookObj.rotation = Quaternion.LookRotation(forwardLook, upLook);
                     lookObj.position = carToFollow.position;
-                    var lookDir2 = lookObj.TransformDirection(lookDir);
+                    var worldLookDir = lookObj.TransformDirection(lookDir);
                     var camPos = lookObj.TransformPoint(-lookDir * distance - lookDir * Mathf.Min(targetBody.velocity.magnitude * 0.05f, 2) + new Vector3(0, height, 0));
                     tr.position = camPos;
-                    tr.rotation = Quaternion.LookRotation(lookDir2, lookObj.up);
+                    tr.rotation = Quaternion.LookRotation(worldLookDir, lookObj.up);
 
-                    if (Quaternion.Angle(tr.rotation, Quaternion.LookRotation(lookDir2, lookObj.up)) < 5f)
+                    if (Quaternion.Angle(tr.rotation, Quaternion.LookRotation(worldLookDir, lookObj.up)) < 5f)
                     {
                         snapToPosition = false;
                     }
@@ -609,7 +608,7 @@ public class CameraController : MonoBehaviour
 
                     lookObj.position = carToFollow.position;
 
-                    var lookDir2 = lookObj.TransformDirection(lookDir);
+                    var worldLookDir = lookObj.TransformDirection(lookDir);
                     var camPos = lookObj.TransformPoint(-lookDir * distance - lookDir * Mathf.Min(Mathf.Abs(vp.SpeedPercentage) * speedMultiplier, maxSpeed) + new Vector3(0, height, 0));
 
                     if (viewCar)
@@ -628,7 +627,7 @@ public class CameraController : MonoBehaviour
                             tr.position = camPos;
                         }
 
-                        tr.rotation = Quaternion.LookRotation(lookDir2, lookObj.up);
+                        tr.rotation = Quaternion.LookRotation(worldLookDir, lookObj.up);
                     }
                 }
             }
