@@ -133,8 +133,6 @@ public class CarFX : MonoBehaviour {
 
     // Zap particles.
     private void ElectricBurstParticles () {
-        var emission = electric.emission;
-
         short zapAmount = (stuntDetect.Multiplier > 100) ? (short)600 : (short)(stuntDetect.Multiplier*6);
 
         var burst = new ParticleSystem.Burst (0f, zapAmount, zapAmount, 1, 0f);
