@@ -104,8 +104,7 @@ public class CameraController : MonoBehaviour
 
         if (!lookObj)
         {
-            GameObject templook = new GameObject("Camera Looker");
-            lookObj = templook.transform;
+            lookObj = new GameObject("Camera Looker").transform;
         }
 
         carToFollow = parent.tr;
@@ -157,7 +156,7 @@ public class CameraController : MonoBehaviour
 
         noFXCam = camToSpawn.AddComponent<Camera>();
         noFXCam.CopyFrom(cam);
-        noFXCam.cullingMask = (int)noFXMask;
+        noFXCam.cullingMask = noFXMask;
         noFXCam.clearFlags = CameraClearFlags.Depth;
     }
 
@@ -409,10 +408,9 @@ public class CameraController : MonoBehaviour
         cinematicCameraPosition = position;
         switchToNormalCamWhenOutOfRange = false;
         inCinematicCam = !inCinematicCam;
-        Action<bool> onCinematicStateChanged;
-        if ((onCinematicStateChanged = OnCinematicStateChanged) != null)
+        if (OnCinematicStateChanged != null)
         {
-            onCinematicStateChanged(inCinematicCam);
+            OnCinematicStateChanged(inCinematicCam);
         }
     }
 
@@ -472,10 +470,9 @@ public class CameraController : MonoBehaviour
         {
             doCinematicCam = false;
             inCinematicCam = true;
-            Action<bool> onCinematicStateChanged;
-            if ((onCinematicStateChanged = OnCinematicStateChanged) != null)
+            if (OnCinematicStateChanged != null)
             {
-                onCinematicStateChanged(inCinematicCam);
+                OnCinematicStateChanged(inCinematicCam);
             }
         }
 
@@ -492,10 +489,9 @@ public class CameraController : MonoBehaviour
             if (switchToNormalCamWhenOutOfRange && Vector3.Distance(carToFollow.position, jumpHighPoint) > autoCinematicJumpRange)
             {
                 inCinematicCam = false;
-                Action<bool> onCinematicStateChanged;
-                if ((onCinematicStateChanged = OnCinematicStateChanged) != null)
+                if (OnCinematicStateChanged != null)
                 {
-                    onCinematicStateChanged(inCinematicCam);
+                    OnCinematicStateChanged(inCinematicCam);
                 }
             }
         }
@@ -559,12 +555,12 @@ public class CameraController : MonoBehaviour
                     forwardLook = vp.norm.up;
                     lookObj.rotation = Quaternion.LookRotation(forwardLook, upLook);
                     lookObj.position = carToFollow.position;
-                    var lookDir2 = lookObj.TransformDirection(lookDir);
+                    var worldLookDir = lookObj.TransformDirection(lookDir);
                     var camPos = lookObj.TransformPoint(-lookDir * distance - lookDir * Mathf.Min(targetBody.velocity.magnitude * 0.05f, 2) + new Vector3(0, height, 0));
                     tr.position = camPos;
-                    tr.rotation = Quaternion.LookRotation(lookDir2, lookObj.up);
+                    tr.rotation = Quaternion.LookRotation(worldLookDir, lookObj.up);
 
-                    if (Quaternion.Angle(tr.rotation, Quaternion.LookRotation(lookDir2, lookObj.up)) < 5f)
+                    if (Quaternion.Angle(tr.rotation, Quaternion.LookRotation(worldLookDir, lookObj.up)) < 5f)
                     {
                         snapToPosition = false;
                     }
@@ -589,7 +585,7 @@ public class CameraController : MonoBehaviour
 
                     forwardLook = Vector3.Lerp(forwardLook, targetForward, Time.deltaTime * smoothDamping);
 
-                    RaycastHit ray;
+                    RaycastHit hit;
 
                     if (vp.groundedWheels == 0 || vp.SpeedPercentage < 0)
                     {
@@ -612,7 +608,7 @@ public class CameraController : MonoBehaviour
 
                     lookObj.position = carToFollow.position;
 
-                    var lookDir2 = lookObj.TransformDirection(lookDir);
+                    var worldLookDir = lookObj.TransformDirection(lookDir);
                     var camPos = lookObj.TransformPoint(-lookDir * distance - lookDir * Mathf.Min(Mathf.Abs(vp.SpeedPercentage) * speedMultiplier, maxSpeed) + new Vector3(0, height, 0));
 
                     if (viewCar)
@@ -622,16 +618,16 @@ public class CameraController : MonoBehaviour
                     }
                     else
                     {
-                        if (Physics.Linecast(carToFollow.position, camPos, out ray, castMask))
+                        if (Physics.Linecast(carToFollow.position, camPos, out hit, castMask))
                         {
-                            tr.position = ray.point + (carToFollow.position - camPos).normalized * (cam.nearClipPlane + 0.1f);
+                            tr.position = hit.point + (carToFollow.position - camPos).normalized * (cam.nearClipPlane + 0.1f);
                         }
                         else
                         {
                             tr.position = camPos;
                         }
 
-                        tr.rotation = Quaternion.LookRotation(lookDir2, lookObj.up);
+                        tr.rotation = Quaternion.LookRotation(worldLookDir, lookObj.up);
                     }
                 }
             }
@@ -665,12 +661,12 @@ public class CameraController : MonoBehaviour
         if (vp.Grinding)
             return grindFov;
 
-        var difference = Mathf.Lerp(slowFov, fastFov, Mathf.Clamp01(Mathf.Abs(vp.GetSpeed(false) / 70)));
+        var speedFov = Mathf.Lerp(slowFov, fastFov, Mathf.Clamp01(Mathf.Abs(vp.GetSpeed(false) / 70)));
 
         if (vp.Boosting)
-            return difference + addedBoostFov;
+            return speedFov + addedBoostFov;
 
-        return difference;
+        return speedFov;
     }
 
     private float CalculateVerticalFOV(float hFOVInDeg, float aspectRatio)
@@ -686,8 +682,8 @@ public class CameraController : MonoBehaviour
 
     private float GetFieldOfView(Vector3 cameraPosition, Vector3 objectPosition, float objectHeight)
     {
-        Vector3 directionAngle = objectPosition - cameraPosition;
-        float objectDistance = Vector3.Dot(directionAngle, transform.forward);
+        Vector3 direction = objectPosition - cameraPosition;
+        float objectDistance = Vector3.Dot(direction, transform.forward);
 
         float halfHeight = Mathf.Atan((objectHeight * 0.5f) / objectDistance);
         float fov = (halfHeight * 2) * Mathf.Rad2Deg;
