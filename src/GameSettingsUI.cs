@@ -22,7 +22,7 @@ public class GameSettingsUI : BaseAudioSettingsUI
 		restartSetting.Setup("pausemenu-restart", OnTapRestartButton);
 		exitSetting.Setup("pausemenu-exit", OnTapMenuButton);
 		controlsSetting.Setup("settings-controls", OnTapControlsButton);
-		vibrationSetting.Setup("settings-vibration", OnTapVibration, cloudVariable: true);
+		vibrationSetting.Setup("settings-vibration", OnTapVibration, hasValue: true);
 		if (PlatformDependent.NintendoSwitchOnDevice)
 		{
 			ActiveNavigationOptions.Add(vibrationSetting);

@@ -53,14 +53,14 @@ public class ToggleSetting : MonoBehaviour, ISetting {
     /// Each call adds another click listener, so after two Setup calls one tap invokes onToggle
     /// twice. The false call below lets the callback fill in the value text immediately.
     /// </summary>
-    public void Setup(string labelKey, UnityAction<bool, ToggleSetting> onToggle, bool cloudVariable = false) {
+    public void Setup(string labelKey, UnityAction<bool, ToggleSetting> onToggle, bool hasValue = false) {
         this.onToggle = onToggle;
         this.key = labelKey;
         this.label.text = Singleton<Localization>.Instance.LocalizationModel.GetText(labelKey);
         toggle.onClick.AddListener(OnTapToggle);
         onToggle.Invoke(false, this);
         
-        if (!cloudVariable) {
+        if (!hasValue) {
            value.gameObject.SetActive(false);
         }
     }
