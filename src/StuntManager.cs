@@ -193,7 +193,7 @@ public class StuntManager : Singleton<StuntManager>
             Localization.Instance.OnPlatformChanged -= OnPlatformChanged;
     }
 
-    void OnPlatformChanged(Localization.Platform obj)
+    void OnPlatformChanged(Localization.Platform platform)
     {
         foreach (var stunt in stunts)
         {

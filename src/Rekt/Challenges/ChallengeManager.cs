@@ -198,7 +198,7 @@ namespace Rekt.Challenges
             }
         }
 
-        void Localization_OnPlatformChanged(Localization.Platform obj)
+        void Localization_OnPlatformChanged(Localization.Platform platform)
         {
             if (this.ActiveChallenges != null)
             {
