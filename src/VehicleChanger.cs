@@ -321,12 +321,12 @@ public class VehicleChanger : MonoBehaviour
         if (exhaustTransforms != null && exhaustTransforms.Length > 0)
         {
             exhaustParticles = new GameObject[exhaustTransforms.Length];
-            ParticleSystem[] newEmmiters = new ParticleSystem[exhaustTransforms.Length];
+            ParticleSystem[] newEmitters = new ParticleSystem[exhaustTransforms.Length];
 
             for (int i = 0; i < exhaustParticles.Length; i++)
             {
                 GameObject newEx = Instantiate(exhaustParticlesTemplate, bodyMesh.transform);
-                newEmmiters[i] = newEx.GetComponentInChildren<ParticleSystem>();
+                newEmitters[i] = newEx.GetComponentInChildren<ParticleSystem>();
                 exhaustParticles[i] = newEx;
 
                 newEx.transform.localPosition = exhaustTransforms[i].localPosition;
@@ -335,7 +335,7 @@ public class VehicleChanger : MonoBehaviour
                 vp.VehicleDamage.AddDisplacePart(newEx.transform);
             }
 
-            vp.CarFX.SetBoostParticles(newEmmiters);
+            vp.CarFX.SetBoostParticles(newEmitters);
         }
 
         exhaustParticlesTemplate.SetActive(false);
