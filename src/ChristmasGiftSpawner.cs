@@ -60,7 +60,7 @@ public class ChristmasGiftSpawner : MonoBehaviour
 			}
 			foreach (Vector3 spawnPosition in spawnPositions)
 			{
-				CollectibleGift gift = UnityEngine.Object.Instantiate(giftPrefab, spawnPosition, Quaternion.identity, base.transform);
+				CollectibleGift gift = UnityEngine.Object.Instantiate(giftPrefab, spawnPosition, Quaternion.identity, transform);
 				gift.OnHit += OnGiftHit;
 				spawnedGifts.Add(gift);
 			}

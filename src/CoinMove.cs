@@ -17,10 +17,10 @@ public class CoinMove : MonoBehaviour
 
 	private void Start()
 	{
-		base.transform.DOLocalMoveY(base.transform.localPosition.y + height, jumpSpeed).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.OutSine)
+		transform.DOLocalMoveY(transform.localPosition.y + height, jumpSpeed).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.OutSine)
 			.SetDelay(sequence * jumpOffset)
 			.SetSpeedBased();
-		base.transform.DOLocalRotate(base.transform.rotation * (Vector3.up * 360f), rotSpeed, RotateMode.FastBeyond360).SetLoops(-1).SetEase(Ease.Linear)
+		transform.DOLocalRotate(transform.rotation * (Vector3.up * 360f), rotSpeed, RotateMode.FastBeyond360).SetLoops(-1).SetEase(Ease.Linear)
 			.SetDelay(sequence * rotOffset)
 			.SetSpeedBased();
 	}

@@ -24,7 +24,7 @@ public class ConeGate : ResetObject
 
 	private void Awake()
 	{
-		cones = base.GetComponentsInChildren<CheckBreakables>();
+		cones = GetComponentsInChildren<CheckBreakables>();
 		foreach (CheckBreakables cone in cones)
 		{
 			cone.OnHit += OnConeHit;

@@ -28,8 +28,8 @@ public class KeepConstantDistance : MonoBehaviour
 	{
 		if (target != null)
 		{
-			base.transform.position = target.position - target.forward * distance;
-			base.transform.LookAt(target.position);
+			transform.position = target.position - target.forward * distance;
+			transform.LookAt(target.position);
 			UpdatePosition();
 		}
 	}
@@ -43,20 +43,20 @@ public class KeepConstantDistance : MonoBehaviour
 			{
 				TargetPosition = new Vector3(target.position.x, floorheight, target.position.z);
 			}
-			delta = base.transform.position - TargetPosition;
+			delta = transform.position - TargetPosition;
 			delta = delta.normalized;
-			base.transform.position = TargetPosition + delta * distance;
-			if (base.transform.position.y <= floorheight)
+			transform.position = TargetPosition + delta * distance;
+			if (transform.position.y <= floorheight)
 			{
-				base.transform.position = new Vector3(base.transform.position.x, floorheight, base.transform.position.z);
+				transform.position = new Vector3(transform.position.x, floorheight, transform.position.z);
 			}
-			Vector3 forward = target.position - base.transform.position;
-			base.transform.rotation = Quaternion.LookRotation(forward);
+			Vector3 forward = target.position - transform.position;
+			transform.rotation = Quaternion.LookRotation(forward);
 		}
 		else if (menuLocation != null)
 		{
-			base.transform.position = menuLocation.position;
-			base.transform.rotation = menuLocation.rotation;
+			transform.position = menuLocation.position;
+			transform.rotation = menuLocation.rotation;
 		}
 	}
 }

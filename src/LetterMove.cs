@@ -19,17 +19,17 @@ public class LetterMove : MonoBehaviour
 
 	private void Start()
 	{
-		rotateTween = base.transform.DOLocalRotate(base.transform.rotation * (Vector3.up * 360f), rotSpeed, RotateMode.FastBeyond360).SetLoops(-1).SetEase(Ease.Linear)
+		rotateTween = transform.DOLocalRotate(transform.rotation * (Vector3.up * 360f), rotSpeed, RotateMode.FastBeyond360).SetLoops(-1).SetEase(Ease.Linear)
 			.SetDelay(sequence * rotOffset)
 			.SetSpeedBased();
-		localPos = base.transform.localPosition;
+		localPos = transform.localPosition;
 	}
 
 	private void Update()
 	{
 		Vector3 position = localPos;
 		position.y += Mathf.Sin(Mathf.PI * 2f * Time.realtimeSinceStartup / bounceSpeed) * bounceHeight;
-		base.transform.localPosition = position;
+		transform.localPosition = position;
 	}
 
 	private void OnDestroy()

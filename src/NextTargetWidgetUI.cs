@@ -138,14 +138,14 @@ public class NextTargetWidgetUI : MonoBehaviour
 				// In multiplayer with a highscore target, the widget shows only if the level has a
 				// leaderboard and multiplayer mode 0 is selected. In single player the widget's
 				// active state is left as it is.
-				base.gameObject.SetActive(hasLeaderboard && PlayerData.MultiplayerSelectedMode == 0);
+				gameObject.SetActive(hasLeaderboard && PlayerData.MultiplayerSelectedMode == 0);
 			}
 			else
 			{
-				base.gameObject.SetActive(value: true);
+				gameObject.SetActive(true);
 			}
 		}
-		if (base.gameObject.activeSelf)
+		if (gameObject.activeSelf)
 		{
 			if (targetIsHighscore)
 			{

@@ -95,7 +95,7 @@ public class ScoreUI : GuiState
 		skipScoreAnimation = false;
 		// The icon is hidden first, so ShowNewCarIcon animates it once per activation. The later
 		// call from OnProgressTweenComplete does nothing if the icon already shows.
-		newCarIcon.gameObject.SetActive(value: false);
+		newCarIcon.gameObject.SetActive(false);
 		if (Singleton<Car>.Instance.AnyUnlockable())
 		{
 			ShowNewCarIcon();
@@ -134,7 +134,7 @@ public class ScoreUI : GuiState
 	{
 		if (!newCarIcon.gameObject.activeSelf)
 		{
-			newCarIcon.gameObject.SetActive(value: true);
+			newCarIcon.gameObject.SetActive(true);
 			float duration = 0.3f;
 			newCarIcon.transform.DOKill();
 			newCarIcon.transform.localScale = Vector3.one;

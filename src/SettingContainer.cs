@@ -23,11 +23,11 @@ public class SettingContainer : MonoBehaviour, ISetting
 		}
 	}
 
-	public Transform Transform => base.transform;
+	public Transform Transform => transform;
 
 	public void SetActive(bool active)
 	{
-		base.gameObject.SetActive(active);
+		gameObject.SetActive(active);
 		toggles.ForEach(delegate(ISetting x)
 		{
 			x.SetActive(active);
